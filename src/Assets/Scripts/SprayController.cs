@@ -1,0 +1,594 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SprayController : MonoBehaviour
+{
+	public GameObject sprayEndPoint;
+
+	public ParticleSystem spraySplashesPs;
+
+	public ParticleSystem spraySplashesMoldPs;
+
+	public ParticleSystem sprayMainPs;
+
+	public ParticleSystem sprayMainPsD1;
+
+	public ParticleSystem sprayMainPsD2;
+
+	public ParticleSystem sprayFire;
+
+	public ParticleSystem sprayPickaxe;
+
+	public List<ParticleSystemRenderer> sprayMainPsrs;
+
+	public ParticleSystemRenderer firePsr;
+
+	public ParticleSystem sprayMainBackAlt;
+
+	public Vector3 direction => GameManager.character.gunDirection;
+
+	private bool isLeafAltTool => !isMainSpray && ToolTypes.tool == ToolTypes.ToolType.LeafBlowingTool;
+
+	public Vector3 sprayRadiusStrengthLerp;
+
+	public Vector2 sprayStartPositionOffset;
+
+	private float distanceBetweenCharacterAndAimIn01;
+
+	public float coneAngle = 40f;
+
+	public float leafAngleFactorPow;
+
+	public float leafDistFactorPow;
+
+	public float leafMaxSprayStrength = 6f;
+
+	public float leafMaxStrengthOfSplash = 6f;
+
+	public float leafSplashRadius = 20f;
+
+	public float leafDistFactorSplashPow;
+
+	public float leafFalloff = 1f;
+
+	public bool isMainSpray;
+
+	public float currentSoundFilterValue;
+
+	public CleanSoundTypes.CleanSoundType currentCleanSoundType;
+
+	public float moldDiffThreshold;
+
+	private ParticleSystem.Particle[] particles;
+
+	[SerializeField]
+	private List<bool> materialForSoundEnabled;
+
+	[SerializeField]
+	private List<float> materialForSoundValue;
+
+	public float tripleCurrentRadius;
+
+	public float tripleRadiusMax;
+
+	public float tripleRadiusSpeed;
+
+	public float tripleRadiusTimer;
+
+	public float triplePow;
+
+	public float tripleAngle;
+
+	public float tripleAngleSpeed;
+
+	public GameObject firePrefab;
+
+	public PickaxeStatus pickaxeStatus;
+
+	public bool wasRiceFlamed;
+
+	private void Start()
+	{
+		spraySplashesPs.Stop();
+		spraySplashesMoldPs.Stop();
+		sprayMainPs.Stop();
+		sprayMainPsD1.Stop();
+		sprayMainPsD2.Stop();
+		sprayMainBackAlt.Stop();
+		sprayFire.Stop();
+		sprayPickaxe.Stop();
+		particles = new ParticleSystem.Particle[sprayMainBackAlt.main.maxParticles];
+		RG.gm.levelManager.onHoveredItemToCleanChange = (Action)Delegate.Combine(RG.gm.levelManager.onHoveredItemToCleanChange, new Action(OnItemToCleanChange));
+		int length = Enum.GetValues(typeof(MaterialForSoundType)).Length;
+		materialForSoundEnabled = new List<bool>();
+		materialForSoundValue = new List<float>();
+		for (int i = 0; i < length; i++)
+		{
+			materialForSoundEnabled.Add(item: false);
+			materialForSoundValue.Add(item: 0f);
+		}
+		OnToolUpdate();
+	}
+
+	private void Update()
+	{
+		sprayEndPoint.transform.position = GameManager.aimPosition;
+		CountSprayRadiusStrengthLerp();
+		if (GameManager.lm.currentLevelStatusType == LevelStatusType.RoomWashing)
+		{
+			UpdateSprayParameters();
+			EmitPulse();
+		}
+		if (isLeafAltTool)
+		{
+			sprayMainBackAlt.gameObject.transform.position = GameManager.aimPosition;
+		}
+		_ = currentCleanSoundType;
+		if (GameManager.lm.hoveredItemToClean != null && GameManager.lm.moldDiffFromSelectedItemToClean > moldDiffThreshold)
+		{
+			currentSoundFilterValue -= 0.5f * Time.deltaTime * 60f;
+		}
+		else
+		{
+			currentSoundFilterValue += 0.02f * Time.deltaTime * 60f;
+		}
+		currentSoundFilterValue = Mathf.Clamp01(currentSoundFilterValue);
+		RG.sound.SetParameterToSound("Filter1", currentCleanSoundType, currentSoundFilterValue);
+		for (int i = 1; i < materialForSoundEnabled.Count; i++)
+		{
+			if (materialForSoundEnabled[i])
+			{
+				materialForSoundValue[i] += 0.5f * Time.deltaTime * 60f;
+			}
+			else
+			{
+				materialForSoundValue[i] -= 0.08f * Time.deltaTime * 60f;
+			}
+			materialForSoundValue[i] = Mathf.Clamp01(materialForSoundValue[i]);
+			string text = ((MaterialForSoundType)i).ToString();
+			if (text == "Pink" && ToolTypes.tool == ToolTypes.ToolType.Detergent)
+			{
+				RG.sound.SetParameterToSound(text, currentCleanSoundType, 1f);
+			}
+			else
+			{
+				RG.sound.SetParameterToSound(text, currentCleanSoundType, materialForSoundValue[i]);
+			}
+		}
+		if (IsTripleTool())
+		{
+			sprayMainPsrs[1].sortingOrder = sprayMainPsrs[0].sortingOrder;
+			sprayMainPsrs[2].sortingOrder = sprayMainPsrs[0].sortingOrder;
+		}
+		tripleRadiusTimer += Time.deltaTime * tripleRadiusSpeed;
+		float num = Mathf.Cos(tripleRadiusTimer) * 0.5f + 0.5f;
+		num = Mathf.Pow(num, triplePow);
+		tripleCurrentRadius = num * tripleRadiusMax;
+		tripleAngle += Time.deltaTime * tripleAngleSpeed;
+	}
+
+	private void LateUpdate()
+	{
+		if ((bool)GameManager.lm && isLeafAltTool)
+		{
+			int particles = sprayMainBackAlt.GetParticles(this.particles);
+			for (int i = 0; i < particles; i++)
+			{
+				Vector3 vector = ((Vector3)GameManager.lm.characterController.gunPosition - this.particles[i].position).normalized;
+				this.particles[i].velocity = vector * 220f;
+			}
+			sprayMainBackAlt.SetParticles(this.particles, particles);
+		}
+	}
+
+	public void StartSpray(bool isMain)
+	{
+		isMainSpray = isMain;
+		GameManager.character.sprayRadius = ((!isMain && !isLeafAltTool) ? 0f : 0.7f);
+		UpdateSprayParameters();
+		if (ToolTypes.DoEnableSplashes())
+		{
+			spraySplashesPs.Play();
+		}
+		spraySplashesMoldPs.Play();
+		if (!isMain && ToolTypes.tool == ToolTypes.ToolType.LeafBlowingTool)
+		{
+			sprayMainBackAlt.Play();
+		}
+		else
+		{
+			sprayMainPs.Play();
+		}
+		currentSoundFilterValue = 1f;
+		CleanSoundTypes.CleanSoundType cleanSoundByTool = ToolTypes.GetCleanSoundByTool();
+		currentCleanSoundType = cleanSoundByTool;
+		RG.sound.SetParameterToSound("Filter1", cleanSoundByTool, currentSoundFilterValue);
+		RG.sound.PlayCleanSound(cleanSoundByTool);
+		RG.sound.SetParameterToSound("Rmb", cleanSoundByTool, isMain ? 0 : 1);
+		RG.sound.SetParameterToSound("Tool3", cleanSoundByTool, (ToolTypes.tool == ToolTypes.ToolType.PowerWashingHardTool) ? 1 : 0);
+		if (IsTripleTool())
+		{
+			sprayMainPsD1.gameObject.SetActive(value: true);
+			sprayMainPsD2.gameObject.SetActive(value: true);
+			sprayMainPsD1.Play();
+			sprayMainPsD2.Play();
+		}
+		else
+		{
+			sprayMainPsD1.gameObject.SetActive(value: false);
+			sprayMainPsD2.gameObject.SetActive(value: false);
+		}
+		if (ToolTypes.tool == ToolTypes.ToolType.Flamethrowers)
+		{
+			RG.sound.PlaySound(SoundTypes.SoundType.FlamethrowerStart);
+			sprayFire.Play();
+			return;
+		}
+		switch (ToolTypes.tool)
+		{
+		case ToolTypes.ToolType.Pickaxe:
+		case ToolTypes.ToolType.Axe:
+		{
+			pickaxeStatus = PickaxeStatus.OutOfItem;
+			sprayPickaxe.gameObject.transform.position = spraySplashesPs.gameObject.transform.position;
+			sprayPickaxe.Play();
+			ItemToClean itemToClean = RG.gm.levelManager.hoveredItemToClean;
+			Color firstColor = Color.white;
+			Color secondColor = Color.white;
+			if (itemToClean != null && (bool)itemToClean.moldSr.sprite)
+			{
+				firstColor = itemToClean.GetColorOfHoveredPixel(itemToClean.shaderBufferAdd);
+				if (firstColor.a > 0.5f)
+				{
+					ParticleSystem.MainModule main = sprayPickaxe.main;
+					main.startColor = new ParticleSystem.MinMaxGradient(new Color(firstColor.r - 0.2f, firstColor.g - 0.2f, firstColor.b - 0.2f), new Color(firstColor.r + 0.2f, firstColor.g + 0.2f, firstColor.b + 0.2f));
+					pickaxeStatus = PickaxeStatus.FirstTopLayer;
+				}
+				else
+				{
+					secondColor = itemToClean.GetColorOfHoveredPixel(itemToClean.shaderBuffer);
+					if (secondColor.a > 0.08f)
+					{
+						ParticleSystem.MainModule main2 = sprayPickaxe.main;
+						main2.startColor = new ParticleSystem.MinMaxGradient(new Color(secondColor.r - 0.2f, secondColor.g - 0.2f, secondColor.b - 0.2f), new Color(secondColor.r + 0.2f, secondColor.g + 0.2f, secondColor.b + 0.2f));
+						pickaxeStatus = PickaxeStatus.SecondButMainLayer;
+					}
+				}
+				if (ToolTypes.tool == ToolTypes.ToolType.Axe && RG.gm.levelManager.axePower > 0.5f)
+				{
+					pickaxeStatus = PickaxeStatus.BothLayers;
+				}
+			}
+			if (pickaxeStatus == PickaxeStatus.OutOfItem)
+			{
+				List<ItemToClean> hoveredColoredItems = RG.gm.levelManager.hoveredColoredItems;
+				if (hoveredColoredItems.Count > 1)
+				{
+					itemToClean = hoveredColoredItems[1];
+					if (itemToClean != null && (bool)itemToClean.moldSr.sprite)
+					{
+						firstColor = itemToClean.GetColorOfHoveredPixel(itemToClean.shaderBufferAdd);
+						if (firstColor.a > 0.5f)
+						{
+							ParticleSystem.MainModule main3 = sprayPickaxe.main;
+							main3.startColor = new ParticleSystem.MinMaxGradient(new Color(firstColor.r - 0.2f, firstColor.g - 0.2f, firstColor.b - 0.2f), new Color(firstColor.r + 0.2f, firstColor.g + 0.2f, firstColor.b + 0.2f));
+							pickaxeStatus = PickaxeStatus.FirstTopLayer;
+						}
+						else
+						{
+							secondColor = itemToClean.GetColorOfHoveredPixel(itemToClean.shaderBuffer);
+							if (secondColor.a > 0.08f)
+							{
+								ParticleSystem.MainModule main4 = sprayPickaxe.main;
+								main4.startColor = new ParticleSystem.MinMaxGradient(new Color(secondColor.r - 0.2f, secondColor.g - 0.2f, secondColor.b - 0.2f), new Color(secondColor.r + 0.2f, secondColor.g + 0.2f, secondColor.b + 0.2f));
+								pickaxeStatus = PickaxeStatus.SecondButMainLayer;
+							}
+						}
+						if (ToolTypes.tool == ToolTypes.ToolType.Axe && RG.gm.levelManager.axePower > 0.5f)
+						{
+							pickaxeStatus = PickaxeStatus.BothLayers;
+						}
+					}
+				}
+			}
+			ParticleSystem.EmissionModule emission = sprayPickaxe.emission;
+			emission.rateOverTime = ((pickaxeStatus == PickaxeStatus.OutOfItem) ? 250 : 1200);
+			SoundTypes.SoundType soundType = SoundTypes.SoundType.Pickaxe;
+			if (ToolTypes.tool == ToolTypes.ToolType.Axe)
+			{
+				soundType = ((pickaxeStatus == PickaxeStatus.OutOfItem) ? SoundTypes.SoundType.Axe : SoundTypes.SoundType.AttackHeavyAlt);
+				if (pickaxeStatus == PickaxeStatus.BothLayers)
+				{
+					RG.sound.PlaySound(SoundTypes.SoundType.Pickaxe);
+				}
+			}
+			else if (ToolTypes.tool == ToolTypes.ToolType.Pickaxe)
+			{
+				soundType = ((pickaxeStatus == PickaxeStatus.OutOfItem) ? SoundTypes.SoundType.PowerWashingSoft2 : SoundTypes.SoundType.BrushingMold);
+			}
+			RG.sound.PlaySound(soundType);
+			if (pickaxeStatus == PickaxeStatus.OutOfItem)
+			{
+				ParticleSystem.MainModule main5 = sprayPickaxe.main;
+				main5.startColor = new ParticleSystem.MinMaxGradient(new Color(0.33f, 0.33f, 0.33f), new Color(0.66f, 0.66f, 0.66f));
+			}
+			break;
+		}
+		}
+	}
+
+	public void EndSpray()
+	{
+		spraySplashesPs.Stop();
+		sprayMainPs.Stop();
+		sprayMainPsD1.Stop();
+		sprayMainPsD2.Stop();
+		sprayMainBackAlt.Stop();
+		spraySplashesMoldPs.Stop();
+		RG.sound.StopCleanSound();
+		sprayFire.Stop();
+		sprayPickaxe.Stop();
+		if (ToolTypes.tool == ToolTypes.ToolType.Flamethrowers)
+		{
+			RG.sound.StopSound(SoundTypes.SoundType.FlamethrowerStart);
+			return;
+		}
+		switch (ToolTypes.tool)
+		{
+		case ToolTypes.ToolType.Pickaxe:
+		case ToolTypes.ToolType.Axe:
+			pickaxeStatus = PickaxeStatus.None;
+			break;
+		}
+	}
+
+	public static bool IsTripleTool()
+	{
+		if (ToolTypes.tool == ToolTypes.ToolType.PowerWashingHardTool)
+		{
+			return !RG.gm.levelManager.isWashingMainMode;
+		}
+		return false;
+	}
+
+	public void OnToolUpdate()
+	{
+		if (isLeafAltTool)
+		{
+			ParticleSystem.VelocityOverLifetimeModule velocityOverLifetime = sprayMainBackAlt.velocityOverLifetime;
+			velocityOverLifetime.enabled = true;
+		}
+		else
+		{
+			ParticleSystem.MainModule main = sprayMainPs.main;
+			List<Color> sprayInitColor = ToolTypes.GetSprayInitColor();
+			main.startColor = new ParticleSystem.MinMaxGradient(sprayInitColor[0], sprayInitColor[1]);
+			ParticleSystem.TrailModule trails = sprayMainPs.trails;
+			trails.colorOverTrail = new ParticleSystem.MinMaxGradient(ToolTypes.SprayColorOverTrails());
+			if (IsTripleTool())
+			{
+				ParticleSystem.MainModule main2 = sprayMainPsD1.main;
+				main2.startColor = new ParticleSystem.MinMaxGradient(sprayInitColor[0], sprayInitColor[1]);
+				ParticleSystem.MainModule main3 = sprayMainPsD2.main;
+				main3.startColor = new ParticleSystem.MinMaxGradient(sprayInitColor[0], sprayInitColor[1]);
+				ParticleSystem.TrailModule trails2 = sprayMainPsD1.trails;
+				trails2.colorOverTrail = new ParticleSystem.MinMaxGradient(ToolTypes.SprayColorOverTrails());
+				ParticleSystem.TrailModule trails3 = sprayMainPsD2.trails;
+				trails3.colorOverTrail = new ParticleSystem.MinMaxGradient(ToolTypes.SprayColorOverTrails());
+			}
+		}
+		Vector3 leafSplashParameters = ToolTypes.GetLeafSplashParameters();
+		leafMaxStrengthOfSplash = leafSplashParameters.x;
+		leafSplashRadius = leafSplashParameters.y;
+		leafDistFactorSplashPow = leafSplashParameters.z;
+		Vector3 leafSprayParameters = ToolTypes.GetLeafSprayParameters();
+		leafMaxSprayStrength = leafSprayParameters.x;
+		leafAngleFactorPow = leafSprayParameters.y;
+		leafDistFactorPow = leafSprayParameters.z;
+	}
+
+	private void EmitPulse()
+	{
+		if (GameManager.lm.leafManager.leafControllers.Count <= 0)
+		{
+			return;
+		}
+		Vector2 gunPosition = GameManager.lm.characterController.gunPosition;
+		float num = leafSplashRadius + ToolTypes.GetToolRadiusUpgradeInc() * 42f;
+		float num2 = coneAngle + ToolTypes.GetToolRadiusUpgradeInc() * 166.6667f;
+		foreach (LeafController leafController in GameManager.lm.leafManager.leafControllers)
+		{
+			Vector2 vector = (Vector2)leafController.gameObject.transform.position - gunPosition;
+			float num3 = Vector2.Angle(direction.normalized, vector.normalized);
+			Vector2 vector2 = Vector2.zero;
+			if (leafMaxStrengthOfSplash > 0f && !isLeafAltTool)
+			{
+				float sqrMagnitude = (leafController.gameObject.transform.position - GameManager.aimPosition).sqrMagnitude;
+				if (sqrMagnitude < num * num)
+				{
+					float num4 = Mathf.Clamp01(1f - sqrMagnitude / (num * num));
+					num4 = Mathf.Pow(num4, leafDistFactorSplashPow);
+					vector2 = leafMaxStrengthOfSplash * num4 * (Vector2)(leafController.gameObject.transform.position - GameManager.aimPosition).normalized;
+				}
+			}
+			if (num3 > num2 * 0.5f && vector2 == Vector2.zero)
+			{
+				continue;
+			}
+			float sqrMagnitude2 = vector.sqrMagnitude;
+			float playerToAimDistance = GameManager.lm.GetPlayerToAimDistance();
+			if (sqrMagnitude2 > playerToAimDistance * playerToAimDistance && vector2 == Vector2.zero)
+			{
+				continue;
+			}
+			float num5 = Mathf.Clamp01(1f - Mathf.Sqrt(sqrMagnitude2) / playerToAimDistance);
+			float num6 = Mathf.Cos(num3 * (MathF.PI / 180f));
+			float num7 = leafMaxSprayStrength * Mathf.Pow(num5, leafDistFactorPow) * Mathf.Pow(num6, leafAngleFactorPow);
+			num7 *= 1f / (1f + leafFalloff * (1f - num5));
+			Vector2 linearImulse = direction.normalized * num7;
+			if (isLeafAltTool)
+			{
+				linearImulse = -linearImulse;
+			}
+			Vector2 vector3 = linearImulse + vector2;
+			vector3 *= 1f + ToolTypes.GetToolStrengthUpgradeInc() * (float)((ToolTypes.tool == ToolTypes.ToolType.LeafBlowingTool) ? 60 : 4);
+			leafController.ApplyWindImpulse(vector3);
+		}
+	}
+
+	private void OnDrawGizmosSelected()
+	{
+		if (!GameManager.lm)
+		{
+			return;
+		}
+		Gizmos.color = Color.cyan;
+		float playerToAimDistance = GameManager.lm.GetPlayerToAimDistance();
+		Vector2 gunPosition = GameManager.lm.characterController.gunPosition;
+		Gizmos.DrawWireSphere(GameManager.lm.characterController.gunPosition, playerToAimDistance);
+		Vector2 vector = direction.normalized;
+		Vector2 vector2 = Quaternion.Euler(0f, 0f, (0f - coneAngle) * 0.5f) * vector;
+		Vector2 vector3 = Quaternion.Euler(0f, 0f, coneAngle * 0.5f) * vector;
+		Gizmos.DrawLine(gunPosition, gunPosition + vector2 * playerToAimDistance);
+		Gizmos.DrawLine(gunPosition, gunPosition + vector3 * playerToAimDistance);
+	}
+
+	private void CountSprayRadiusStrengthLerp()
+	{
+		if (GameManager.lm.isBeaten)
+		{
+			return;
+		}
+		BalanceParameters balanceParameters = GameManager.instance.balanceParameters;
+		float num = GameManager.instance.levelManager.characterController.sprayRadius * distanceBetweenCharacterAndAimIn01;
+		float num2 = Mathf.Lerp(balanceParameters.constSprayParamRadiusMin, balanceParameters.constSprayParamRadiusMax, Mathf.Pow(num * ToolTypes.GetToolRadiusMult() + ToolTypes.GetToolRadiusUpgradeInc(), balanceParameters.constSprayParamRadiusPow));
+		float num3;
+		if (num == 0f)
+		{
+			num3 = 3f;
+			switch (RG.gm.currentLevelType)
+			{
+			case LevelType.FridgeDoorBottom:
+			case LevelType.FridgeDoorLift:
+				num2 /= 1.25f;
+				break;
+			default:
+				num2 /= 1.75f;
+				break;
+			}
+		}
+		else
+		{
+			num3 = Mathf.Lerp(balanceParameters.constSprayParamStrengthMin, balanceParameters.constSprayParamStrengthMax, Mathf.Pow(num, balanceParameters.constSprayParamStrengthPow));
+			num3 = (num3 * ToolTypes.GetToolStrengthMult() + ToolTypes.GetToolStrengthUpgradeInc()) * GameManager.balance.strengthMult;
+		}
+		float num4 = Mathf.Lerp(balanceParameters.constSprayParamLerpMin, balanceParameters.constSprayParamLerpMax, Mathf.Pow(num, balanceParameters.constSprayParamLerpPow));
+		sprayRadiusStrengthLerp = new Vector3(num2, num3, num4);
+	}
+
+	private void UpdateSprayParameters()
+	{
+		Vector2 vector = GameManager.character.gunPosition + sprayStartPositionOffset;
+		if (sprayMainPs.isPlaying)
+		{
+			ParticleSystem.ShapeModule shape = sprayMainPs.shape;
+			float num = ToolTypes.GetToolRadiusMult() * Mathf.Lerp(1f, 10f, GameManager.character.sprayRadius) + ToolTypes.GetToolRadiusUpgradeInc();
+			if (ToolTypes.tool == ToolTypes.ToolType.PowerWashingHardTool)
+			{
+				num *= 1.5f;
+			}
+			else if (ToolTypes.tool == ToolTypes.ToolType.Flamethrowers)
+			{
+				num *= 5.5f;
+			}
+			shape.arc = num * 1.5f;
+			shape.rotation = new Vector3(0f, 0f, Mathf.Atan2(direction.y, direction.x) * 57.29578f - num * 0.5f);
+			if (IsTripleTool())
+			{
+				ParticleSystem.ShapeModule shape2 = sprayMainPsD1.shape;
+				ParticleSystem.ShapeModule shape3 = sprayMainPsD2.shape;
+				shape2.arc = num * 1.5f;
+				shape3.arc = num * 1.5f;
+				float num2 = MathF.PI * 2f / 3f;
+				Vector2[] array = new Vector2[3];
+				for (int i = 0; i < 3; i++)
+				{
+					float f = tripleAngle + num2 * (float)i;
+					array[i] = (Vector2)GameManager.aimPosition + new Vector2(Mathf.Cos(f), Mathf.Sin(f)) * tripleCurrentRadius;
+				}
+				Vector2 vector2 = array[0] - vector;
+				vector2.Normalize();
+				Vector2 vector3 = array[1] - vector;
+				vector3.Normalize();
+				Vector2 vector4 = array[2] - vector;
+				vector4.Normalize();
+				shape.rotation = new Vector3(0f, 0f, Mathf.Atan2(vector2.y, vector2.x) * 57.29578f);
+				shape2.rotation = new Vector3(0f, 0f, Mathf.Atan2(vector3.y, vector3.x) * 57.29578f);
+				shape3.rotation = new Vector3(0f, 0f, Mathf.Atan2(vector4.y, vector4.x) * 57.29578f);
+				float num3 = 0.0017f;
+				sprayMainPs.transform.position = vector;
+				ParticleSystem.MainModule main = sprayMainPs.main;
+				main.startSpeed = 600f;
+				main.startLifetime = Vector3.Distance(vector, array[0]) * num3;
+				sprayMainPsD1.transform.position = vector;
+				ParticleSystem.MainModule main2 = sprayMainPsD1.main;
+				main2.startSpeed = 600f;
+				main2.startLifetime = Vector3.Distance(vector, array[1]) * num3;
+				sprayMainPsD2.transform.position = vector;
+				ParticleSystem.MainModule main3 = sprayMainPsD2.main;
+				main3.startSpeed = 600f;
+				main3.startLifetime = Vector3.Distance(vector, array[2]) * num3;
+			}
+		}
+		ParticleSystem.ShapeModule shape4 = spraySplashesPs.shape;
+		shape4.rotation = new Vector3(0f, 0f, Mathf.Atan2(direction.y, direction.x) * 57.29578f - shape4.arc * 0.5f);
+		ParticleSystem.ShapeModule shape5 = spraySplashesMoldPs.shape;
+		float z = ((!isLeafAltTool) ? Mathf.Atan2(direction.y, direction.x) : Mathf.Atan2(0f - direction.y, 0f - direction.x)) * 57.29578f - shape5.arc * 0.5f;
+		shape5.rotation = new Vector3(0f, 0f, z);
+		ParticleSystem.MainModule main4 = spraySplashesMoldPs.main;
+		main4.startColor = new ParticleSystem.MinMaxGradient(GameManager.lm.colorPicker);
+		ParticleSystem.EmissionModule emission = spraySplashesMoldPs.emission;
+		emission.rateOverTime = GameManager.lm.moldDiffFromSelectedItemToClean * 250f;
+		if (!IsTripleTool())
+		{
+			sprayMainPs.transform.position = vector;
+			ParticleSystem.MainModule main5 = sprayMainPs.main;
+			main5.startSpeed = 600f;
+			float lineLengthMax = GameManager.lm.GetLineLengthMax();
+			distanceBetweenCharacterAndAimIn01 = GameManager.lm.GetPlayerToAimDistance() / lineLengthMax;
+			main5.startLifetime = distanceBetweenCharacterAndAimIn01 / (599.99805f / lineLengthMax);
+		}
+		if (sprayFire.isPlaying)
+		{
+			firePsr.sortingOrder = 980 - (int)firePsr.gameObject.transform.position.y;
+			if (UnityEngine.Random.Range(0f, 1f) > 0.98f)
+			{
+				SetFire(firePsr.gameObject.transform.position);
+			}
+		}
+	}
+
+	private void OnItemToCleanChange()
+	{
+		Array values = Enum.GetValues(typeof(MaterialForSoundType));
+		for (int i = 1; i < values.Length; i++)
+		{
+			materialForSoundEnabled[i] = false;
+		}
+		MaterialForSoundType materialForSoundType = MaterialForSoundType.None;
+		if (RG.gm.levelManager.hoveredItemToClean != null)
+		{
+			materialForSoundType = RG.gm.levelManager.hoveredItemToClean.itemToCleanData.materialForSoundType;
+		}
+		if (materialForSoundType != MaterialForSoundType.None && currentCleanSoundType == CleanSoundTypes.CleanSoundType.Soap)
+		{
+			materialForSoundEnabled[(int)materialForSoundType] = true;
+		}
+	}
+
+	private void SetFire(Vector3 pos)
+	{
+		UnityEngine.Object.Instantiate(firePrefab, pos, Quaternion.identity).GetComponent<FireController>().SetLayer(980 - (int)pos.y);
+	}
+}

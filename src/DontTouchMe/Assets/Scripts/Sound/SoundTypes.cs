@@ -1,0 +1,77 @@
+public static class SoundTypes
+{
+    public enum SoundType
+    {
+        None,
+        TestSound,
+        PinkNoise,
+        AxeStrike,
+        AxeMiss,
+        AxeRiser,
+        Bolt,
+        Cancel,
+        CleaningCloth,
+        Clean,
+        Click,
+        Click2,
+        Click3,
+        Click4,
+        CrunchNoise,
+        Crackle,
+        Elevator,
+        FlamethrowerStart,
+        GarageDoorMoving,
+        GarageDoorEnd1,
+        GarageDoorEnd2,
+        GachaInit,
+        GachaShine,
+        GetMoneyFromBox,
+        GetBag,
+        ThrowBag,
+        GetBonus,
+        GetItem,
+        GetItem2,
+        HighlightMold,
+        IceBreak,
+        IceCrack,
+        LevelFinished,
+        LevelFinishedGarage,
+        LevelUp,
+        LockIsUnlocked,
+        MushroomDead,
+        MushroomHit,
+        Pickaxe,
+        PickaxeMiss,
+        RiceToBag,
+        Select,
+        TvDisabled,
+        TvEnabled,
+        SetToy,
+        ShopBuy,
+        ShopBuyTool,
+        Step,
+        StickerToWall,
+        UpdateTool,
+        VentCoverOut,
+        VhsTapeEject,
+        VhsTapeInsert,
+        Wrong,
+    }
+}
+public enum TypeOfPickerItem
+{
+    DirtyBonus,
+    SetableBonus,
+    CdDisc,
+    Vhs
+}
+
+public enum VhsType
+{
+    None,
+    PianoGodzilla,
+    Pizza,
+    Sky,
+    Portal,
+    Fireplace,
+}
