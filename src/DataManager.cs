@@ -297,7 +297,7 @@ public class DataManager
     {
         //это на самом деле крайне бесполезная инфа, потому что окно выбора языка в стиме не меняет steam_language/Steamworks.SteamApps.GetCurrentGameLanguage()
         GameManager.GameBuildType buildType = RG.gm.GAME_BUILD_TYPE;
-        if (buildType == GameManager.GameBuildType.Demo || buildType == GameManager.GameBuildType.Main // обрабатываем shared версию
+        if (buildType == GameManager.GameBuildType.Demo || buildType == GameManager.GameBuildType.Steam // обрабатываем shared версию
             || buildType == GameManager.GameBuildType.MainSkuDemo) // обрабатываем demo from main-sku
         {
             if (SteamManager.Initialized)

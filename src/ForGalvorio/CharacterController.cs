@@ -268,7 +268,7 @@ public class CharacterController : MonoBehaviour
         {
             if (isRunning || ToolTypes.tool == ToolTypes.ToolType.PowerWashingHardTool || ToolTypes.tool == ToolTypes.ToolType.LeafBlowingTool && RG.gm.levelManager.isWashingMainMode)
             {
-                currentVelocity -= (Vector2)ToolTypes.SpeedInc() * (Vector2)GameManager.lm.sprayController.direction;
+                currentVelocity -= ToolTypes.SpeedInc() * (Vector2)GameManager.lm.sprayController.direction;
             }
         }
 

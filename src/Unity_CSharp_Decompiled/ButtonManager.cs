@@ -239,7 +239,7 @@ public class ButtonManager : UnityEngine.MonoBehaviour
                 RG.gm.popupController.SetYesNoButtons(delegate
                 {
                     UnityEngine.Application.Quit();
-                }, btnKeyIsValue: false);
+                }, isNoSelected: false);
                 if (GameManager.instance.GAME_BUILD_TYPE == GameManager.GameBuildType.Demo || RG.gm.GAME_BUILD_TYPE == GameManager.GameBuildType.MainSkuDemo)
                 {
                     RG.gm.popupController.wishlistButtonOnExit.gameObject.SetActive(value: true);
@@ -345,7 +345,7 @@ public class ButtonManager : UnityEngine.MonoBehaviour
             RG.gm.levelManager.CloseLevelMenu();
             StartCoroutine(GameManager.instance.goToSceneWithTransition(GameManager.GameScene.LevelGameplayScene, UnityEngine.Color.black, UnityEngine.Color.black, () =>
             {
-                RG.gm.cameraController.StartChromaticAberration(useDistortion: false);
+                RG.gm.cameraController.StartChromaticAberration(intro: false);
             }));
         }));
         list.Add(AddButton("button.abort", delegate
@@ -676,7 +676,7 @@ public class ButtonManager : UnityEngine.MonoBehaviour
                         RG.gm.mainMenuManager.doResetProgress = true;
                         RG.gm.GoToScene(GameManager.GameScene.MainMenu);
                     }
-                }, btnKeyIsValue: true);
+                }, isNoSelected: true);
             }));
             UnityEngine.ColorUtility.TryParseHtmlString("#FFB6CB", out UnityEngine.Color color);
             list[^1].mainColor = color;

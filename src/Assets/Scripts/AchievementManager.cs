@@ -11,7 +11,7 @@ public class AchievementManager
 {
     public void CheckAllAchievements()
     {
-        if (RG.gm.GAME_BUILD_TYPE != GameManagerRG.RGGameBuildType.Standalone || !SteamManager.Initialized)
+        if (RG.gm.GAME_BUILD_TYPE != GameManager.GameBuildType.Steam || !SteamManager.Initialized)
             return;
 
         SteamUserStats.RequestCurrentStats();
@@ -183,7 +183,7 @@ public class AchievementManager
     
     public int SetAchievementToServices(AchievementTypes.AchievementType achievementType, bool isCheckingAll = false)
     {
-        if (RG.gm.GAME_BUILD_TYPE != GameManagerRG.RGGameBuildType.Standalone || !SteamManager.Initialized)
+        if (RG.gm.GAME_BUILD_TYPE != GameManager.GameBuildType.Steam || !SteamManager.Initialized)
             return 0;
 
         bool isAchieved;

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 public class ButtonController : MonoBehaviour
 {
-    public enum ButtonSettingState {None, On, Off}
+    public enum ButtonSettingState {None, On, Off, ToggleOn = On, ToggleOff = Off}
 
     #region Params
     
@@ -254,7 +254,7 @@ public class ButtonController : MonoBehaviour
                                  && localWorldCursorPosition.y > transform.position.y - spriteRendeererBackground.sprite.bounds.size.y / 2f
                                  && localWorldCursorPosition.y < transform.position.y + spriteRendeererBackground.sprite.bounds.size.y / 2f;
             }
-            if (RG.input.userInputDeviceType != RgInputManager.UserInputDeviceType.KeyboardAndMouse && isSelected && isSlider && !isDeactivated && isSliderPressed)
+            if (RG.input.userInputDeviceType != RgInputManager.UserInputDeviceType.MouseAndKeyboard && isSelected && isSlider && !isDeactivated && isSliderPressed)
             {
                 var value = RG.input.GetAxis(RgInputManager.AxesType.Horizontal) + (RG.input.GetButton(RgInputManager.GameButtonType.Right) ? 1 : 0) +(RG.input.GetButton(RgInputManager.GameButtonType.Left) ? -1 : 0);
                 

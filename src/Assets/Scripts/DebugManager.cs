@@ -127,15 +127,15 @@ public class DebugManager : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.G) && GameManager.hrManager.gameObject.activeSelf)
         {
-            GameManager.hrManager.SetAnItemToCleanIfNeeded("Stereo", new Vector3(-120, -87), isOn: true);
-            GameManager.hrManager.SetAnItemToCleanIfNeeded("TableForStereo", new Vector3(-125, -120), isOn: false);
+            GameManager.hrManager.SetAnItemToCleanIfNeeded("Stereo", new Vector3(-120, -87), isSelectable: true);
+            GameManager.hrManager.SetAnItemToCleanIfNeeded("TableForStereo", new Vector3(-125, -120), isSelectable: false);
             GameManager.hrManager.lofiSystem.SetActive(true);
 
-            GameManager.hrManager.SetAnItemToCleanIfNeeded("TvInHomeRoom", new Vector3(-38, -55), isOn: true);
-            GameManager.hrManager.SetAnItemToCleanIfNeeded("Vending", new Vector3(27, -51), isOn: true);
+            GameManager.hrManager.SetAnItemToCleanIfNeeded("TvInHomeRoom", new Vector3(-38, -55), isSelectable: true);
+            GameManager.hrManager.SetAnItemToCleanIfNeeded("Vending", new Vector3(27, -51), isSelectable: true);
 
-            GameManager.hrManager.SetAnItemToCleanIfNeeded("Vhs", new Vector3(-28, -114), isOn: true);
-            GameManager.hrManager.SetAnItemToCleanIfNeeded("LilTableVhs", new Vector3(-10, -139), isOn: false);
+            GameManager.hrManager.SetAnItemToCleanIfNeeded("Vhs", new Vector3(-28, -114), isSelectable: true);
+            GameManager.hrManager.SetAnItemToCleanIfNeeded("LilTableVhs", new Vector3(-10, -139), isSelectable: false);
             GameManager.hrManager.entertainmentSystem.SetActive(true);
         }
 

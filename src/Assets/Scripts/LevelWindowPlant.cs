@@ -35,7 +35,7 @@ public class LevelWindowPlant : MonoBehaviour
     {
         ToolTypes.ToolType tool = ToolTypes.tool;
         bool isToolCorrect = RG.gm.levelManager.currentLevelStatusType == LevelStatusType.RoomWashing &&
-            (tool == ToolTypes.ToolType.WaterTool || tool == ToolTypes.ToolType.PowerWashingHardTool);
+            (tool == ToolTypes.ToolType.PowerWashingBaseTool || tool == ToolTypes.ToolType.PowerWashingHardTool);
 
         for (int i = 0; i < flowers.Count; i++)
         {

@@ -297,7 +297,7 @@ public class SprayController : MonoBehaviour
 			SoundTypes.SoundType soundType = SoundTypes.SoundType.Pickaxe;
 			if (ToolTypes.tool == ToolTypes.ToolType.Axe)
 			{
-				soundType = ((pickaxeStatus == PickaxeStatus.OutOfItem) ? SoundTypes.SoundType.Axe : SoundTypes.SoundType.AttackHeavyAlt);
+				soundType = ((pickaxeStatus == PickaxeStatus.OutOfItem) ? SoundTypes.SoundType.AxeMiss : SoundTypes.SoundType.AxeStrike);
 				if (pickaxeStatus == PickaxeStatus.BothLayers)
 				{
 					RG.sound.PlaySound(SoundTypes.SoundType.Pickaxe);
@@ -305,7 +305,7 @@ public class SprayController : MonoBehaviour
 			}
 			else if (ToolTypes.tool == ToolTypes.ToolType.Pickaxe)
 			{
-				soundType = ((pickaxeStatus == PickaxeStatus.OutOfItem) ? SoundTypes.SoundType.PowerWashingSoft2 : SoundTypes.SoundType.BrushingMold);
+				soundType = ((pickaxeStatus == PickaxeStatus.OutOfItem) ? SoundTypes.SoundType.PickaxeMiss : SoundTypes.SoundType.Pickaxe);
 			}
 			RG.sound.PlaySound(soundType);
 			if (pickaxeStatus == PickaxeStatus.OutOfItem)
@@ -581,7 +581,7 @@ public class SprayController : MonoBehaviour
 		{
 			materialForSoundType = RG.gm.levelManager.hoveredItemToClean.itemToCleanData.materialForSoundType;
 		}
-		if (materialForSoundType != MaterialForSoundType.None && currentCleanSoundType == CleanSoundTypes.CleanSoundType.Soap)
+		if (materialForSoundType != MaterialForSoundType.None && currentCleanSoundType == CleanSoundTypes.CleanSoundType.PowerWashing)
 		{
 			materialForSoundEnabled[(int)materialForSoundType] = true;
 		}

@@ -14,7 +14,7 @@ public class BonusAsPickerItem : MonoBehaviour, IPickerItem
 
     void Start()
     {
-        if (typeOfPickerItem == TypeOfPickerItem.NotSetableBonusOnTheWall)
+        if (typeOfPickerItem == TypeOfPickerItem.DirtyBonus)
         {
             Sprite pickerSprite =
                 GameManager.instance.bonusTypes
@@ -70,7 +70,7 @@ public class BonusAsPickerItem : MonoBehaviour, IPickerItem
     
     public void OnClick()
     {
-        if (typeOfPickerItem == TypeOfPickerItem.NotSetableBonusOnTheWall)
+        if (typeOfPickerItem == TypeOfPickerItem.DirtyBonus)
         {
             GameManager.bm.DisplayBonusToClean(bonusType);    
         }

@@ -237,7 +237,7 @@ public class ShaderBuffer : MonoBehaviour
 
     private Vector2 GetBzzPosition()
     {
-        if (!BzzController.instance || !BzzController.instance.gameObject.activeInHierarchy || BzzController.instance.flyState != BzzController.BzzFlyState.Stay)
+        if (!BzzController.instance || !BzzController.instance.gameObject.activeInHierarchy || BzzController.instance.flyState != BzzController.FlyState.Sticky)
             return new Vector2(-5000, -5000);
 
         return BzzController.bzzPosition;

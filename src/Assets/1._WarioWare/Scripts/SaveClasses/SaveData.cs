@@ -20,8 +20,8 @@ public class SaveData
     public SaveData()
     {
         saveSlot1 = new SaveSlot();
-        saveSlot1 = new SaveSlot();
-        saveSlot1 = new SaveSlot();
+        saveSlot2 = new SaveSlot();
+        saveSlot3 = new SaveSlot();
     }
 
     public int CheckAndFixSavingFiles()

@@ -130,7 +130,7 @@ public class WobblyStalk : MonoBehaviour
                 {
                     hps[i] -= hpDecrease * Time.deltaTime / (visibleIndex * visibleIndex);
                 }
-                else if (ToolTypes.tool == ToolTypes.ToolType.Mop
+                else if (ToolTypes.tool == ToolTypes.ToolType.PowerWashingBaseTool
                          || ToolTypes.tool == ToolTypes.ToolType.PowerWashingHardTool)
                 {
                     hps[i] += hpDecrease * Time.deltaTime / visibleIndex;

@@ -1405,7 +1405,7 @@ public class HomeRoomManager : MonoBehaviour
             if (gpm.garagePackType == bgp)
             {
                var bonusType = gpm.bonusReward;
-               if (bonusType != BonusType.none && bonusType != BonusType.Coin2 && bonusType != BonusType.Coin5 &&
+               if (bonusType != BonusType.None && bonusType != BonusType.Coin2 && bonusType != BonusType.Coin5 &&
                    RG.data.css.bonusSaves.Exists(bs => bs.bonusType == gpm.bonusReward) == false)
                {
                   RG.gm.bonusManager.randomGachaBonusesLeft.Add(gpm.bonusReward);

@@ -146,7 +146,7 @@ public class GarageController : MonoBehaviour {
                 doorTimer = -1f;
                 door.transform.position = endDoorPosition;
                 RG.sound.StopSound(SoundTypes.SoundType.GarageDoorMoving);
-                RG.sound.PlaySound(isDoorOpened ? SoundTypes.SoundType.GarageDoorOpenEnd : SoundTypes.SoundType.GarageDoorCloseEnd);
+                RG.sound.PlaySound(isDoorOpened ? SoundTypes.SoundType.GarageDoorEnd1 : SoundTypes.SoundType.GarageDoorEnd2);
             }
         }
 

@@ -37,7 +37,7 @@ public class RgBoot : MonoBehaviour
         switch (GameManager.instance.GAME_BUILD_TYPE)
         {
             case GameManager.GameBuildType.Demo:
-            case GameManager.GameBuildType.Normal:
+            case GameManager.GameBuildType.Steam:
             case GameManager.GameBuildType.MainSkuDemo:
                 RG.STEAM_VERSION = true;
                 break;

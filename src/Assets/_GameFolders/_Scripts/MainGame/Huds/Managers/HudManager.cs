@@ -97,7 +97,7 @@ public class HudManager : MonoBehaviour
         
     }
 
-    public void UpdateHelpInfo(bool isHidden)
+    public void UpdateHelpInfo(bool isHidden = true)
     {
         StartCoroutine(UpdateHelpInfoCoroutine(isHidden));
     }

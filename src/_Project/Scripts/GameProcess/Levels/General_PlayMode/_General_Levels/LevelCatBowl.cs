@@ -43,7 +43,7 @@ public class LevelCatBowl : MonoBehaviour
                 RG.gm.hudManager.ShowTips(RG.Trns("hint.take.a.look"), 0, 7);
                 RG.gm.hudManager.ShowArrowHint(new Vector2(111, 6), -136.4f);
 
-                isTipDisplayed = false;
+                isTipDisplayed = true;
                 washingBowlTimer = 0;
                 washingBowlTimerMax += 1.5f;
             }

@@ -46,7 +46,7 @@ public class LevelGarageToCleanController : MonoBehaviour
                 doorTimer = -1;
                 door.transform.position = endDoorPosition;
                 RG.sound.StopSound(SoundTypes.SoundType.GarageDoorMoving);
-                RG.sound.PlaySound(isDoorOpened ? SoundTypes.SoundType.GarageDoorOpen : SoundTypes.SoundType.GarageDoorClose, 1);
+                RG.sound.PlaySound(isDoorOpened ? SoundTypes.SoundType.GarageDoorEnd1 : SoundTypes.SoundType.GarageDoorEnd2, 1);
             }
         }
 

@@ -1,0 +1,7 @@
+namespace Modules.GalleryModule
+{
+}
+
+namespace Modules.UISystem
+{
+}

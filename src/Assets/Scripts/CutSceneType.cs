@@ -1,0 +1,5 @@
+public enum CutSceneType
+{
+    Intro = 0,
+    Ending = 1,
+}

@@ -1,0 +1,8 @@
+public enum MaterialForSoundType
+{
+    None = 0,
+    Hard,
+    Waterfall,
+    Pink,
+    Slime,
+}

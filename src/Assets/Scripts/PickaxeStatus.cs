@@ -1,0 +1,8 @@
+public enum PickaxeStatus
+{
+    None = 0,
+    OutOfItem,
+    FirstTopLayer,
+    SecondButMainLayer,
+    BothLayers,
+}

@@ -1,0 +1,5 @@
+public enum GaragePackType
+{
+    Bears,
+    Skeletons,
+}

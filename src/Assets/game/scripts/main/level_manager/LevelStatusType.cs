@@ -1,0 +1,10 @@
+public enum LevelStatusType
+{
+    None = 0,
+    RoomWashing,
+    BonusMode,
+    ToolWheel,
+    HoverPicker,
+    HoverBonusMini,
+    Gameplay,
+}

@@ -1,0 +1,12 @@
+public enum RoomStatusType
+{
+    None = 0,
+    RoomWashing,
+    BonusMode,
+    HoverPicker,
+    HoverButton,
+    HoverBonusMini,
+    StickerToWall,
+    Gameplay,
+    IsCdOrVhsPickerMode,
+}

@@ -1,0 +1,31 @@
+public static class MusicTrackTypes
+{
+    public enum MusicTrackType
+    {
+        None,
+        MusicHub,
+        MusicLevels1,
+        MusicLevelsNightShift,
+        MusicLevels3_trailer,
+        MusicLevelsDist,
+        MusicFSAmb,
+        MusicLevelsABlowerRiseNShine,
+        MusicLevelsBAxe,
+        MusicLevelsCFlame,
+        MusicLevelsDCombo,
+        MusicLevelsGarage,
+        MusicLevelsFloor,
+        MusicSceneIntro,
+        MusicSceneEnding,
+        MusicCdPs1,
+        MusicCdLoFi1,
+        MusicCdLoFi2,
+        MusicCdChillWave,
+        MusicCdNorp,
+        MusicCdJazzhop,
+        MusicCdAmbient1,
+        MusicCdAmbient2,
+        MusicCdPiano,
+        MusicCdPressure,
+    }
+}

@@ -1,0 +1,237 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+// The pieces the scene is made of: objects, texts, blank art, and the filler for the references the scene left blank.
+public static partial class SceneBuilder
+{
+    // Classes the scene holds once: every reference to one of them is the same object.
+    static readonly Type[] sharedTypes =
+    {
+        typeof(GameManager), typeof(RgBoot), typeof(RgSoundManager), typeof(RgInputManager), typeof(LocalizeHelper),
+        typeof(PopupController), typeof(ScreenTransitionController), typeof(HudManager), typeof(CameraController),
+        typeof(CursorController), typeof(CursorView), typeof(BonusManager), typeof(MusicPlayer), typeof(LevelTypes),
+        typeof(BalanceParameters), typeof(SpriteCollections), typeof(BonusTypes), typeof(HomeRoomManager),
+        typeof(MissionManager), typeof(LevelManager), typeof(ShopManager), typeof(CutSceneManager),
+        typeof(MainMenuManager), typeof(GarageController), typeof(CharacterController), typeof(LeafManager),
+        typeof(TvVhsManager), typeof(ActionWheel), typeof(SprayController), typeof(ItemToCleanManager), typeof(Camera)
+    };
+
+    static readonly Dictionary<Type, Component> shared = new Dictionary<Type, Component>();
+    static readonly List<GameObject> created = new List<GameObject>();
+    static readonly Dictionary<(int, int), Texture2D> blankTextures = new Dictionary<(int, int), Texture2D>();
+    static TMP_FontAsset font;
+
+    static GameObject Go(string name, Transform parent = null, float x = 0f, float y = 0f, bool active = true)
+    {
+        GameObject go = new GameObject(name);
+        if (parent != null)
+        {
+            go.transform.SetParent(parent, false);
+        }
+
+        go.transform.localPosition = new Vector3(x, y, 0f);
+        go.SetActive(active);
+        created.Add(go);
+        return go;
+    }
+
+    static T Add<T>(string name, Transform parent = null, float x = 0f, float y = 0f, bool active = true) where T : Component
+    {
+        T component = Go(name, parent, x, y, active).AddComponent<T>();
+        Share(component);
+        return component;
+    }
+
+    static void Share(Component component)
+    {
+        if (Array.IndexOf(sharedTypes, component.GetType()) >= 0 && !shared.ContainsKey(component.GetType()))
+        {
+            shared[component.GetType()] = component;
+        }
+    }
+
+    static TextMeshProUGUI Text(string name, Transform parent, string text = "", float x = 0f, float y = 0f, bool active = true)
+    {
+        GameObject go = Go(name, parent, x, y, active);
+        go.AddComponent<RectTransform>();
+        TextMeshProUGUI tmp = go.AddComponent<TextMeshProUGUI>();
+        tmp.font = font;
+        tmp.text = text;
+        return tmp;
+    }
+
+    static SpriteRenderer Sr(string name, Transform parent, Sprite sprite, float x = 0f, float y = 0f, bool active = true)
+    {
+        SpriteRenderer sr = Go(name, parent, x, y, active).AddComponent<SpriteRenderer>();
+        sr.sprite = sprite;
+        return sr;
+    }
+
+    // Art is a blank placeholder: a plain opaque rectangle of the size the code measures, 1 pixel per unit.
+    static Sprite Blank(int width = 8, int height = 8)
+    {
+        if (!blankTextures.TryGetValue((width, height), out Texture2D texture))
+        {
+            texture = new Texture2D(width, height, TextureFormat.RGBA32, false);
+            Color[] pixels = new Color[width * height];
+            Array.Fill(pixels, Color.white);
+            texture.SetPixels(pixels);
+            texture.Apply();
+            blankTextures[(width, height)] = texture;
+        }
+
+        return Sprite.Create(texture, new Rect(0f, 0f, width, height), new Vector2(0.5f, 0.5f), 1f);
+    }
+
+    static List<Sprite> Blanks(int count, int width = 8, int height = 8)
+    {
+        List<Sprite> sprites = new List<Sprite>();
+        for (int i = 0; i < count; i++)
+        {
+            sprites.Add(Blank(width, height));
+        }
+
+        return sprites;
+    }
+
+    static Material NewMaterial() => new Material(Shader.Find("Sprites/Default"));
+
+    // The filler: every serialized UnityEngine.Object reference of the scene's own components that the explicit
+    // wiring left null gets the shared object of its class, or else a blank placeholder (an inactive child object
+    // with the needed component, a blank sprite, texture or material), as a scene always has something there.
+    static void FillBlankReferences()
+    {
+        Assembly game = typeof(GameManager).Assembly;
+        List<(object, int, GameObject)> pending = new List<(object, int, GameObject)>();
+        foreach (GameObject go in created.ToArray())
+        {
+            foreach (Component component in go.GetComponents<Component>())
+            {
+                if (component.GetType().Assembly == game)
+                {
+                    pending.Add((component, 0, go));
+                }
+            }
+        }
+
+        for (int i = 0; i < pending.Count; i++)
+        {
+            (object target, int depth, GameObject owner) = pending[i];
+            for (Type t = target.GetType(); t != null && t.Assembly == game; t = t.BaseType)
+            {
+                foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!IsSerialized(field))
+                    {
+                        continue;
+                    }
+
+                    object value = field.GetValue(target);
+                    if (typeof(Object).IsAssignableFrom(field.FieldType))
+                    {
+                        if (value is Object o && o)
+                        {
+                            continue;
+                        }
+
+                        bool isShared = shared.ContainsKey(field.FieldType);
+                        Object placeholder = Placeholder(field.FieldType, field.Name, owner);
+                        if (placeholder == null)
+                        {
+                            continue;
+                        }
+
+                        field.SetValue(target, placeholder);
+                        if (!isShared && depth < 2 && placeholder.GetType().Assembly == game)
+                        {
+                            pending.Add((placeholder, depth + 1, placeholder is Component c ? c.gameObject : owner));
+                        }
+                    }
+                    else if (value != null && IsPlainSerializable(field.FieldType))
+                    {
+                        pending.Add((value, depth, owner));
+                    }
+                    else if (value is IList list && field.FieldType.IsGenericType && IsPlainSerializable(field.FieldType.GetGenericArguments()[0]))
+                    {
+                        foreach (object item in list)
+                        {
+                            pending.Add((item, depth, owner));
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    static Object Placeholder(Type type, string name, GameObject owner)
+    {
+        if (shared.TryGetValue(type, out Component one))
+        {
+            return one;
+        }
+
+        if (type == typeof(GameObject))
+        {
+            return Go(name, owner.transform, active: false);
+        }
+
+        if (type == typeof(Sprite))
+        {
+            return Blank();
+        }
+
+        if (type == typeof(Texture2D) || type == typeof(Texture))
+        {
+            return Blank().texture;
+        }
+
+        if (type == typeof(Material))
+        {
+            return NewMaterial();
+        }
+
+        if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
+        {
+            return ScriptableObject.CreateInstance(type);
+        }
+
+        if (typeof(Component).IsAssignableFrom(type))
+        {
+            Type concrete = type == typeof(Collider2D) ? typeof(BoxCollider2D) : type == typeof(Renderer) ? typeof(SpriteRenderer) : type == typeof(TMP_Text) ? typeof(TextMeshProUGUI) : type;
+            if (concrete.IsAbstract || concrete == typeof(MonoBehaviour) || concrete == typeof(Behaviour) || concrete == typeof(Component))
+            {
+                return null;
+            }
+
+            GameObject go = Go(name, owner.transform, active: false);
+            Component component = concrete == typeof(Transform) ? go.transform : go.AddComponent(concrete);
+            if (component is TMP_Text text)
+            {
+                text.font = font;
+            }
+
+            Share(component);
+            return component;
+        }
+
+        return null;
+    }
+
+    static bool IsSerialized(FieldInfo field)
+    {
+        if (field.IsInitOnly || field.IsLiteral || field.IsNotSerialized || typeof(Delegate).IsAssignableFrom(field.FieldType))
+        {
+            return false;
+        }
+
+        return field.IsPublic || field.IsDefined(typeof(SerializeField), true);
+    }
+
+    static bool IsPlainSerializable(Type type) => type.IsClass && type.IsSerializable && !typeof(Object).IsAssignableFrom(type)
+        && type.Assembly == typeof(GameManager).Assembly;
+}

@@ -1,0 +1,7 @@
+public enum BonusCategory
+{
+    Sticker,
+    Toy,
+    Coin,
+    Disc,
+}

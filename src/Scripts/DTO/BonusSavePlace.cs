@@ -1,0 +1,8 @@
+public enum BonusSavePlace
+{
+    InPocketDirty,
+    InPocketClean,
+    OnWall,
+    InPlayer,
+    Vhs,
+}

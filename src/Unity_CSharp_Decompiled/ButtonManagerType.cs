@@ -1,0 +1,6 @@
+public enum ButtonManagerType
+{
+    MainMenu,
+    LevelRoom,
+    HomeRoom,
+}

@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.PlayerLoop (Unity engine): named by the game's using-directives only.
+namespace UnityEngine.PlayerLoop
+{
+    public struct Initialization
+    {
+    }
+}

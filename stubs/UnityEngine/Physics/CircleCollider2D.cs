@@ -1,0 +1,21 @@
+// Stand-in for UnityEngine.CircleCollider2D (Unity engine): a circle collider of a given radius.
+namespace UnityEngine
+{
+    public class CircleCollider2D : Collider2D
+    {
+        float radiusValue = 0.5f;
+
+        public float radius { get => radiusValue; set => radiusValue = value; }
+
+        internal override Vector2 LocalSize => new Vector2(radiusValue * 2f, radiusValue * 2f);
+
+        public override bool OverlapPoint(Vector2 point)
+        {
+            var c = WorldCenter();
+            var s = LossyScale();
+            float r = radiusValue * System.Math.Max(System.Math.Abs(s.x), System.Math.Abs(s.y));
+            float dx = point.x - c.x, dy = point.y - c.y;
+            return dx * dx + dy * dy <= r * r;
+        }
+    }
+}
