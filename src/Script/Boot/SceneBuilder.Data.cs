@@ -31,7 +31,7 @@ public static partial class SceneBuilder
         {
             if (levelType != LevelType.NoneCurrentBranchIsBeaten)
             {
-                levelTypes.levels.Add(new LevelModel { levelType = levelType, displayName = levelType.ToString(), itemsOnLevel = new List<LevelItemModel>(), levelRoomsAndObjects = new List<GameObject>() });
+                levelTypes.levels.Add(new LevelModel { levelType = levelType, displayName = levelType.ToString(), missionGuy = Blank(16, 16), itemsOnLevel = new List<LevelItemModel>(), levelRoomsAndObjects = new List<GameObject>() });
             }
         }
 

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using TMPro;
@@ -103,65 +102,45 @@ public static partial class SceneBuilder
 
     // The filler: every serialized UnityEngine.Object reference of the scene's own components that the explicit
     // wiring left null gets the shared object of its class, or else a blank placeholder (an inactive child object
-    // with the needed component, a blank sprite, texture or material), as a scene always has something there.
+    // with the needed engine component, a blank sprite, texture or material), as a scene always has something there.
     static void FillBlankReferences()
     {
         Assembly game = typeof(GameManager).Assembly;
-        List<(object, int, GameObject)> pending = new List<(object, int, GameObject)>();
+        List<Component> pending = new List<Component>();
         foreach (GameObject go in created.ToArray())
         {
             foreach (Component component in go.GetComponents<Component>())
             {
                 if (component.GetType().Assembly == game)
                 {
-                    pending.Add((component, 0, go));
+                    pending.Add(component);
                 }
             }
         }
 
         for (int i = 0; i < pending.Count; i++)
         {
-            (object target, int depth, GameObject owner) = pending[i];
-            for (Type t = target.GetType(); t != null && t.Assembly == game; t = t.BaseType)
+            Component target = pending[i];
+            for (Type t = target.GetType(); t.Assembly == game; t = t.BaseType)
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!IsSerialized(field))
+                    if (!IsSerialized(field) || !typeof(Object).IsAssignableFrom(field.FieldType) || field.GetValue(target) is Object o && o)
                     {
                         continue;
                     }
 
-                    object value = field.GetValue(target);
-                    if (typeof(Object).IsAssignableFrom(field.FieldType))
+                    bool isNew = !shared.ContainsKey(field.FieldType);
+                    Object placeholder = Placeholder(field.FieldType, field.Name, target.gameObject);
+                    if (placeholder == null)
                     {
-                        if (value is Object o && o)
-                        {
-                            continue;
-                        }
-
-                        bool isShared = shared.ContainsKey(field.FieldType);
-                        Object placeholder = Placeholder(field.FieldType, field.Name, owner);
-                        if (placeholder == null)
-                        {
-                            continue;
-                        }
-
-                        field.SetValue(target, placeholder);
-                        if (!isShared && depth < 2 && placeholder.GetType().Assembly == game)
-                        {
-                            pending.Add((placeholder, depth + 1, placeholder is Component c ? c.gameObject : owner));
-                        }
+                        continue;
                     }
-                    else if (value != null && IsPlainSerializable(field.FieldType))
+
+                    field.SetValue(target, placeholder);
+                    if (isNew && placeholder is Component component && component.GetType().Assembly == game)
                     {
-                        pending.Add((value, depth, owner));
-                    }
-                    else if (value is IList list && field.FieldType.IsGenericType && IsPlainSerializable(field.FieldType.GetGenericArguments()[0]))
-                    {
-                        foreach (object item in list)
-                        {
-                            pending.Add((item, depth, owner));
-                        }
+                        pending.Add(component);
                     }
                 }
             }
@@ -203,7 +182,10 @@ public static partial class SceneBuilder
         if (typeof(Component).IsAssignableFrom(type))
         {
             Type concrete = type == typeof(Collider2D) ? typeof(BoxCollider2D) : type == typeof(Renderer) ? typeof(SpriteRenderer) : type == typeof(TMP_Text) ? typeof(TextMeshProUGUI) : type;
-            if (concrete.IsAbstract || concrete == typeof(MonoBehaviour) || concrete == typeof(Behaviour) || concrete == typeof(Component))
+            // the game's own components that are not the scene's one-of-a-kind managers are left to the explicit
+            // wiring: many such fields are state the code sets and null-checks (selected..., related..., hovered...)
+            bool ownClass = concrete.Assembly == typeof(GameManager).Assembly && Array.IndexOf(sharedTypes, concrete) < 0;
+            if (ownClass || concrete.IsAbstract || concrete == typeof(MonoBehaviour) || concrete == typeof(Behaviour) || concrete == typeof(Component))
             {
                 return null;
             }
@@ -231,7 +213,4 @@ public static partial class SceneBuilder
 
         return field.IsPublic || field.IsDefined(typeof(SerializeField), true);
     }
-
-    static bool IsPlainSerializable(Type type) => type.IsClass && type.IsSerializable && !typeof(Object).IsAssignableFrom(type)
-        && type.Assembly == typeof(GameManager).Assembly;
 }

@@ -77,7 +77,8 @@ public static partial class SceneBuilder
         buttonManager.buttonPrefab = Prefab(Button("Button", null, 0f, 0f).gameObject);
         buttonManager.textSignPrefab = TextSignPrefab();
         buttonManager.buttonsParent = buttonManager.gameObject;
-        buttonManager.settingsObjects = Go("SettingsObjects", mainMenu.transform, active: false);
+        // active at load: the settings signs are made (and localized) under it before SetActiveGroup(0) hides it
+        buttonManager.settingsObjects = Go("SettingsObjects", mainMenu.transform);
         // main menu: 4 buttons from y 10 down by 20; settings: 4 rows from y 40 down by 23; languages: 6 rows from 50
         buttonManager.firstButtonYPosition = 10f;
         buttonManager.offsetBetweenButtons = 20f;

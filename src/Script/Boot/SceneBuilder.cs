@@ -65,6 +65,7 @@ public static partial class SceneBuilder
 
         gm.bonusManager = Add<BonusManager>("BonusManager");
         gm.musicPlayer = Add<MusicPlayer>("MusicPlayer");
+        gm.musicPlayer.itemPickerForCds = Add<ItemPicker>("CdPicker", gm.musicPlayer.transform, active: false);
         gm.particleSystemBlack = Add<ParticleSystem>("ParticleSystemBlack");
 
         // screens the code expects inactive at boot: GameManager.Start checks them and InitGameManager opens the menu
@@ -72,6 +73,8 @@ public static partial class SceneBuilder
         homeRoom.particleSystemDust = Add<ParticleSystem>("ParticleSystemDust", homeRoom.transform);
         homeRoom.entertainmentSystem = Go("EntertainmentSystem", homeRoom.transform, active: false);
         homeRoom.lofiSystem = Go("LofiSystem", homeRoom.transform, active: false);
+        homeRoom.dirtyBonusesPicker = Add<ItemPicker>("DirtyBonusesPicker", homeRoom.transform, active: false);
+        homeRoom.cleanBonusesPicker = Add<ItemPicker>("CleanBonusesPicker", homeRoom.transform, active: false);
         gm.homeRoomManager = homeRoom;
 
         gm.missionManager = Add<MissionManager>("MissionMap", active: false);
