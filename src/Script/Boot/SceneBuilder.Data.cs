@@ -86,7 +86,6 @@ public static partial class SceneBuilder
                 data.materialForSoundType = ItemToCleanTypesTbd.GetFilterNameByItem(type);
                 data.mainSprite = Blank(64, 64);
                 data.moldSprite = Blank(64, 64);
-                data.prefabsTbdAfterCleaning = new List<GameObject>();
                 Resources.Register("ItemsToCleanData", data);
                 if (type == ItemToCleanType.QrSteam)
                 {

@@ -71,7 +71,8 @@ public static partial class SceneBuilder
         return sr;
     }
 
-    // Art is a blank placeholder: a plain opaque rectangle of the size the code measures, 1 pixel per unit.
+    // Art is a blank placeholder: a plain opaque rectangle of the size the code measures, 1 pixel per unit (the game
+    // only reads sprite textures, so one texture per size serves them all).
     static Sprite Blank(int width = 8, int height = 8)
     {
         if (!blankTextures.TryGetValue((width, height), out Texture2D texture))

@@ -29,13 +29,11 @@ public static partial class SceneBuilder
         boot.rgInputManager = Add<RgInputManager>("RgInputManager", active: false);
         boot.gameManager = gm;
 
+        // the release scene: saves on, no forced new game, the first level not overridden
         gm.GAME_BUILD_TYPE = buildType;
-        gm.USE_MAIN_SKU_DOR_DEMO = false;
         gm.IS_SAVES_DISABLED = false;
         gm.DO_FORCE_NEW_GAME = false;
-        gm.DEBUG_IS_ENABLED_FROM_START = false;
         gm.FIRST_LEVEL = LevelType.FridgeLevel1;
-        gm.allLevelBranchesAreAvailable = false;
 
         gm.localizeHelper = Add<LocalizeHelper>("LocalizeHelper");
         gm.localizeHelper.baseFont = font;
@@ -44,7 +42,7 @@ public static partial class SceneBuilder
 
         BuildData(gm);
 
-        gm.mainSfCamera = Add<Camera>("Main Camera", x: 0f, y: 0f);
+        gm.mainSfCamera = Add<Camera>("Main Camera");
         gm.mainSfCamera.transform.position = new Vector3(0f, 0f, -10f);
         gm.cameraController = gm.mainSfCamera.gameObject.AddComponent<CameraController>();
         Share(gm.cameraController);
@@ -87,7 +85,7 @@ public static partial class SceneBuilder
         gm.missionManager.buttonSprites = Blanks(2, 44, 22);
 
         gm.levelManager = Add<LevelManager>("Level", active: false);
-        gm.garageController = Add<GarageController>("Garage", gm.levelManager.transform);
+        gm.garageController = Add<GarageController>("Garage", gm.levelManager.transform, active: false);
         gm.shopManager = Add<ShopManager>("Shop", active: false);
         gm.shopManager.toolSprites = Blanks(7, 24, 24);
         gm.shopManager.toolOutlineSprites = Blanks(7, 24, 24);

@@ -9,7 +9,7 @@ namespace UnityEngine
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
         private static string dataPath;
-        internal static bool quitRequested;
+        public static bool quitRequested { get; internal set; }
 
         public static event LogCallback logMessageReceived;
 
