@@ -1,8 +1,10 @@
 // Stand-in for the window, keyboard, mouse and gamepad of a Unity player: runs frames and reads typed commands.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using UnityEngine;
+using UnityEngine.InputSystem;
 
 public static class HostDriver
 {
@@ -43,6 +45,34 @@ public static class HostDriver
                 if (parts.Length == 3 && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
                     && float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float y)) HostInput.SetMousePosition(x, y);
                 else output.WriteLine("usage: mouse X Y");
+                break;
+            case "gamepad":
+                if (parts.Length == 2 && parts[1].ToLowerInvariant() == "connect") HostInput.ConnectGamepad();
+                else if (parts.Length == 2 && parts[1].ToLowerInvariant() == "disconnect") HostInput.DisconnectGamepad();
+                else output.WriteLine("usage: gamepad connect|disconnect");
+                break;
+            case "button":
+            case "buttondown":
+            case "buttonup":
+                if (parts.Length != 2) { output.WriteLine("usage: " + command + " BUTTON"); break; }
+                if (Gamepad.current == null) { output.WriteLine("no gamepad connected"); break; }
+                try
+                {
+                    if (command != "buttonup") HostInput.PressGamepad(parts[1]);
+                    if (command == "button") EngineLoop.RunFrame();
+                    if (command != "buttondown") HostInput.ReleaseGamepad(parts[1]);
+                }
+                catch (KeyNotFoundException) { output.WriteLine("unknown button: " + parts[1]); }
+                break;
+            case "stick":
+                if (parts.Length == 4 && float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float sx)
+                    && float.TryParse(parts[3], NumberStyles.Float, CultureInfo.InvariantCulture, out float sy))
+                {
+                    if (Gamepad.current == null) { output.WriteLine("no gamepad connected"); break; }
+                    try { HostInput.SetGamepadStick(parts[1], sx, sy); }
+                    catch (KeyNotFoundException) { output.WriteLine("unknown stick: " + parts[1]); }
+                }
+                else output.WriteLine("usage: stick left|right X Y");
                 break;
             case "texts": Texts(output); break;
             case "quit": break;

@@ -1,0 +1,39 @@
+using FMOD.Studio;
+using FMODUnity;
+using Xunit;
+
+public class SoundTests
+{
+    // the newest FMOD instance of that event: each scene's sound manager makes its own
+    public static EventInstance Event(string name) => RuntimeManager.Instances.FindLast(i => i.Path == "event:/" + name);
+
+    public static bool IsPlaying(string name)
+    {
+        Event(name).getPlaybackState(out PLAYBACK_STATE state);
+        return state == PLAYBACK_STATE.PLAYING;
+    }
+
+    [Fact]
+    public void HubMusicPlaysAtTheSettingsVolumeAndMTogglesIt()
+    {
+        var play = new Play();
+        play.Do("frames 120");
+
+        Assert.Equal(MusicTrackTypes.MusicTrackType.MusicHub, RG.sound.currentMusicTrackType);
+        Assert.True(IsPlaying("MusicHub"));
+        // every washing loop runs from the start, silent until a tool sprays
+        Assert.True(IsPlaying("PowerWashing"));
+        Event("PowerWashing").getParameterByName("Volume", out float loopVolume);
+        Assert.Equal(0f, loopVolume);
+
+        RG.data.settingsMusic = 0.5f;
+        Event("MusicHub").getVolume(out float volume);
+        Assert.Equal(0.5f * 0.5f * 0.9f, volume, 4);
+
+        play.Do("key M");
+        Assert.False(IsPlaying("MusicHub"));
+        Assert.Equal(0f, RG.data.settingsMusic);
+        play.Do("key M");
+        Assert.True(IsPlaying("MusicHub"));
+    }
+}
