@@ -90,6 +90,7 @@ public static partial class SceneBuilder
         gm.shopManager.toolSprites = Blanks(7, 24, 24);
         gm.shopManager.toolOutlineSprites = Blanks(7, 24, 24);
         gm.cutSceneManager = Add<CutSceneManager>("CutScenes", active: false);
+        BuildLevel(gm);
 
         FillBlankReferences();
 

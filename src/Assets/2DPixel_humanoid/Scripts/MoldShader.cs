@@ -1,0 +1,87 @@
+using UnityEngine;
+
+// The mold shader of the items to clean, run on the CPU: ShaderBuffer blits an item's dirt buffer through it every
+// frame and sums the alpha that is left. While _IsFilling the buffer takes the mold sprite (_MoldedTex; the inverse
+// mold takes its inverted alpha). While _RM is 1 the spray washes the dirt off around the aim: by _Strength, softened
+// by _SprayLerp towards the rim of _Rad, squeezed in height by _ShrinkSprayY, at three points around the aim in triple
+// mode. Dirt the spray has left above _GrowThreshold grows back towards the mold by _GrowingSpeed a second; dirt
+// washed below it stays washed.
+public static class MoldShader
+{
+    public static readonly Shader mold = new Shader("Moldwasher/Mold", (material, source, destination) => Draw(material, source, destination, false));
+    public static readonly Shader moldInv = new Shader("Moldwasher/MoldInv", (material, source, destination) => Draw(material, source, destination, true));
+
+    static void Draw(Material material, Texture source, RenderTexture destination, bool isInverse)
+    {
+        int width = destination.width;
+        int height = destination.height;
+        Texture molded = material.GetTexture("_MoldedTex");
+        bool isFilling = material.GetFloat("_IsFilling") > 0;
+        bool isRemoving = material.GetFloat("_RM") == 1;
+
+        float radius = material.GetFloat("_Rad");
+        float strength = Property(material, "_Strength", 1f);
+        float sprayLerp = Property(material, "_SprayLerp", 0.1f);
+        float shrinkY = Property(material, "_ShrinkSprayY", 1f);
+        float growThreshold = material.GetFloat("_GrowThreshold");
+        float grow = material.GetFloat("_GrowingSpeed") * Time.deltaTime;
+
+        // _MouseX and _MouseY carry ShaderBuffer's -192 and +108 and are taken from the item's centre
+        Vector2 aim = new Vector2(material.GetFloat("_MouseX") + 192f + width * 0.5f, material.GetFloat("_MouseY") - 108f + height * 0.5f);
+        Vector2[] points = { aim };
+        if (material.IsKeywordEnabled("UNITY_TOOL_TRIPPLE_MODE_ENABLED"))
+        {
+            float tripleRadius = material.GetFloat("_TripleRadius");
+            float baseAngle = material.GetFloat("_TripleBaseAngle");
+            points = new Vector2[3];
+            for (int i = 0; i < 3; i++)
+            {
+                float angle = baseAngle + Mathf.PI * 2f / 3f * i;
+                points[i] = aim + new Vector2(Mathf.Cos(angle), Mathf.Sin(angle)) * tripleRadius;
+            }
+        }
+
+        Color[] buffer = source.pixels;
+        Color[] result = destination.pixels;
+        for (int y = 0; y < height; y++)
+        {
+            for (int x = 0; x < width; x++)
+            {
+                Color moldColor = molded == null || molded.width == 0 ? Color.clear : molded.pixels[y * molded.height / height * molded.width + x * molded.width / width];
+                if (isInverse)
+                {
+                    moldColor.a = 1f - moldColor.a;
+                }
+
+                if (isFilling)
+                {
+                    result[y * width + x] = moldColor;
+                    continue;
+                }
+
+                Color color = buffer.Length == result.Length ? buffer[y * width + x] : Color.clear;
+                if (grow > 0 && color.a > growThreshold && color.a < moldColor.a)
+                {
+                    color.a = Mathf.Min(moldColor.a, color.a + grow);
+                }
+
+                if (isRemoving && radius > 0)
+                {
+                    foreach (Vector2 point in points)
+                    {
+                        float distance = new Vector2(x + 0.5f - point.x, (y + 0.5f - point.y) * shrinkY).magnitude;
+                        if (distance < radius)
+                        {
+                            color.a = Mathf.Lerp(color.a, 0f, strength * sprayLerp * (1f - distance / radius));
+                        }
+                    }
+                }
+
+                result[y * width + x] = color;
+            }
+        }
+    }
+
+    // a property the caller never set has the shader's default
+    static float Property(Material material, string name, float defaultValue) => material.HasProperty(name) ? material.GetFloat(name) : defaultValue;
+}
