@@ -9,7 +9,7 @@ public static partial class SceneBuilder
     {
         BalanceParameters balance = gm.balanceParameters;
         // SprayController.CountSprayRadiusStrengthLerp: the spray's reach grows from the nozzle to the end of the line
-        // (0 to 0.35 with the base tool) and scales initRadiusForLevels (30) into _Rad, a spot of 9 to 18 pixels; the
+        // (0 to 0.35 with the base tool) and scales initRadiusForLevels (30) into _Rad, a spot of 9 to 16 pixels; the
         // jet is strongest close to the nozzle (Lerp from min at the nozzle to max); the narrow back spray has strength 3
         balance.constSprayParamRadiusMin = 0.3f;
         balance.constSprayParamRadiusMax = 1f;
@@ -27,7 +27,7 @@ public static partial class SceneBuilder
         Transform level = lm.transform;
         HudManager hud = gm.hudManager;
         hud.wheelOfTools = Add<ActionWheel>("WheelOfTools", hud.transform, active: false);
-        lm.text = Text("ItemName", hud.dirtyToCleanLineSr.transform.parent, "", 0f, 8f);
+        lm.text = Text("ItemName", hud.dirtyToCleanLineSr.transform.parent, "", 0f, -8f);
         lm.cursorController = gm.cursorController;
         lm.dirtyBonusesPicker = Add<ItemPicker>("LevelDirtyBonusesPicker", level, active: false);
 
@@ -52,6 +52,9 @@ public static partial class SceneBuilder
 
         lm.levelMenuButtons = Go("LevelMenu", level, active: false);
         lm.levelMenuButtonManager = MenuButtons(ButtonManagerType.LevelRoom, lm.levelMenuButtons);
+        // the menu's background: the home room's backs of the menu (0 home room, 1 settings, 2 level)
+        lm.levelMenuButtonBackSr = Sr("MenuBack", lm.levelMenuButtons.transform, null);
+        gm.homeRoomManager.homeRoomMenuButtonBackSprites = Blanks(3, 110, 120);
 
         BuildIntroDoor(gm.levelTypes.levels.Find(l => l.levelType == LevelType.IntroDoor), level);
         BuildCutScenes(gm.cutSceneManager);
