@@ -12,7 +12,7 @@ public class CleaningTests
     static float DirtBar => RG.gm.hudManager.dirtyToCleanLineSr.transform.localScale.x;
 
     // New game, then the intro skipped by a second click within 2.5 s
-    static Play NewGameToTheDoor(Play play)
+    internal static Play NewGameToTheDoor(Play play)
     {
         play.Do("frames 120", "mouse 192 118", "frames 2", "click", "frames 160", "click", "frames 5");
         Assert.Contains("SkipTheScene: Click again to skip", play.Texts());

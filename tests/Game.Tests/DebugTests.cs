@@ -2,7 +2,7 @@ using Xunit;
 
 public class DebugTests
 {
-    static void Type(Play play, string word)
+    public static void Type(Play play, string word)
     {
         foreach (char c in word)
         {
@@ -36,5 +36,26 @@ public class DebugTests
 
         Assert.Contains("DebugText: ", play.Texts());
         Assert.Contains("GetMenuButtons (Log)", play.Texts());
+    }
+
+    [Fact]
+    public void InALevelRRedirtiesTheItemsAndEnterBeatsIt()
+    {
+        var play = CleaningTests.NewGameToTheDoor(new Play());
+        ItemToClean door = RG.gm.levelManager.itemsToClean[0];
+        float full = door.shaderBuffer.GetFullAlpha();
+        play.Do("mouse 192 128", "down Mouse0", "frames 60", "up Mouse0", "frames 1");
+        Assert.True(door.shaderBuffer.GetFullAlpha() < full);
+
+        // the code's I hides the HUD; a second I brings it back
+        Type(play, "fzvbnkoi");
+        play.Do("key I", "key R", "frames 30");
+        Assert.Equal(full, door.shaderBuffer.GetFullAlpha());
+        Assert.False(RG.gm.levelManager.isBeaten);
+
+        play.Do("key Return", "frames 60");
+        Assert.True(RG.gm.levelManager.isBeaten);
+        Assert.False(door.isCleaned);
+        Assert.Contains("GoHomeText: Go through the door", play.Texts());
     }
 }

@@ -23,4 +23,18 @@ public class GamepadTests
         play.Do("rclick", "frames 30");
         Assert.False(RG.input.IsGamepadMode());
     }
+
+    [Fact]
+    public void RemovingTheGamepadInALevelOpensTheLevelMenu()
+    {
+        var play = CleaningTests.NewGameToTheDoor(new Play());
+        play.Do("gamepad connect", "button selectButton", "frames 5");
+        Assert.DoesNotContain("Label: Resume", play.Texts());
+
+        play.Do("gamepad disconnect", "frames 30");
+        Assert.Contains("Active Gamepad Disconnected! Pausing game...", play.Log);
+        Assert.True(RG.gm.levelManager.isMenuOpened);
+        Assert.Contains("Label: Resume", play.Texts());
+        Assert.False(RG.input.IsGamepadMode());
+    }
 }

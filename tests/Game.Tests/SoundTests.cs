@@ -36,4 +36,24 @@ public class SoundTests
         play.Do("key M");
         Assert.True(IsPlaying("MusicHub"));
     }
+
+    [Fact]
+    public void ALevelStartsItsOwnMusic()
+    {
+        var play = new Play();
+        play.Do("frames 120");
+        RG.data.css.isFirstTutorialFinished = true;
+        play.Do("mouse 192 118", "frames 2", "click", "frames 200");
+        Assert.Equal(GameManager.GameScene.TheHomeRoomScene, RG.gm.currentGameScene);
+        Assert.True(IsPlaying("MusicHub"));
+
+        // debug mode: 5 in the home room starts the sixth level of the first branch
+        DebugTests.Type(play, "fzvbnkoi");
+        play.Do("key Alpha5", "frames 60");
+        Assert.Equal(LevelType.FridgeDoorBottom, RG.gm.currentLevelType);
+        Assert.Equal(MusicTrackTypes.MusicTrackType.MusicLevelsNightShift, LevelTypes.GetMusicTypeForALevel(LevelType.FridgeDoorBottom));
+        Assert.Equal(MusicTrackTypes.MusicTrackType.MusicLevelsNightShift, RG.sound.currentMusicTrackType);
+        Assert.True(IsPlaying("MusicLevelsNightShift"));
+        Assert.False(IsPlaying("MusicHub"));
+    }
 }

@@ -20,17 +20,22 @@ public static partial class SceneBuilder
         ButtonController buttonPrefab = gm.mainMenuManager.GetComponentInChildren<ButtonManager>(true).buttonPrefab.GetComponent<ButtonController>();
         buttonPrefab.buttonMainText.gameObject.AddComponent<FontFixer>().textMeshProUGUI = buttonPrefab.buttonMainText;
 
-        // the HUD: the hint arrow pulses, the "cleared" sign floats, the money jellies when it appears, the tip's
-        // mission guy can run, and the black particles stay on the screen
+        // the HUD: the hint arrow pulses, the "cleared" sign floats, the tip's mission guy can run, and the black
+        // particles stay on the screen
         HudManager hud = gm.hudManager;
         hud.arrowHintGo.AddComponent<AlphaSmoothStep>().spriteRenderer = hud.arrowHintGo.GetComponent<SpriteRenderer>();
         LevitatorController levitator = hud.clearedSpriteRenderer.gameObject.AddComponent<LevitatorController>();
         levitator.increaseYPosition = 3f;
         levitator.speedMultiple = 0.5f;
-        hud.textFreshCashAndCoins.gameObject.AddComponent<JellyAnimationController>();
         RgAnimatorController missionGuy = hud.tipMissionGuyIconSr.gameObject.AddComponent<RgAnimatorController>();
         missionGuy.sr = hud.tipMissionGuyIconSr;
         missionGuy.animator = missionGuy.gameObject.AddComponent<Animator>();
         gm.particleSystemBlack.gameObject.AddComponent<ObjectPursuer>().objectToPursue = camera;
+
+        // the home room's locks of the next room wobble when the player points at them or opens them (they rest until then)
+        foreach (int i in new[] { 0, 2 })
+        {
+            gm.homeRoomManager.lockSrs[i].gameObject.AddComponent<JellyAnimationController>().jellyProgress = -1f;
+        }
     }
 }
