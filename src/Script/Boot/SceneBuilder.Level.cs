@@ -87,7 +87,8 @@ public static partial class SceneBuilder
         buttonManager.buttonPrefab = Prefab(Button("Button", null, 0f, 0f).gameObject);
         buttonManager.textSignPrefab = TextSignPrefab();
         buttonManager.buttonsParent = menu;
-        buttonManager.settingsObjects = Go("SettingsObjects", menu.transform);
+        // beside the menu, active with the screen: the settings signs are made (and localized) under it at Start
+        buttonManager.settingsObjects = Go("SettingsObjects", menu.transform.parent);
         // 5 buttons from y 40 down by 20
         buttonManager.firstButtonYPosition = 40f;
         buttonManager.offsetBetweenButtons = 20f;
