@@ -39,6 +39,10 @@ public static class HostDriver
                 break;
             case "click": Tap(KeyCode.Mouse0); break;
             case "rclick": Tap(KeyCode.Mouse1); break;
+            case "scroll":
+                if (parts.Length == 2 && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float delta)) { HostInput.Scroll(delta); Frames(1); }
+                else output.WriteLine("usage: scroll D");
+                break;
             case "mouse":
                 if (parts.Length == 3 && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
                     && float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float y)) HostInput.SetMousePosition(x, y);

@@ -91,6 +91,7 @@ public static partial class SceneBuilder
         gm.shopManager.toolOutlineSprites = Blanks(7, 24, 24);
         gm.cutSceneManager = Add<CutSceneManager>("CutScenes", active: false);
         BuildLevel(gm);
+        BuildTools(gm);
 
         FillBlankReferences();
 

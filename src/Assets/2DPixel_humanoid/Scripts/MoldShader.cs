@@ -6,18 +6,32 @@ using UnityEngine;
 // by _SprayLerp towards the rim of _Rad, squeezed in height by _ShrinkSprayY, at three points around the aim in triple
 // mode. Dirt the spray has left above _GrowThreshold grows back towards the mold by _GrowingSpeed a second; dirt
 // washed below it stays washed.
+// The tools' layers: flammable mold burns off only while _CurrentWeaponIsFlammable (the flamethrowers); a foamable
+// item's mold washes off only where the detergent's foam lies (_FoamTex), and the foam is laid within _Rad towards
+// its mask (_MaskTex) but never stands above the mold left under it (_MainMoldTex); the burnt layer starts clean, the
+// flames scorch it towards _MoldedTex and any other tool washes it off.
 public static class MoldShader
 {
-    public static readonly Shader mold = new Shader("Moldwasher/Mold", (material, source, destination) => Draw(material, source, destination, false));
-    public static readonly Shader moldInv = new Shader("Moldwasher/MoldInv", (material, source, destination) => Draw(material, source, destination, true));
+    enum Layer { Mold, Flammable, Foam, Burnt }
 
-    static void Draw(Material material, Texture source, RenderTexture destination, bool isInverse)
+    public static readonly Shader mold = new Shader("Moldwasher/Mold", (material, source, destination) => Draw(material, source, destination, false, Layer.Mold));
+    public static readonly Shader moldInv = new Shader("Moldwasher/MoldInv", (material, source, destination) => Draw(material, source, destination, true, Layer.Mold));
+    public static readonly Shader moldFlammable = new Shader("Moldwasher/MoldFlammable", (material, source, destination) => Draw(material, source, destination, false, Layer.Flammable));
+    public static readonly Shader foam = new Shader("Moldwasher/Foam", (material, source, destination) => Draw(material, source, destination, false, Layer.Foam));
+    public static readonly Shader burnt = new Shader("Moldwasher/Burnt", (material, source, destination) => Draw(material, source, destination, false, Layer.Burnt));
+
+    static void Draw(Material material, Texture source, RenderTexture destination, bool isInverse, Layer layer)
     {
         int width = destination.width;
         int height = destination.height;
-        Texture molded = material.GetTexture("_MoldedTex");
+        Texture molded = material.GetTexture(layer == Layer.Foam ? "_MaskTex" : "_MoldedTex");
+        Texture foamOver = material.GetTexture("_FoamTex");
+        Texture moldUnder = material.GetTexture("_MainMoldTex");
         bool isFilling = material.GetFloat("_IsFilling") > 0;
-        bool isRemoving = material.GetFloat("_RM") == 1;
+        bool isFlames = material.GetFloat("_CurrentWeaponIsFlammable") == 1;
+        bool isRemoving = material.GetFloat("_RM") == 1 && (layer != Layer.Flammable || isFlames);
+        // what the spray brings the layer to: the foam and the scorch towards their mask, the rest away
+        bool isLaying = layer == Layer.Foam || layer == Layer.Burnt && isFlames;
 
         float radius = material.GetFloat("_Rad");
         float strength = Property(material, "_Strength", 1f);
@@ -47,7 +61,7 @@ public static class MoldShader
         {
             for (int x = 0; x < width; x++)
             {
-                Color moldColor = molded == null || molded.width == 0 ? Color.clear : molded.pixels[y * molded.height / height * molded.width + x * molded.width / width];
+                Color moldColor = Sample(molded, x, y, width, height);
                 if (isInverse)
                 {
                     moldColor.a = 1f - moldColor.a;
@@ -65,22 +79,31 @@ public static class MoldShader
                     color.a = Mathf.Min(moldColor.a, color.a + grow);
                 }
 
-                if (isRemoving && radius > 0)
+                if (isRemoving && radius > 0 && (foamOver == null || Sample(foamOver, x, y, width, height).a > 0.015f))
                 {
                     foreach (Vector2 point in points)
                     {
                         float distance = new Vector2(x + 0.5f - point.x, (y + 0.5f - point.y) * shrinkY).magnitude;
                         if (distance < radius)
                         {
-                            color.a = Mathf.Lerp(color.a, 0f, strength * sprayLerp * (1f - distance / radius));
+                            color = isLaying ? new Color(moldColor.r, moldColor.g, moldColor.b, color.a) : color;
+                            color.a = Mathf.Lerp(color.a, isLaying ? moldColor.a : 0f, strength * sprayLerp * (1f - distance / radius));
                         }
                     }
+                }
+
+                if (moldUnder != null)
+                {
+                    color.a = Mathf.Min(color.a, Sample(moldUnder, x, y, width, height).a);
                 }
 
                 result[y * width + x] = color;
             }
         }
     }
+
+    // the texel of a texture of another size at the buffer's pixel
+    static Color Sample(Texture texture, int x, int y, int width, int height) => texture == null || texture.width == 0 ? Color.clear : texture.pixels[y * texture.height / height * texture.width + x * texture.width / width];
 
     // a property the caller never set has the shader's default
     static float Property(Material material, string name, float defaultValue) => material.HasProperty(name) ? material.GetFloat(name) : defaultValue;
