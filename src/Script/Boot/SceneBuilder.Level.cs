@@ -27,7 +27,10 @@ public static partial class SceneBuilder
         Transform level = lm.transform;
         HudManager hud = gm.hudManager;
         hud.wheelOfTools = Add<ActionWheel>("WheelOfTools", hud.transform, active: false);
-        lm.text = Text("ItemName", hud.dirtyToCleanLineSr.transform.parent, "", 0f, -8f);
+        // the name of the hovered item under the dirt bar, shown with the level only (the home room shows its own)
+        GameObject itemName = Go("LevelItemName", hud.transform, 0f, 100f);
+        hud.levelGameplayHudObjects.Add(itemName);
+        lm.text = Text("ItemName", itemName.transform, "", 0f, -8f);
         lm.cursorController = gm.cursorController;
         lm.dirtyBonusesPicker = Add<ItemPicker>("LevelDirtyBonusesPicker", level, active: false);
 
@@ -66,11 +69,17 @@ public static partial class SceneBuilder
     static void BuildHomeRoomArrival(HomeRoomManager homeRoom, GameObject itemToCleanPrefab)
     {
         homeRoom.itemToCleanPrefab = itemToCleanPrefab;
+        // the door of the decor room (hovered over x 173 to 211): its two locks and its arrow, which slides to x 61
+        // in the decor room
+        Transform door = Go("NewRoomDoor", homeRoom.transform, 185f, 0f).transform;
         homeRoom.lockSrs = new List<SpriteRenderer>();
         for (int i = 0; i < 3; i++)
         {
-            homeRoom.lockSrs.Add(Sr("Lock" + i, homeRoom.transform, null));
+            homeRoom.lockSrs.Add(Sr("Lock" + i, door, null));
         }
+
+        homeRoom.lockSrs[0].gameObject.AddComponent<JellyAnimationController>();
+        homeRoom.lockSrs[2].gameObject.AddComponent<JellyAnimationController>();
 
         homeRoom.lockSprites = Blanks(5, 16, 16);
         homeRoom.mapSprites = Blanks(System.Enum.GetValues<Language>().Length, 64, 64);

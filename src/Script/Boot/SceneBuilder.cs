@@ -68,7 +68,7 @@ public static partial class SceneBuilder
 
         // screens the code expects inactive at boot: GameManager.Start checks them and InitGameManager opens the menu
         HomeRoomManager homeRoom = Add<HomeRoomManager>("HomeRoom", active: false);
-        homeRoom.particleSystemDust = Add<ParticleSystem>("ParticleSystemDust", homeRoom.transform);
+        homeRoom.particleSystemDust = Add<ParticleSystem>("ParticleSystemDust", Go("Dust", homeRoom.transform).transform);
         homeRoom.entertainmentSystem = Go("EntertainmentSystem", homeRoom.transform, active: false);
         homeRoom.lofiSystem = Go("LofiSystem", homeRoom.transform, active: false);
         homeRoom.dirtyBonusesPicker = Add<ItemPicker>("DirtyBonusesPicker", homeRoom.transform, active: false);
@@ -79,7 +79,7 @@ public static partial class SceneBuilder
         gm.missionManager.toolTypesRequired = new List<ToolTypes.ToolType>
         {
             ToolTypes.ToolType.PowerWashingBaseTool, ToolTypes.ToolType.LeafBlowingTool, ToolTypes.ToolType.PowerWashingBaseTool,
-            ToolTypes.ToolType.Axe, ToolTypes.ToolType.Flamethrowers, ToolTypes.ToolType.PowerWashingBaseTool,
+            ToolTypes.ToolType.Pickaxe, ToolTypes.ToolType.Flamethrowers, ToolTypes.ToolType.PowerWashingBaseTool,
             ToolTypes.ToolType.PowerWashingBaseTool
         };
         gm.missionManager.buttonSprites = Blanks(2, 44, 22);
@@ -91,6 +91,9 @@ public static partial class SceneBuilder
         gm.shopManager.toolOutlineSprites = Blanks(7, 24, 24);
         gm.cutSceneManager = Add<CutSceneManager>("CutScenes", active: false);
         BuildLevel(gm);
+        BuildLevels(gm);
+        BuildMissionMap(gm);
+        BuildHomeRoom(gm);
 
         FillBlankReferences();
 
