@@ -95,6 +95,7 @@ public static partial class SceneBuilder
         BuildMissionMap(gm);
         BuildHomeRoom(gm);
 
+        BuildExtras(gm);
         FillBlankReferences();
 
         EngineLoop.EndSceneLoad();
