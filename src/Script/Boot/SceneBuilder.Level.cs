@@ -78,9 +78,6 @@ public static partial class SceneBuilder
             homeRoom.lockSrs.Add(Sr("Lock" + i, door, null));
         }
 
-        homeRoom.lockSrs[0].gameObject.AddComponent<JellyAnimationController>();
-        homeRoom.lockSrs[2].gameObject.AddComponent<JellyAnimationController>();
-
         homeRoom.lockSprites = Blanks(5, 16, 16);
         homeRoom.mapSprites = Blanks(System.Enum.GetValues<Language>().Length, 64, 64);
         homeRoom.homeRoomMenuButtons = Go("HomeRoomMenu", homeRoom.transform, active: false);
