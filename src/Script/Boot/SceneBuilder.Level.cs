@@ -32,7 +32,6 @@ public static partial class SceneBuilder
         hud.levelGameplayHudObjects.Add(itemName);
         lm.text = Text("ItemName", itemName.transform, "", 0f, -8f);
         lm.cursorController = gm.cursorController;
-        lm.dirtyBonusesPicker = Add<ItemPicker>("LevelDirtyBonusesPicker", level, active: false);
 
         lm.characterController = BuildCharacter(level);
         lm.sprayController = Add<SprayController>("Spray", level);
