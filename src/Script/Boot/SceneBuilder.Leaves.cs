@@ -28,11 +28,10 @@ public static partial class SceneBuilder
         leafManager.leafObjectPool = Add<ObjectPool>("LeafPool", leafManager.transform);
         leafManager.leafObjectPool.prefab = leaf.gameObject;
         leafManager.leafObjectPool.parent = Go("Leaves", leafManager.transform);
-        leafManager.leafObjectPool.initialCount = 0;
 
         LevelTypes levelTypes = gm.levelTypes;
         Color crumbs = new Color(0.85f, 0.65f, 0.4f);
-        // each floor: its corners clockwise from the left one (an isometric table, 2 wide to 1 high) and its bunches
+        // each floor: its corners clockwise from the left one (isometric edges, 1 up for 2 across) and its bunches
         levelTypes.leafLevelSettings = new List<LevelWithLeafs>
         {
             LeafFloor(LevelType.Table2, crumbs, new Vector4(-170f, -10f, 0f, 75f), new Vector4(170f, -10f, 0f, -95f),
@@ -65,7 +64,7 @@ public static partial class SceneBuilder
     static void BuildFloor(GameManager gm, LeafManager leafManager, Transform floor)
     {
         floor.gameObject.AddComponent<LevelFloor>();
-        // empty, a third, half, full (LeafManager: 7, 50 and 100 crumbs)
+        // empty, then from 7, 50 and 100 crumbs in it (full)
         leafManager.garbageBagSprites = Blanks(4, 18, 18);
         leafManager.garbageBagSr = Sr("GarbageBag", floor, leafManager.garbageBagSprites[0], -187f, 250f);
         leafManager.flyingGarbageBag = Sr("FlyingGarbageBag", floor, leafManager.garbageBagSprites[3], 0f, 0f, false);
