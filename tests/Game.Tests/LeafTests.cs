@@ -9,16 +9,21 @@ public class LeafTests
     static LeafManager Leaves => RG.gm.levelManager.leafManager;
     static Vector3 Character => RG.gm.levelManager.characterController.transform.position;
 
-    // a save that owns the leaf blower, the leaf-blower branch's level chosen on the mission map and its Go pressed;
-    // then the leaf blower taken with key 2
-    static Play StartLeafLevel(int index)
+    // a save with the map clean, the leaf-blower branch open and the leaf blower owned: the level picked on the mission
+    // map and its Go pressed; then the leaf blower taken with key 2
+    static Play StartLeafLevel(LevelType levelType)
     {
-        var play = new Play();
-        play.Do("frames 120");
-        RG.data.css.openedTools[1] = true;
-        RG.gm.missionManager.selectedMissionBranchAndIndex = new Vector2Int(1, index);
-        RG.gm.StartCoroutine(RG.gm.goToSceneWithTransition(GameManager.GameScene.LevelGameplayScene, Color.black, Color.black, null));
-        play.Do("frames 150", "key Alpha2", "frames 2");
+        var play = HomeRoomTests.Home(s =>
+        {
+            s.cleanedItemNamesInHub.Add("MissionMap");
+            s.openedLevelIndexes[0] = 3;
+            s.openedLevelIndexes[1] = 4;
+            s.openedTools[1] = true;
+        });
+        play.Do("key Tab", "frames 10");
+        MissionMapTests.Select(play, levelType);
+        play.Do("mouse 345 20", "frames 2", "click", "frames 150", "key Alpha2", "frames 2");
+        Assert.Equal(levelType, RG.gm.currentLevelType);
         Assert.Equal(ToolTypes.ToolType.LeafBlowingTool, ToolTypes.tool);
         return play;
     }
@@ -45,8 +50,7 @@ public class LeafTests
     [Fact]
     public void BlowingTheCrumbsOffTheTableBeatsTheLevelOnlyWhenTheLastIsGone()
     {
-        var play = StartLeafLevel(0);
-        Assert.Equal(LevelType.Table2, RG.gm.currentLevelType);
+        var play = StartLeafLevel(LevelType.Table2);
         Assert.Contains("MissionText: Crumbs: 24", play.Texts());
 
         // the innermost crumb first: from its inner side, blow it out toward the nearer side of the table
@@ -81,7 +85,7 @@ public class LeafTests
     [Fact]
     public void ACrumbPastAnEdgeFallsAndIsCountedAndOneLeftKeepsTheLevelUnbeaten()
     {
-        var play = StartLeafLevel(0);
+        var play = StartLeafLevel(LevelType.Table2);
         var crumbs = Leaves.leafControllers.ToList();
         for (int i = 0; i < 4; i++)
         {
@@ -114,8 +118,7 @@ public class LeafTests
     [Fact]
     public void OnTheFloorAFullBagCarriedToTheDumpsterAndThrownCounts()
     {
-        var play = StartLeafLevel(4);
-        Assert.Equal(LevelType.Floor, RG.gm.currentLevelType);
+        var play = StartLeafLevel(LevelType.Floor);
         Assert.Contains("MissionText: Crumbs: 200", play.Texts());
 
         // the bag stands against the back wall at (-187, 250): blow at it from below, then along the wall from each side

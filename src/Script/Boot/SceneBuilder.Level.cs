@@ -60,7 +60,6 @@ public static partial class SceneBuilder
         gm.homeRoomManager.homeRoomMenuButtonBackSprites = Blanks(3, 110, 120);
 
         BuildIntroDoor(gm.levelTypes.levels.Find(l => l.levelType == LevelType.IntroDoor), level);
-        BuildLeaves(gm);
         BuildCutScenes(gm.cutSceneManager);
         BuildHomeRoomArrival(gm.homeRoomManager, lm.itemToCleanManager.itemToCleanPrefab);
     }

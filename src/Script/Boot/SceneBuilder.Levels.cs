@@ -7,6 +7,7 @@ using UnityEngine;
 public static partial class SceneBuilder
 {
     // the items of each level; the first entries are the ones the level's script reads by index
+    // (the leaf-blower levels have crumbs to blow off instead: SceneBuilder.Leaves)
     static readonly Dictionary<LevelType, ItemToCleanType[]> levelItems = new Dictionary<LevelType, ItemToCleanType[]>
     {
         [LevelType.FridgeLevel1] = new[] { ItemToCleanType.JarOrange },
@@ -35,10 +36,6 @@ public static partial class SceneBuilder
         [LevelType.JunkDrawer] = new[] { ItemToCleanType.Salt },
         [LevelType.PipeMaze] = new[] { ItemToCleanType.Clump1 },
         [LevelType.CupsAndSaucers] = new[] { ItemToCleanType.CoffeeCup2 },
-        [LevelType.Table2] = new[] { ItemToCleanType.PuddleTable2 },
-        [LevelType.Shelfs] = new[] { ItemToCleanType.Shelf },
-        [LevelType.MicrowaveRoof] = new[] { ItemToCleanType.MicrowaveFloorPuddle },
-        [LevelType.MicrowaveTable] = new[] { ItemToCleanType.MicrowaveNearFloorPuddle },
         [LevelType.APackageOfCookies] = new[] { ItemToCleanType.Cookie1 },
         [LevelType.SpiceRack] = new[] { ItemToCleanType.SoySauce },
         // LevelVent: 0 before the bolts, 2 to 4 behind the cover
@@ -62,7 +59,6 @@ public static partial class SceneBuilder
             ItemToCleanType.Clump4, ItemToCleanType.Clump1, ItemToCleanType.Clump2, ItemToCleanType.Clump3, ItemToCleanType.Clump4,
             ItemToCleanType.Clump1, ItemToCleanType.Clump2
         },
-        [LevelType.Floor] = new[] { ItemToCleanType.MoldOnWallsFloor },
         [LevelType.DemoWishlist] = new[] { ItemToCleanType.AddToWishlist }
     };
 
