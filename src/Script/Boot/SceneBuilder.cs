@@ -86,9 +86,7 @@ public static partial class SceneBuilder
 
         gm.levelManager = Add<LevelManager>("Level", active: false);
         gm.garageController = Add<GarageController>("Garage", gm.levelManager.transform, active: false);
-        gm.shopManager = Add<ShopManager>("Shop", active: false);
-        gm.shopManager.toolSprites = Blanks(7, 24, 24);
-        gm.shopManager.toolOutlineSprites = Blanks(7, 24, 24);
+        gm.shopManager = BuildShop();
         gm.cutSceneManager = Add<CutSceneManager>("CutScenes", active: false);
         BuildLevel(gm);
 
