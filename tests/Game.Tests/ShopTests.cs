@@ -1,3 +1,5 @@
+using System.Linq;
+using UnityEngine;
 using Xunit;
 
 // The shop: buying tools with fresh cash and upgrading the owned ones.
@@ -8,17 +10,21 @@ public class ShopTests
     static string Tool(int i) => "mouse " + (42 + 50 * i) + " 148";
     static string Upgrade(int i, int j) => "mouse " + (32 + 50 * i) + " " + (103 - 25 * j);
 
-    // a save after level 3 of branch 0 with this fresh cash: Continue into the home room, then into the shop
+    // the shop sign, over the home room's x -53 to 20, y 73 to 105
+    const string OnTheSign = "mouse 176 197";
+
+    // a save after level 3 of branch 0 with this fresh cash and the map washed: Continue into the home room, then the
+    // shop through its sign
     static Play Shop(int cash)
     {
-        var play = new Play();
-        play.Do("frames 120");
-        RG.data.css.isFirstTutorialFinished = true;
-        RG.data.css.openedLevelIndexes[0] = 3;
-        RG.data.css.freshCash = cash;
-        play.Do("mouse 192 118", "frames 2", "click", "frames 200");
-        RG.gm.GoToScene(GameManager.GameScene.Shop);
-        play.Do("frames 2");
+        var play = HomeRoomTests.Home(s =>
+        {
+            s.openedLevelIndexes[0] = 3;
+            s.freshCash = cash;
+            s.cleanedItemNamesInHub.Add("MissionMap");
+        });
+        play.Do(OnTheSign, "frames 2", "click", "frames 2");
+        Assert.Equal(GameManager.GameScene.Shop, RG.gm.currentGameScene);
         return play;
     }
 
@@ -29,6 +35,7 @@ public class ShopTests
         string texts = play.Texts();
         Assert.Contains("Price1: 150", texts);
         Assert.DoesNotContain("Price3", texts);
+        Assert.True(RG.gm.shopManager.SawTool(ToolTypes.ToolType.LeafBlowingTool));
 
         play.Do(Tool(1), "frames 1", "click", "frames 2");
         Assert.True(RG.data.css.openedTools[1]);
@@ -43,10 +50,27 @@ public class ShopTests
         Assert.Equal(50, RG.data.css.freshCash);
         play.Do("rclick", "frames 2");
         Assert.Equal(GameManager.GameScene.TheHomeRoomScene, RG.gm.currentGameScene);
+        Assert.Same(RG.gm.shopManager.toolSprites[1], RG.gm.homeRoomManager.toolSrs[1].sprite);
+        Assert.DoesNotContain("Exception", play.Log);
 
         new Play(folder: play.folder).Do("frames 60");
         Assert.True(RG.data.css.openedTools[1]);
         Assert.Equal(50, RG.data.css.freshCash);
+    }
+
+    [Fact]
+    public void TheBoughtLeafBlowerOpensBranch1AndIsSelectedInItsLevel()
+    {
+        var play = Shop(150);
+        play.Do(Tool(1), "frames 1", "click", "frames 2", "key Escape", "frames 2", "key Tab", "frames 10");
+        MissionPointController table2 = RG.gm.missionManager.GetComponentsInChildren<MissionPointController>().Single(p => p.levelBranch == 1);
+        Assert.False(table2.lockGo.activeSelf);
+
+        Vector2 point = RG.gm.levelTypes.levels.Find(l => l.levelType == LevelType.Table2).missionPoint;
+        play.Do("mouse " + (point.x + 189) + " " + (point.y + 108), "frames 2", "click", "frames 5", "mouse 345 20", "frames 2", "click", "frames 150");
+        Assert.Equal(LevelType.Table2, RG.gm.levelManager.currentLevelType);
+        play.Do("key Alpha1", "frames 1", "key Alpha2", "frames 1");
+        Assert.Equal(ToolTypes.ToolType.LeafBlowingTool, RG.gm.levelManager.currentToolType);
     }
 
     [Fact]

@@ -14,8 +14,9 @@ public static partial class SceneBuilder
         shop.toolsInStock = new List<bool> { true, false, true, false, false, false, false };
         shop.toolSprites = Blanks(toolCount, 24, 24);
         shop.toolOutlineSprites = Blanks(toolCount, 24, 24);
-        // base washer, leaf blower, hard nozzle, pickaxe, flamethrower, detergent, axe
-        shop.toolPrices = new List<int> { 0, 150, 300, 400, 600, 700, 800 };
+        // base washer, leaf blower, hard nozzle, pickaxe, flamethrower, detergent, axe: a level pays 100, so each tool
+        // is bought within a few levels of its stocking (the leaf blower after level 3, the axe after level 17)
+        shop.toolPrices = new List<int> { 0, 150, 200, 300, 400, 400, 500 };
         // 5 steps (AchievementManager counts an upgrade full past 4)
         shop.upgradePrices = new List<int> { 20, 40, 60, 80, 100 };
 
