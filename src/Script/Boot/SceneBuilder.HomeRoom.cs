@@ -44,8 +44,8 @@ public static partial class SceneBuilder
         homeRoom.dirtyBonusesPicker.gameObject.SetActive(true);
         homeRoom.cleanBonusesPicker.gameObject.SetActive(true);
 
-        // the TV's manager, held back until its own screen, tapes and animators are made; the home menu closes its picker
-        homeRoom.tvVhsManager = Add<TvVhsManager>("TvVhsManager", homeRoom.entertainmentSystem.transform, active: false);
+        // the TV's manager (SceneBuilder.Entertainment makes its screen, tapes and animators); the home menu closes its picker
+        homeRoom.tvVhsManager = Add<TvVhsManager>("TvVhsManager", homeRoom.entertainmentSystem.transform);
         homeRoom.tvVhsManager.itemPickerForVhs = Add<ItemPicker>("VhsPicker", homeRoom.tvVhsManager.transform, active: false);
     }
 }

@@ -96,6 +96,7 @@ public static partial class SceneBuilder
         BuildMissionMap(gm);
         BuildHomeRoom(gm);
 
+        BuildEntertainment(gm);
         BuildExtras(gm);
         FillBlankReferences();
 
