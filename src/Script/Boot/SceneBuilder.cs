@@ -96,6 +96,7 @@ public static partial class SceneBuilder
         BuildHomeRoom(gm);
         BuildBonuses(gm);
 
+        BuildEntertainment(gm);
         BuildExtras(gm);
         FillBlankReferences();
 
