@@ -44,11 +44,6 @@ public static partial class SceneBuilder
         homeRoom.star2BackgroundForBoughtToolShine = Sr("GachaStar2", room, Blank(64, 64));
         homeRoom.blackBackgroundForBoughtToolShine.color = homeRoom.starBackgroundForBoughtToolShine.color = homeRoom.star2BackgroundForBoughtToolShine.color = Color.clear;
         homeRoom.shinedIcon = Sr("GachaShinedIcon", room, null);
-        // what it draws goes onto the clean picker: as the same kind of picker item while the bonus pickers have none of their own
-        if (homeRoom.bonusForPickerPrefab == null)
-        {
-            homeRoom.bonusForPickerPrefab = DiscForPickerPrefab("BonusForPicker");
-        }
     }
 
     // a CD or a tape in a picker: its picture (the bonus's background sprite), its label, its movement
