@@ -95,6 +95,7 @@ public static partial class SceneBuilder
         BuildLevels(gm);
         BuildMissionMap(gm);
         BuildHomeRoom(gm);
+        BuildEnding(gm);
 
         BuildExtras(gm);
         FillBlankReferences();
