@@ -95,6 +95,7 @@ public static partial class SceneBuilder
         BuildMissionMap(gm);
         BuildHomeRoom(gm);
         BuildBonuses(gm);
+        BuildEnding(gm);
 
         BuildEntertainment(gm);
         BuildExtras(gm);
