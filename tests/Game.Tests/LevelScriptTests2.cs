@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Levels' own rules (second half), each level started from the mission map with every branch open and every tool
+// owned. Screen = world + (192, 108) while the camera is at rest.
+public class LevelScriptTests2
+{
+    static LevelManager Lm => RG.gm.levelManager;
+    static Vector3 Player => GameManager.character.transform.position;
+
+    static Play ToTheLevel(LevelType levelType)
+    {
+        var play = HomeRoomTests.Home(s =>
+        {
+            s.cleanedItemNamesInHub.Add("MissionMap");
+            new List<int> { 19, 4, 0, 3, 4, 3, 0 }.Select((progress, branch) => s.openedLevelIndexes[branch] = progress).ToList();
+            s.openedTools = Enumerable.Repeat(true, 7).ToList();
+        });
+        Vector2 point = RG.gm.levelTypes.levels.Find(l => l.levelType == levelType).missionPoint;
+        play.Do("key Tab", "frames 10", "mouse " + (point.x + 189) + " " + (point.y + 108), "frames 2", "click", "frames 5");
+        play.Do("mouse 345 20", "frames 2", "click", "frames 150");
+        Assert.Equal(levelType, Lm.currentLevelType);
+        return play;
+    }
+
+    [Fact]
+    public void TheCanCastlesInnerItemsAreThereOnlyWhileThePlayerIsInside()
+    {
+        // the player starts outside at (-40, -60); the can (item 0 of five inside) at (20, 40), the wall outside at (-120, -20)
+        const string OnTheCan = "mouse 212 148", OnTheWall = "mouse 72 88";
+        var play = ToTheLevel(LevelType.CanCastle);
+        bool[] Shown() => Lm.itemsToClean.Select(i => i.gameObject.activeSelf).ToArray();
+        bool[] outside = { false, false, false, false, false, true };
+        Assert.Equal(outside, Shown());
+        Assert.DoesNotContain("ItemName:", play.Do(OnTheCan, "frames 2", "texts"));
+        Assert.Contains("ItemName: Right Wall", play.Do(OnTheWall, "frames 2", "texts"));
+
+        // up to the door, then right through it (the slope y = -9 - x / 2) into the castle
+        play.Do("down W", "frames 60", "up W", "frames 2");
+        Assert.Equal(outside, Shown());
+        play.Do("down D", "frames 60", "up D", "frames 2");
+        Assert.Equal(outside.Select(shown => !shown), Shown());
+        Assert.Contains("ItemName: Can", play.Do(OnTheCan, "frames 2", "texts"));
+        Assert.DoesNotContain("ItemName:", play.Do(OnTheWall, "frames 20", "texts"));
+
+        play.Do("down S", "frames 60", "up S", "frames 2");
+        Assert.Equal(outside, Shown());
+        Assert.DoesNotContain("Exception", play.Log);
+    }
+
+    [Fact]
+    public void ThePackagesCookieTakesThePickaxeInChipsThatStayOff()
+    {
+        // the cookie (64 x 64, pickaxe only) at (0, 20): the washer does nothing but bring the hint of the right tool
+        var play = ToTheLevel(LevelType.APackageOfCookies);
+        ItemToClean cookie = Lm.itemsToClean[0];
+        float full = cookie.shaderBuffer.GetFullAlpha();
+        Assert.Contains("TipsText: Switch tools with the mouse wheel.", play.Do("mouse 192 128", "down Mouse0", "frames 60", "up Mouse0", "texts"));
+
+        // the player walks up under the cookie's middle: a strike of the pickaxe takes the hint away and breaks the
+        // crust, the next chips the mold under it, and what the chip took stays mostly off
+        play.Do("key Alpha4", "frames 1", "down W", "frames 40", "up W", "frames 20", "click", "frames 10");
+        Assert.DoesNotContain("TipsText", play.Texts());
+        Assert.Equal(full, cookie.shaderBuffer.GetFullAlpha());
+        play.Do("click", "frames 10");
+        Assert.True(cookie.shaderBuffer.GetFullAlpha() < 0.9f * full);
+        play.Do("frames 300");
+        Assert.True(cookie.shaderBuffer.GetFullAlpha() < 0.95f * full);
+    }
+}
