@@ -8,7 +8,6 @@ using Xunit;
 public class LevelScriptTests2
 {
     static LevelManager Lm => RG.gm.levelManager;
-    static Vector3 Player => GameManager.character.transform.position;
 
     static Play ToTheLevel(LevelType levelType)
     {
