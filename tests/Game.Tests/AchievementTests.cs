@@ -21,6 +21,6 @@ public class AchievementTests
         Assert.Contains("FIND_ALL_CASSETTES achievements: 5 / 5", play.Log);
         Assert.Contains("FIND_ALL_STICKERS achievements: 1 / 2", play.Log);
         Assert.Contains("FIND_ALL_TOYS achievements: 1 / 4", play.Log);
-        Assert.Contains("Garage achievements: 2 / 0", play.Log);
+        Assert.Contains("Garage achievements: 2 / 2", play.Log);
     }
 }

@@ -2,14 +2,15 @@ using UnityEngine;
 
 // The mold shader of the items to clean, run on the CPU: ShaderBuffer blits an item's dirt buffer through it every
 // frame and sums the alpha that is left. While _IsFilling the buffer takes the mold sprite (_MoldedTex; the inverse
-// mold takes its inverted alpha). While _RM is 1 the spray washes the dirt off around the aim: by _Strength, softened
-// by _SprayLerp towards the rim of _Rad, squeezed in height by _ShrinkSprayY, at three points around the aim in triple
-// mode. Dirt the spray has left above _GrowThreshold grows back towards the mold by _GrowingSpeed a second; dirt
-// washed below it stays washed.
+// mold, a garage toy's, whose mold sprite is the toy itself, takes the toy's shape in inverted colours). While _RM is
+// 1 the spray washes the dirt off around the aim: by _Strength, softened by _SprayLerp towards the rim of _Rad,
+// squeezed in height by _ShrinkSprayY, at three points around the aim in triple mode. Dirt the spray has left above
+// _GrowThreshold grows back towards the mold by _GrowingSpeed a second; dirt washed below it stays washed.
 // The tools' layers: flammable mold burns off only while _CurrentWeaponIsFlammable (the flamethrowers); a foamable
-// item's mold washes off only where the detergent's foam lies (_FoamTex), and the foam is laid within _Rad towards
-// its mask (_MaskTex) but never stands above the mold left under it (_MainMoldTex); the burnt layer starts clean, the
-// flames scorch it towards _MoldedTex and any other tool washes it off.
+// item's mold washes off only where the detergent's foam lies (_FoamTex), but for the garage's toys (the inverse mold),
+// which the base washer cleans; the foam is laid within _Rad towards its mask (_MaskTex) but never stands above the
+// mold left under it (_MainMoldTex); the burnt layer starts clean, the flames scorch it towards _MoldedTex and any
+// other tool washes it off.
 public static class MoldShader
 {
     enum Layer { Mold, Flammable, Foam, Burnt }
@@ -64,7 +65,7 @@ public static class MoldShader
                 Color moldColor = Sample(molded, x, y, width, height);
                 if (isInverse)
                 {
-                    moldColor.a = 1f - moldColor.a;
+                    moldColor = new Color(1f - moldColor.r, 1f - moldColor.g, 1f - moldColor.b, moldColor.a);
                 }
 
                 if (isFilling)
@@ -79,7 +80,7 @@ public static class MoldShader
                     color.a = Mathf.Min(moldColor.a, color.a + grow);
                 }
 
-                if (isRemoving && radius > 0 && (foamOver == null || Sample(foamOver, x, y, width, height).a > 0.015f))
+                if (isRemoving && radius > 0 && (foamOver == null || isInverse || Sample(foamOver, x, y, width, height).a > 0.015f))
                 {
                     foreach (Vector2 point in points)
                     {
