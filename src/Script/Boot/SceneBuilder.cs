@@ -92,6 +92,7 @@ public static partial class SceneBuilder
         BuildTools(gm);
         BuildLevels(gm);
         BuildLeaves(gm);
+        BuildGarage(gm);
         BuildLevelScripts2(gm);
         BuildMissionMap(gm);
         BuildHomeRoom(gm);
