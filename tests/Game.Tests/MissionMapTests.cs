@@ -13,7 +13,7 @@ public class MissionMapTests
         HomeRoomTests.Home(s => { s.cleanedItemNamesInHub.Add("MissionMap"); setUp?.Invoke(s); });
 
     // points at a level's point on the map (the cursor is 3 pixels left of what it selects) and clicks it
-    static void Select(Play play, LevelType levelType)
+    public static void Select(Play play, LevelType levelType)
     {
         Vector2 point = RG.gm.levelTypes.levels.Find(l => l.levelType == levelType).missionPoint;
         play.Do("mouse " + (point.x + 189) + " " + (point.y + 108), "frames 2", "click", "frames 5");

@@ -93,6 +93,7 @@ public static partial class SceneBuilder
         BuildLevel(gm);
         BuildTools(gm);
         BuildLevels(gm);
+        BuildLevelScripts1(gm);
         BuildMissionMap(gm);
         BuildHomeRoom(gm);
 
