@@ -33,6 +33,7 @@ public static partial class SceneBuilder
         BuildKitchenSink(Place(gm, LevelType.KitchenSink, new Vector2(30f, -10f), new Vector2(-60f, 10f), new Vector2(-130f, 40f)), level, gm);
         BuildVent(Place(gm, LevelType.Ventilation, new Vector2(0f, -40f), new Vector2(100f, 5f), new Vector2(100f, 75f), new Vector2(-70f, 50f), new Vector2(-43f, 50f), new Vector2(-16f, 50f)), level);
         BuildWindowPlant(Place(gm, LevelType.WindowPlant, new Vector2(40f, -40f), new Vector2(110f, 20f)), level);
+        gm.levelTypes.levelBonuses.Add(new LevelBonus { levelType = LevelType.WindowPlant, bonusType = BonusType.PumpkinCup });
         BuildFreezerJuice(Place(gm, LevelType.FridgeFreezerJuice, new Vector2(0f, -50f), new Vector2(0f, 70f), new Vector2(-50f, 0f), new Vector2(50f, 0f)), level, firePrefab);
         BuildSewer(Place(gm, LevelType.Sewers, new Vector2(0f, -40f), new Vector2(-70f, -45f), new Vector2(-60f, 60f), new Vector2(60f, 60f), new Vector2(70f, -45f)), level, firePrefab);
         BuildInWall(Place(gm, LevelType.InsideTheWall, new Vector2(0f, -40f), new Vector2(0f, 20f)), level, firePrefab);
@@ -185,7 +186,7 @@ public static partial class SceneBuilder
         plant.roomEdgesGo = Go("RoomEdges", t);
         plant.liftEdgesGo = Go("LiftEdges", t);
         plant.liftController = Lift(t, -55f, 25f, 2, out plant.liftTriggerDetector);
-        MiniBonus(BonusType.Broccoli, t, -55f, 80f, true).isLocked = true;
+        MiniBonus(BonusType.PumpkinCup, t, -55f, 80f, true).isLocked = true;
     }
 
     // the ice over items 1 and 2

@@ -93,8 +93,8 @@ public static partial class SceneBuilder
         BuildLevel(gm);
         BuildTools(gm);
         BuildLevels(gm);
-        BuildLevelScripts1(gm);
         BuildMissionMap(gm);
+        BuildLevelScripts1(gm);
         BuildHomeRoom(gm);
 
         BuildExtras(gm);
