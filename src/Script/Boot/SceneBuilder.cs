@@ -95,6 +95,7 @@ public static partial class SceneBuilder
         BuildGarage(gm);
         BuildLevelScripts2(gm);
         BuildMissionMap(gm);
+        BuildLevelScripts1(gm);
         BuildHomeRoom(gm);
         BuildBonuses(gm);
         BuildEnding(gm);
