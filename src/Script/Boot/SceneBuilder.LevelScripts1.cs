@@ -83,17 +83,6 @@ public static partial class SceneBuilder
         return box;
     }
 
-    // a hidden bonus of the level, where the level's script looks for it (BonusMiniController under its object)
-    static BonusMiniController MiniBonus(BonusType bonusType, Transform parent, float x, float y, bool active)
-    {
-        BonusMiniController bonus = Add<BonusMiniController>("Bonus" + bonusType, parent, x, y, active);
-        bonus.spriteRenderer = bonus.gameObject.AddComponent<SpriteRenderer>();
-        bonus.spriteRenderer.sprite = Blank(12, 12);
-        bonus.boxCollider2D = Box(bonus.gameObject, 12f, 12f);
-        bonus.bonusType = bonusType;
-        return bonus;
-    }
-
     // the stick (12 x 40) stands at x 57 above pointNearStick (57, 12), where the player mixes the water with it
     static void BuildKitchenSink(LevelModel model, Transform level, GameManager gm)
     {
@@ -126,7 +115,6 @@ public static partial class SceneBuilder
         sink.waterMaterial = NewMaterial();
         Sr("Water", t, Blank(96, 48), -60f, 10f).material = sink.waterMaterial;
         sink.walls = Go("Walls", t);
-        MiniBonus(BonusType.StickerVekselFish1, t, 57f, 70f, false);
     }
 
     // a lift: its floor (the trigger the player stands in) and its four arrows, which the washer's aim moves it by
@@ -186,7 +174,7 @@ public static partial class SceneBuilder
         plant.roomEdgesGo = Go("RoomEdges", t);
         plant.liftEdgesGo = Go("LiftEdges", t);
         plant.liftController = Lift(t, -55f, 25f, 2, out plant.liftTriggerDetector);
-        MiniBonus(BonusType.PumpkinCup, t, -55f, 80f, true).isLocked = true;
+        MiniBonus(t, BonusType.PumpkinCup, -55f, 80f).isLocked = true;
     }
 
     // the ice over items 1 and 2

@@ -93,9 +93,9 @@ public static partial class SceneBuilder
         BuildLevels(gm);
         BuildLeaves(gm);
         BuildGarage(gm);
+        BuildLevelScripts1(gm);
         BuildLevelScripts2(gm);
         BuildMissionMap(gm);
-        BuildLevelScripts1(gm);
         BuildHomeRoom(gm);
         BuildBonuses(gm);
         BuildEnding(gm);
