@@ -102,12 +102,8 @@ public static partial class SceneBuilder
         }
     }
 
-    static BoxCollider2D Box(string name, Transform parent, float x, float y, float width, float height)
-    {
-        BoxCollider2D box = Go(name, parent, x, y).AddComponent<BoxCollider2D>();
-        box.size = new Vector2(width, height);
-        return box;
-    }
+    static BoxCollider2D Box(string name, Transform parent, float x, float y, float width, float height) =>
+        Box(Go(name, parent, x, y), width, height);
 
     static BonusMiniController MiniBonus(Transform parent, BonusType bonusType, float x, float y)
     {
@@ -115,8 +111,7 @@ public static partial class SceneBuilder
         mini.bonusType = bonusType;
         mini.spriteRenderer = mini.gameObject.AddComponent<SpriteRenderer>();
         mini.initSprite = Blank(12, 12);
-        mini.boxCollider2D = mini.gameObject.AddComponent<BoxCollider2D>();
-        mini.boxCollider2D.size = new Vector2(12f, 12f);
+        mini.boxCollider2D = Box(mini.gameObject, 12f, 12f);
         return mini;
     }
 

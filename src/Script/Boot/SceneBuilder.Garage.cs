@@ -21,24 +21,19 @@ public static partial class SceneBuilder
         Sr("Wall", garage.wallObjects.transform, Blank(240, 80), 0f, 60f);
         garage.door = Go("Door", t);
         Sr("DoorSprite", garage.door.transform, Blank(64, 48), 0f, 44f);
-        BoxCollider2D doorCollider = Go("DoorCollider", t, 0f, 44f).AddComponent<BoxCollider2D>();
-        doorCollider.size = new Vector2(64f, 48f);
-        garage.doorCollider = doorCollider;
+        garage.doorCollider = Box("DoorCollider", t, 0f, 44f, 64f, 48f);
 
         // the reward box rises from the bottom left corner to the left of the toys; the gift is taken close to it
         garage.boxWithReward = Add<Animator>("RewardBox", t, -100f, -45f, false);
         Sr("BoxSprite", garage.boxWithReward.transform, Blank(32, 32));
-        BoxCollider2D giftCollider = garage.boxWithReward.gameObject.AddComponent<BoxCollider2D>();
-        giftCollider.size = new Vector2(32f, 32f);
-        garage.giftCollider = giftCollider;
+        garage.giftCollider = Box(garage.boxWithReward.gameObject, 32f, 32f);
         garage.clearedSignGarageGo = gm.hudManager.clearedSignGarageGo;
         Sr("ClearedGarageSprite", garage.clearedSignGarageGo.transform, Blank(120, 30), 0f, 21f);
 
         // the pack's collectible pops out of the box as a mini bonus to pick up
         BonusMiniController bonusMini = Go("GarageBonusMini").AddComponent<BonusMiniController>();
         bonusMini.spriteRenderer = Sr("Sprite", bonusMini.transform, null);
-        bonusMini.boxCollider2D = bonusMini.gameObject.AddComponent<BoxCollider2D>();
-        bonusMini.boxCollider2D.size = new Vector2(16f, 16f);
+        bonusMini.boxCollider2D = Box(bonusMini.gameObject, 16f, 16f);
         bonusMini.movingController = bonusMini.gameObject.AddComponent<MovingController>();
         bonusMini.movingController.enabled = false;
         garage.bonusMiniPrefab = Prefab(bonusMini.gameObject);
@@ -75,9 +70,7 @@ public static partial class SceneBuilder
         Sr("Wall", garage.wallObjects.transform, Blank(240, 100), 0f, 40f);
         garage.door = Go("Door", t);
         Sr("DoorSprite", garage.door.transform, Blank(64, 48), 0f, -20f);
-        BoxCollider2D doorCollider = Go("DoorCollider", t, 0f, -20f).AddComponent<BoxCollider2D>();
-        doorCollider.size = new Vector2(64f, 48f);
-        garage.doorCollider = doorCollider;
+        garage.doorCollider = Box("DoorCollider", t, 0f, -20f, 64f, 48f);
         level.levelRoomsAndObjects.Add(garage.gameObject);
     }
 }

@@ -114,6 +114,6 @@ public static partial class SceneBuilder
     {
         GameObject wall = Go("Wall", parent, x, y);
         wall.layer = WallLayer;
-        wall.AddComponent<BoxCollider2D>().size = new Vector2(width, height);
+        Box(wall, width, height);
     }
 }

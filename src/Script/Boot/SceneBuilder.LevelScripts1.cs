@@ -12,8 +12,7 @@ public static partial class SceneBuilder
         GameObject firePrefab = gm.levelManager.sprayController.firePrefab;
 
         // the player's feet: the lifts' trigger detectors and the fly's walls meet him there
-        BoxCollider2D feet = gm.levelManager.characterController.gameObject.AddComponent<BoxCollider2D>();
-        feet.size = new Vector2(12f, 8f);
+        Box(gm.levelManager.characterController.gameObject, 12f, 8f);
 
         // the small things: the sink's stick, the vent's and the beef's clumps (the meatballs), the cat's bowl (the
         // ellipse LevelCatBowl takes for it)
