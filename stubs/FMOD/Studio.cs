@@ -21,7 +21,6 @@ namespace FMOD.Studio
     public struct PARAMETER_ID
     {
         public uint data1;
-        public uint data2;
     }
 
     public struct PARAMETER_DESCRIPTION

@@ -105,7 +105,7 @@ public static class HostDriver
         foreach (var g in EngineLoop.ActiveComponents<UnityEngine.UI.Graphic>())
         {
             // a text moved out of the camera's 384x216 view is hidden from the screen
-            if (camera != null && (Mathf.Abs(g.transform.position.x - camera.transform.position.x) > 192f || Mathf.Abs(g.transform.position.y - camera.transform.position.y) > 108f)) continue;
+            if (camera != null && (Mathf.Abs(g.transform.position.x - camera.transform.position.x) > Camera.HalfViewWidth || Mathf.Abs(g.transform.position.y - camera.transform.position.y) > Camera.HalfViewHeight)) continue;
             string text = g is TMPro.TMP_Text tmp ? tmp.text : g is UnityEngine.UI.Text ui ? ui.text : null;
             if (string.IsNullOrWhiteSpace(text)) continue;
             output.WriteLine(g.gameObject.name + ": " + text.Replace("\r\n", " / ").Replace("\n", " / ").Replace("\r", " / "));

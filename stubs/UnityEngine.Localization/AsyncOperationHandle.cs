@@ -8,7 +8,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public AsyncOperationHandle(TObject result) { Result = result; }
 
         public TObject Result { get; }
-        public bool IsDone => true;
 
         object IEnumerator.Current => null;
         bool IEnumerator.MoveNext() => false;

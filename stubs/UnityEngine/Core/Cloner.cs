@@ -39,7 +39,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
         {
-            var dst = new GameObject(src.name) { layer = src.layer, tag = src.tag };
+            var dst = new GameObject(src.name) { layer = src.layer };
             dst.activeValue = src.activeValue;
             map[src] = dst;
             if (src.transform is RectTransform) dst.Attach(typeof(RectTransform));

@@ -12,7 +12,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
         public int layer { get; set; }
-        public string tag { get; set; } = "Untagged";
         public GameObject gameObject => this;
 
         public GameObject() : this("New Game Object") { }
@@ -109,16 +108,6 @@ namespace UnityEngine
             foreach (var c in g.components) if (c is T t) list.Add(t);
             foreach (var child in g.transform.children) Collect(child.gameObject, includeInactive, list);
         }
-
-        public T GetComponentInParent<T>(bool includeInactive = false)
-        {
-            for (var t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInTree)
-                    foreach (var c in t.gameObject.components) if (c is T found) return found;
-            return default;
-        }
-
-        public bool CompareTag(string t) => tag == t;
 
         internal void SendMessageToScripts(string methodName, object arg)
         {

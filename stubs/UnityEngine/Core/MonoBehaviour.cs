@@ -22,7 +22,5 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
 
         public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutines(this, routine);
-
-        public void StopAllCoroutines() => EngineLoop.StopCoroutines(this, null);
     }
 }

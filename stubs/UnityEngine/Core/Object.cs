@@ -48,11 +48,6 @@ namespace UnityEngine
             if (obj) EngineLoop.QueueDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj) EngineLoop.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target) { }
 
         public static T FindAnyObjectByType<T>() where T : Object
@@ -60,8 +55,6 @@ namespace UnityEngine
             foreach (var o in EngineLoop.FindAll<T>(false)) return o;
             return null;
         }
-
-        public static T FindObjectOfType<T>() where T : Object => FindAnyObjectByType<T>();
 
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
 

@@ -32,22 +32,12 @@ namespace UnityEngine
         }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
-        public Vector3 lossyScale
-        {
-            get
-            {
-                if (parentValue == null) return localScale;
-                Vector3 p = parentValue.lossyScale, s = localScale;
-                return new Vector3(p.x * s.x, p.y * s.y, p.z * s.z);
-            }
-        }
+        public Vector3 lossyScale => parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale);
 
         public Vector3 TransformPoint(Vector3 point)
         {
-            Vector3 s = localScale;
-            Vector3 local = localPosition + localRotation * new Vector3(point.x * s.x, point.y * s.y, point.z * s.z);
+            Vector3 local = localPosition + localRotation * Vector3.Scale(point, localScale);
             return parentValue == null ? local : parentValue.TransformPoint(local);
         }
 
@@ -94,17 +84,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public int GetSiblingIndex() => parentValue == null ? 0 : parentValue.children.IndexOf(this);
-        public void SetSiblingIndex(int index)
-        {
-            if (parentValue == null) return;
-            var list = parentValue.children;
-            list.Remove(this);
-            list.Insert(System.Math.Clamp(index, 0, list.Count), this);
-        }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         internal void CopyFrom(Transform other)
         {

@@ -8,8 +8,6 @@ namespace UnityEngine
         private const int DefaultSeed = 12345;
         private static System.Random rng = new System.Random(DefaultSeed);
 
-        public static void InitState(int seed) { rng = new System.Random(seed); }
-
         public static float value => rng.Next(0, (1 << 24) + 1) / (float)(1 << 24);
 
         public static float Range(float minInclusive, float maxInclusive) => minInclusive + (maxInclusive - minInclusive) * value;

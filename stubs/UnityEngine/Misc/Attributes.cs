@@ -16,38 +16,25 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class TooltipAttribute : Attribute
     {
-        public readonly string tooltip;
-
-        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+        public TooltipAttribute(string tooltip) { }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class RangeAttribute : Attribute
     {
-        public readonly float min;
-        public readonly float max;
-
-        public RangeAttribute(float min, float max)
-        {
-            this.min = min;
-            this.max = max;
-        }
+        public RangeAttribute(float min, float max) { }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class ContextMenu : Attribute
     {
-        public readonly string menuItem;
-
-        public ContextMenu(string itemName) { menuItem = itemName; }
+        public ContextMenu(string itemName) { }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
@@ -63,9 +50,7 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class FormerlySerializedAsAttribute : Attribute
     {
-        public string oldName { get; }
-
-        public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
+        public FormerlySerializedAsAttribute(string oldName) { }
     }
 }
 

@@ -31,24 +31,14 @@ namespace UnityEngine
             new Dictionary<(Collider2D, Collider2D), Contact>(new PairComparer());
         static readonly List<Contact> contactOrder = new List<Contact>();
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers) => First(Cast(origin, 0f, direction, distance, layerMask));
-
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity,
             int layerMask = DefaultRaycastLayers) => Cast(origin, 0f, direction, distance, layerMask);
 
         public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity,
             int layerMask = DefaultRaycastLayers) => First(Cast(origin, radius, direction, distance, layerMask));
 
-        public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction,
-            float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            Cast(origin, radius, direction, distance, layerMask);
-
         public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) =>
-            OverlapPointAll(point, layerMask).FirstOrDefault();
-
-        public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers) =>
-            EngineLoop.ActiveComponents<Collider2D>().Where(c => InMask(c, layerMask) && c.OverlapPoint(point)).ToArray();
+            EngineLoop.ActiveComponents<Collider2D>().FirstOrDefault(c => InMask(c, layerMask) && c.OverlapPoint(point));
 
         static RaycastHit2D First(RaycastHit2D[] hits) => hits.Length > 0 ? hits[0] : default;
 

@@ -14,16 +14,12 @@ namespace UnityEngine
         // Every SetTrigger name, in call order (not Unity: lets tests see what the game asked to play).
         public List<string> triggers { get; } = new List<string>();
 
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
         public bool keepAnimatorStateOnDisable { get; set; }
 
         public void SetTrigger(string name) => triggers.Add(name);
         public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
     }
 }

@@ -6,8 +6,6 @@ namespace UnityEngine
         internal const float HalfViewWidth = 192f;
         internal const float HalfViewHeight = 108f;
 
-        public float orthographicSize { get; set; } = HalfViewHeight;
-
         public static Camera main
         {
             get
@@ -21,12 +19,6 @@ namespace UnityEngine
         {
             Vector3 c = transform.position;
             return new Vector3(c.x - HalfViewWidth + position.x, c.y - HalfViewHeight + position.y, position.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 c = transform.position;
-            return new Vector3(position.x - c.x + HalfViewWidth, position.y - c.y + HalfViewHeight, position.z);
         }
     }
 }

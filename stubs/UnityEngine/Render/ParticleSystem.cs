@@ -72,7 +72,6 @@ namespace UnityEngine
         {
             public float constantMin { get; set; }
             public float constantMax { get; set; }
-            public float constant { get => constantMax; set { constantMin = value; constantMax = value; } }
 
             public MinMaxCurve(float constant) { constantMin = constant; constantMax = constant; }
             public MinMaxCurve(float min, float max) { constantMin = min; constantMax = max; }
@@ -84,7 +83,6 @@ namespace UnityEngine
         {
             public Color colorMin { get; set; }
             public Color colorMax { get; set; }
-            public Color color { get => colorMax; set { colorMin = value; colorMax = value; } }
 
             public MinMaxGradient(Color color) { colorMin = color; colorMax = color; }
             public MinMaxGradient(Color min, Color max) { colorMin = min; colorMax = max; }

@@ -20,11 +20,6 @@ namespace UnityEngine
 
         public bool Create() => true;
 
-        public void Release()
-        {
-            pixels = new Color[width * height];
-        }
-
         // What the GPU keeps after a draw into this target.
         internal void StoreWritten()
         {

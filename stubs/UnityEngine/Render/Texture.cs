@@ -28,7 +28,6 @@ namespace UnityEngine
         }
 
         // 8-bit storage: each channel clamped to 0..1 and rounded to a multiple of 1/255.
-        internal static Color To8Bit(Color c) => new Color(
-            Color32.ToByte(c.r) / 255f, Color32.ToByte(c.g) / 255f, Color32.ToByte(c.b) / 255f, Color32.ToByte(c.a) / 255f);
+        internal static Color To8Bit(Color c) => (Color32)c;
     }
 }

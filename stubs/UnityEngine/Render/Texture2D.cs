@@ -39,11 +39,6 @@ namespace UnityEngine
             return result;
         }
 
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x >= 0 && x < width && y >= 0 && y < height) pixels[y * width + x] = To8Bit(color);
-        }
-
         public void SetPixels(Color[] colors)
         {
             int n = Math.Min(colors.Length, pixels.Length);
