@@ -42,12 +42,11 @@ public static class HostDriver
             case "click": Tap(KeyCode.Mouse0); break;
             case "rclick": Tap(KeyCode.Mouse1); break;
             case "scroll":
-                if (parts.Length == 2 && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float delta)) { HostInput.Scroll(delta); Frames(1); }
+                if (parts.Length == 2 && Number(parts[1], out float delta)) { HostInput.Scroll(delta); Frames(1); }
                 else output.WriteLine("usage: scroll D");
                 break;
             case "mouse":
-                if (parts.Length == 3 && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
-                    && float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float y)) HostInput.SetMousePosition(x, y);
+                if (parts.Length == 3 && Number(parts[1], out float x) && Number(parts[2], out float y)) HostInput.SetMousePosition(x, y);
                 else output.WriteLine("usage: mouse X Y");
                 break;
             case "gamepad":
@@ -69,8 +68,7 @@ public static class HostDriver
                 catch (KeyNotFoundException) { output.WriteLine("unknown button: " + parts[1]); }
                 break;
             case "stick":
-                if (parts.Length == 4 && float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float sx)
-                    && float.TryParse(parts[3], NumberStyles.Float, CultureInfo.InvariantCulture, out float sy))
+                if (parts.Length == 4 && Number(parts[2], out float sx) && Number(parts[3], out float sy))
                 {
                     if (Gamepad.current == null) { output.WriteLine("no gamepad connected"); break; }
                     try { HostInput.SetGamepadStick(parts[1], sx, sy); }
@@ -83,6 +81,8 @@ public static class HostDriver
             default: output.WriteLine("unknown command: " + parts[0]); break;
         }
     }
+
+    static bool Number(string text, out float value) => float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 
     static bool TryKey(string name, out KeyCode key) =>
         Enum.TryParse(name, true, out key) && !char.IsDigit(name[0]) && name[0] != '-' && Enum.IsDefined(key);

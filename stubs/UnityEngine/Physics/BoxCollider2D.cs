@@ -3,10 +3,8 @@ namespace UnityEngine
 {
     public class BoxCollider2D : Collider2D
     {
-        Vector2 sizeValue = new Vector2(1f, 1f);
+        public Vector2 size { get; set; } = new Vector2(1f, 1f);
 
-        public Vector2 size { get => sizeValue; set => sizeValue = value; }
-
-        internal override Vector2 LocalSize => sizeValue;
+        internal override Vector2 LocalSize => size;
     }
 }

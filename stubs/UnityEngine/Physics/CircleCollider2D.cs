@@ -3,17 +3,15 @@ namespace UnityEngine
 {
     public class CircleCollider2D : Collider2D
     {
-        float radiusValue = 0.5f;
+        public float radius { get; set; } = 0.5f;
 
-        public float radius { get => radiusValue; set => radiusValue = value; }
-
-        internal override Vector2 LocalSize => new Vector2(radiusValue * 2f, radiusValue * 2f);
+        internal override Vector2 LocalSize => new Vector2(radius * 2f, radius * 2f);
 
         public override bool OverlapPoint(Vector2 point)
         {
             var c = WorldCenter();
-            var s = LossyScale();
-            float r = radiusValue * System.Math.Max(System.Math.Abs(s.x), System.Math.Abs(s.y));
+            var s = transform.lossyScale;
+            float r = radius * System.Math.Max(System.Math.Abs(s.x), System.Math.Abs(s.y));
             float dx = point.x - c.x, dy = point.y - c.y;
             return dx * dx + dy * dy <= r * r;
         }

@@ -3,12 +3,9 @@ namespace UnityEngine
 {
     public class Collider2D : Behaviour
     {
-        Vector2 offsetValue;
-        bool trigger;
+        public Vector2 offset { get; set; }
 
-        public Vector2 offset { get => offsetValue; set => offsetValue = value; }
-
-        public bool isTrigger { get => trigger; set => trigger = value; }
+        public bool isTrigger { get; set; }
 
         internal virtual Vector2 LocalSize => new Vector2(0f, 0f);
 
@@ -43,26 +40,14 @@ namespace UnityEngine
         internal Vector2 WorldCenter()
         {
             var p = transform.position;
-            var s = LossyScale();
-            return new Vector2(p.x + offsetValue.x * s.x, p.y + offsetValue.y * s.y);
-        }
-
-        internal Vector2 LossyScale()
-        {
-            float x = 1f, y = 1f;
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var s = t.localScale;
-                x *= s.x;
-                y *= s.y;
-            }
-            return new Vector2(x, y);
+            var s = transform.lossyScale;
+            return new Vector2(p.x + offset.x * s.x, p.y + offset.y * s.y);
         }
 
         internal void Area(out float x0, out float y0, out float x1, out float y1)
         {
             var c = WorldCenter();
-            var s = LossyScale();
+            var s = transform.lossyScale;
             var size = LocalSize;
             float hw = System.Math.Abs(size.x * s.x) * 0.5f, hh = System.Math.Abs(size.y * s.y) * 0.5f;
             x0 = c.x - hw;

@@ -3,14 +3,12 @@ namespace UnityEngine
 {
     public class Rigidbody2D : Component
     {
-        Vector2 velocityValue;
-        float gravity = 1f;
         bool hasTarget;
         Vector2 target;
 
-        public Vector2 velocity { get => velocityValue; set => velocityValue = value; }
+        public Vector2 velocity { get; set; }
 
-        public float gravityScale { get => gravity; set => gravity = value; }
+        public float gravityScale { get; set; } = 1f;
 
         public Vector2 position
         {
@@ -31,10 +29,10 @@ namespace UnityEngine
         internal void Step(float dt)
         {
             if (hasTarget) position = target;
-            else if (velocityValue.x != 0f || velocityValue.y != 0f)
+            else if (velocity.x != 0f || velocity.y != 0f)
             {
                 var p = position;
-                position = new Vector2(p.x + velocityValue.x * dt, p.y + velocityValue.y * dt);
+                position = new Vector2(p.x + velocity.x * dt, p.y + velocity.y * dt);
             }
             hasTarget = false;
         }
