@@ -12,7 +12,6 @@ namespace UnityEngine.Localization.Settings
 
     public interface ILocalesProvider
     {
-        List<Locale> Locales { get; }
         Locale GetLocale(LocaleIdentifier id);
     }
 
