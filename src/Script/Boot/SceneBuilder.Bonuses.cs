@@ -65,10 +65,7 @@ public static partial class SceneBuilder
         foreach (ItemPicker picker in new[] { dirty, clean })
         {
             picker.transform.SetParent(hud.transform, false);
-            picker.transform.localPosition = new Vector3(picker == dirty ? -100f : 100f, -108f, 0f);
-            picker.itemPickerPanelY = 6f;
-            picker.itemPickerPanelYSelected = 12f;
-            picker.yThreshold = 16f;
+            BottomPicker(picker, picker == dirty ? -100f : 100f, 6f, 12f, 16f);
         }
 
         gm.levelManager.dirtyBonusesPicker = dirty;
@@ -90,20 +87,17 @@ public static partial class SceneBuilder
         // each level's drop lies to the left of the player's start, within the spray's reach
         foreach ((LevelType levelType, BonusType bonusType) in levelBonuses)
         {
-            LevelModel level = gm.levelTypes.levels.Find(l => l.levelType == levelType);
+            LevelModel level = Level(gm, levelType);
             gm.levelTypes.levelBonuses.Add(new LevelBonus { levelType = levelType, bonusType = bonusType });
             if (level.levelRoomsAndObjects.Count == 0)
             {
-                level.levelRoomsAndObjects.Add(Go(levelType + "Room", gm.levelManager.transform, active: false));
+                LevelObject(level, gm.levelManager.transform);
             }
 
             BonusMiniController mini = MiniBonus(level.levelRoomsAndObjects[^1].transform, bonusType, -48f, -44f);
             mini.gameObject.SetActive(levelType != LevelType.KitchenSink);
         }
     }
-
-    static BoxCollider2D Box(string name, Transform parent, float x, float y, float width, float height) =>
-        Box(Go(name, parent, x, y), width, height);
 
     static BonusMiniController MiniBonus(Transform parent, BonusType bonusType, float x, float y)
     {

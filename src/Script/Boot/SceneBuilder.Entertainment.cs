@@ -13,9 +13,9 @@ public static partial class SceneBuilder
 
         // the pickers rise from the bottom of the screen below the stereo and below the VHS player
         musicPlayer.cdForPickerPrefab = DiscForPickerPrefab("CdForPicker");
-        BottomPicker(musicPlayer.itemPickerForCds, -80f);
+        BottomPicker(musicPlayer.itemPickerForCds, -80f, 24f, 6f, 50f);
         tv.vhsForPickerPrefab = DiscForPickerPrefab("VhsForPicker");
-        BottomPicker(tv.itemPickerForVhs, -20f);
+        BottomPicker(tv.itemPickerForVhs, -20f, 24f, 6f, 50f);
 
         // the TV's screen (shown while the TV is on), the picture of the programme, the fireplace's fire; the
         // programmes' backgrounds: 0 default, 1 none and the piano, 2 pizza, 3 sky, 4 fireplace
@@ -58,13 +58,13 @@ public static partial class SceneBuilder
         return Prefab(item.gameObject);
     }
 
-    // a picker at the bottom edge: its items (32 x 32) sit 24 above it, the hovered one 6 higher; the cursor picks
-    // among them up to 50 above it
-    static void BottomPicker(ItemPicker picker, float x)
+    // a picker at the bottom edge: its items sit panelY above it, the hovered one panelYSelected higher (the CDs and
+    // tapes, 32 x 32: 24 and 6); the cursor picks among them up to yThreshold above it
+    static void BottomPicker(ItemPicker picker, float x, float panelY, float panelYSelected, float yThreshold)
     {
         picker.transform.localPosition = new Vector3(x, -108f, 0f);
-        picker.itemPickerPanelY = 24f;
-        picker.itemPickerPanelYSelected = 6f;
-        picker.yThreshold = 50f;
+        picker.itemPickerPanelY = panelY;
+        picker.itemPickerPanelYSelected = panelYSelected;
+        picker.yThreshold = yThreshold;
     }
 }

@@ -9,11 +9,7 @@ public static partial class SceneBuilder
     {
         GarageController garage = gm.garageController;
         Transform t = garage.transform;
-        LevelModel level = gm.levelTypes.levels.Find(l => l.levelType == LevelType.Garage);
-        level.levelRoomsAndObjects.Add(garage.gameObject);
-        level.playerInitPosition = new Vector2(0f, -70f);
-        level.minCamPosition = Vector2.zero;
-        level.maxCamPosition = Vector2.zero;
+        Place(gm, LevelType.Garage, new Vector2(0f, -70f)).levelRoomsAndObjects.Add(garage.gameObject);
 
         // the garage's front runs along y = 20 - x / 2 (doorPosition): its wall hides the inside while the player is
         // in front of it; the door (at the origin, as ToggleDoor moves it between there and 70 up) sits in that line
@@ -56,21 +52,16 @@ public static partial class SceneBuilder
     // (items 1 and 2) inside, behind the wall; the player starts in front of the door.
     static void BuildGarageClean(GameManager gm)
     {
-        LevelModel level = gm.levelTypes.levels.Find(l => l.levelType == LevelType.GarageClean);
-        level.playerInitPosition = new Vector2(0f, -100f);
+        LevelModel level = Place(gm, LevelType.GarageClean, new Vector2(0f, -100f), new Vector2(0f, -20f), new Vector2(-60f, 40f), new Vector2(60f, 40f));
         level.minCamPosition = new Vector2(0f, -30f);
         level.maxCamPosition = new Vector2(0f, 30f);
-        level.itemsOnLevel[0].position = new Vector2(0f, -20f);
-        level.itemsOnLevel[1].position = new Vector2(-60f, 40f);
-        level.itemsOnLevel[2].position = new Vector2(60f, 40f);
 
-        LevelGarageToCleanController garage = Add<LevelGarageToCleanController>("GarageClean", gm.levelManager.transform, active: false);
+        LevelGarageToCleanController garage = LevelObject<LevelGarageToCleanController>(level, gm.levelManager.transform);
         Transform t = garage.transform;
         garage.wallObjects = Go("Walls", t);
         Sr("Wall", garage.wallObjects.transform, Blank(240, 100), 0f, 40f);
         garage.door = Go("Door", t);
         Sr("DoorSprite", garage.door.transform, Blank(64, 48), 0f, -20f);
         garage.doorCollider = Box("DoorCollider", t, 0f, -20f, 64f, 48f);
-        level.levelRoomsAndObjects.Add(garage.gameObject);
     }
 }

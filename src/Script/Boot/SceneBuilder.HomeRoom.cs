@@ -41,8 +41,6 @@ public static partial class SceneBuilder
         }
 
         homeRoom.homeRoomMenuButtonBackSr = Sr("MenuBack", homeRoom.homeRoomMenuButtons.transform, null);
-        homeRoom.dirtyBonusesPicker.gameObject.SetActive(true);
-        homeRoom.cleanBonusesPicker.gameObject.SetActive(true);
 
         // the TV's manager (SceneBuilder.Entertainment makes its screen, tapes and animators); the home menu closes its picker
         homeRoom.tvVhsManager = Add<TvVhsManager>("TvVhsManager", homeRoom.entertainmentSystem.transform);

@@ -47,16 +47,17 @@ public static partial class SceneBuilder
         };
 
         // the microwave stands on the back of its table: the crumbs bounce off it
-        Transform microwaveTable = LevelObject(levelTypes, LevelType.MicrowaveTable, level);
-        Wall(microwaveTable, 0f, 40f, 100f, 40f);
+        Wall(LevelObject(Level(gm, LevelType.MicrowaveTable), level).transform, 0f, 40f, 100f, 40f);
 
-        BuildFloor(gm, leafManager, LevelObject(levelTypes, LevelType.Floor, level));
-        Place(levelTypes, LevelType.Table2, new Vector2(0f, -20f), Vector2.zero, Vector2.zero);
-        Place(levelTypes, LevelType.Shelfs, new Vector2(-20f, 0f), Vector2.zero, Vector2.zero);
-        Place(levelTypes, LevelType.MicrowaveRoof, new Vector2(0f, -20f), Vector2.zero, Vector2.zero);
-        Place(levelTypes, LevelType.MicrowaveTable, new Vector2(0f, -60f), Vector2.zero, Vector2.zero);
+        BuildFloor(gm, leafManager, LevelObject(Level(gm, LevelType.Floor), level).transform);
+        Place(gm, LevelType.Table2, new Vector2(0f, -20f));
+        Place(gm, LevelType.Shelfs, new Vector2(-20f, 0f));
+        Place(gm, LevelType.MicrowaveRoof, new Vector2(0f, -20f));
+        Place(gm, LevelType.MicrowaveTable, new Vector2(0f, -60f));
         // the room: x -400 to -10, y 110 to 256; the dumpster behind its back-left window (LeafManager: near (-376, 200))
-        Place(levelTypes, LevelType.Floor, new Vector2(-187f, 150f), new Vector2(-208f, 183f), new Vector2(-202f, 183f));
+        LevelModel floor = Place(gm, LevelType.Floor, new Vector2(-187f, 150f));
+        floor.minCamPosition = new Vector2(-208f, 183f);
+        floor.maxCamPosition = new Vector2(-202f, 183f);
     }
 
     // The Floor: the garbage bag against the back wall (LevelFloor's arrow points down at it from (-187, 267)), the bag
@@ -94,21 +95,6 @@ public static partial class SceneBuilder
 
     static LevelLeafBunch Bunch(float x, float y, float radius, int count) =>
         new LevelLeafBunch { leafBunchPosition = new Vector2(x, y), leafBunchRadiusMinMaxPow = new Vector3(0f, radius, 0.5f), leafCount = count };
-
-    static Transform LevelObject(LevelTypes levelTypes, LevelType levelType, Transform level)
-    {
-        GameObject go = Go(levelType + "Scene", level, active: false);
-        levelTypes.levels.Find(l => l.levelType == levelType).levelRoomsAndObjects.Add(go);
-        return go.transform;
-    }
-
-    static void Place(LevelTypes levelTypes, LevelType levelType, Vector2 player, Vector2 minCam, Vector2 maxCam)
-    {
-        LevelModel model = levelTypes.levels.Find(l => l.levelType == levelType);
-        model.playerInitPosition = player;
-        model.minCamPosition = minCam;
-        model.maxCamPosition = maxCam;
-    }
 
     static void Wall(Transform parent, float x, float y, float width, float height)
     {

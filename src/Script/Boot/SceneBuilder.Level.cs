@@ -53,12 +53,12 @@ public static partial class SceneBuilder
         lm.leafManager = Add<LeafManager>("LeafManager", level);
 
         lm.levelMenuButtons = Go("LevelMenu", level, active: false);
-        lm.levelMenuButtonManager = MenuButtons(ButtonManagerType.LevelRoom, lm.levelMenuButtons);
+        lm.levelMenuButtonManager = MenuButtons(ButtonManagerType.LevelRoom, Go("LevelMenuButtons", level), lm.levelMenuButtons, 40f);
         // the menu's background: the home room's backs of the menu (0 home room, 1 settings, 2 level)
         lm.levelMenuButtonBackSr = Sr("MenuBack", lm.levelMenuButtons.transform, null);
         gm.homeRoomManager.homeRoomMenuButtonBackSprites = Blanks(3, 110, 120);
 
-        BuildIntroDoor(gm.levelTypes.levels.Find(l => l.levelType == LevelType.IntroDoor), level);
+        BuildIntroDoor(Level(gm, LevelType.IntroDoor), level);
         BuildCutScenes(gm.cutSceneManager);
         BuildHomeRoomArrival(gm.homeRoomManager, lm.itemToCleanManager.itemToCleanPrefab);
     }
@@ -80,22 +80,22 @@ public static partial class SceneBuilder
         homeRoom.lockSprites = Blanks(5, 16, 16);
         homeRoom.mapSprites = Blanks(System.Enum.GetValues<Language>().Length, 64, 64);
         homeRoom.homeRoomMenuButtons = Go("HomeRoomMenu", homeRoom.transform, active: false);
-        homeRoom.homeRoomMenuButtonManager = MenuButtons(ButtonManagerType.HomeRoom, homeRoom.homeRoomMenuButtons);
+        homeRoom.homeRoomMenuButtonManager = MenuButtons(ButtonManagerType.HomeRoom, Go("HomeRoomMenuButtons", homeRoom.transform), homeRoom.homeRoomMenuButtons, 40f);
     }
 
-    // A screen's menu: the buttons sit under menu, which is shown only while the menu is open; their manager starts
-    // with the screen, as the screen's code sets up its buttons before it first opens the menu.
-    static ButtonManager MenuButtons(ButtonManagerType type, GameObject menu)
+    // A screen's menu: the buttons sit under menu (in a level or the home room shown only while the menu is open, 5
+    // buttons from y 40 down by 20); their manager (on holder) starts with the screen, as the screen's code sets up its
+    // buttons before it first opens the menu.
+    static ButtonManager MenuButtons(ButtonManagerType type, GameObject holder, GameObject menu, float firstButtonYPosition)
     {
-        ButtonManager buttonManager = Go(menu.name + "Buttons", menu.transform.parent).AddComponent<ButtonManager>();
+        ButtonManager buttonManager = holder.AddComponent<ButtonManager>();
         buttonManager.buttonManagerType = type;
         buttonManager.buttonPrefab = Prefab(Button("Button", null, 0f, 0f).gameObject);
         buttonManager.textSignPrefab = TextSignPrefab();
         buttonManager.buttonsParent = menu;
         // beside the menu, active with the screen: the settings signs are made (and localized) under it at Start
-        buttonManager.settingsObjects = Go("SettingsObjects", menu.transform.parent);
-        // 5 buttons from y 40 down by 20
-        buttonManager.firstButtonYPosition = 40f;
+        buttonManager.settingsObjects = Go("SettingsObjects", holder.transform.parent);
+        buttonManager.firstButtonYPosition = firstButtonYPosition;
         buttonManager.offsetBetweenButtons = 20f;
         buttonManager.settingsButtonsYOffset = 30f;
         return buttonManager;
@@ -144,13 +144,10 @@ public static partial class SceneBuilder
 
         item.moldMaterial = new Material(MoldShader.mold);
         item.moldInvMaterial = new Material(MoldShader.moldInv);
-        item.moldFlammableMaterialExample = new Material(MoldShader.mold);
         item.blinkMaterialExample = NewMaterial();
-        item.burntMaterialExample = NewMaterial();
         item.cosmoMaterialExample = NewMaterial();
         item.greenGlowMaterialExample = NewMaterial();
         item.glowMaterialExample = NewMaterial();
-        item.foamMaterialExample = NewMaterial();
         item.highlightMoldMaterialExample = NewMaterial();
         item.waterTrailMaterial = NewMaterial();
         return Prefab(item.gameObject);
@@ -168,17 +165,11 @@ public static partial class SceneBuilder
     // it (past y 30) ends the level.
     static void BuildIntroDoor(LevelModel introDoor, Transform level)
     {
-        introDoor.playerInitPosition = new Vector2(0f, -40f);
-        introDoor.minCamPosition = Vector2.zero;
-        introDoor.maxCamPosition = Vector2.zero;
-        introDoor.itemsOnLevel.Add(new LevelItemModel { itemToCleanType = ItemToCleanType.DoorRust, itemToCleanData = System.Array.Find(Resources.LoadAll<ItemToCleanData>("ItemsToCleanData"), d => d.type == ItemToCleanType.DoorRust), position = new Vector2(0f, 20f), growSpeed = 0.08f, lerpSpray = 0.12f, shrink = 1f, radiusMult = 1f });
-
-        IntroDoorScene scene = Add<IntroDoorScene>("IntroDoorScene", level, active: false);
+        IntroDoorScene scene = LevelObject<IntroDoorScene>(introDoor, level);
         scene.doorAnimator = Add<Animator>("DoorOpen", scene.transform, 0f, 20f);
         Sr("DoorOpenSprite", scene.doorAnimator.transform, Blank(64, 64));
         scene.doorEdges = Sr("DoorEdges", scene.transform, Blank(72, 68), 0f, 22f).gameObject;
         scene.finishLine = 30f;
-        introDoor.levelRoomsAndObjects.Add(scene.gameObject);
     }
 
     static void BuildCutScenes(CutSceneManager cutScenes)
@@ -222,7 +213,7 @@ public static partial class SceneBuilder
         };
         cutScenes.customAnimators = new List<Animator> { Add<Animator>("Runner", intro[4].transform) };
         cutScenes.customSprites = Blanks(8, 96, 96);
-        cutScenes.customTexts = new List<TMPro.TextMeshProUGUI> { Text("EndingTextSource", t, "", 0f, 0f, false), Text("EndingText", cutScenes.customObjects[7].transform) };
+        cutScenes.customTexts = new List<TMPro.TextMeshProUGUI> { Text("EndingTextSource", t, "Moldwasher\n\nThank you for playing!", 0f, 0f, false), Text("EndingText", cutScenes.customObjects[7].transform) };
         cutScenes.customVectors = new List<Vector3> { Vector3.zero };
         cutScenes.blackForegroundSr = Sr("BlackForeground", t, Blank(384, 216));
         cutScenes.textSkipTheScene = Text("SkipTheScene", t, "", 0f, -95f);

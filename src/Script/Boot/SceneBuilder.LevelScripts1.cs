@@ -51,37 +51,6 @@ public static partial class SceneBuilder
         BuildFly(Place(gm, LevelType.FridgeLevel3ForFly, new Vector2(0f, -40f), new Vector2(0f, 20f)), level);
     }
 
-    // the level's player start and its items' positions, the camera held at the origin
-    static LevelModel Place(GameManager gm, LevelType levelType, Vector2 player, params Vector2[] items)
-    {
-        LevelModel model = gm.levelTypes.levels.Find(l => l.levelType == levelType);
-        model.playerInitPosition = player;
-        model.minCamPosition = Vector2.zero;
-        model.maxCamPosition = Vector2.zero;
-        for (int i = 0; i < items.Length; i++)
-        {
-            model.itemsOnLevel[i].position = items[i];
-        }
-
-        return model;
-    }
-
-    // the level's own object, inactive until the level starts it
-    static T LevelObject<T>(LevelModel model, Transform level) where T : Component
-    {
-        T script = Add<T>(model.levelType + "Objects", level, active: false);
-        model.levelRoomsAndObjects.Add(script.gameObject);
-        return script;
-    }
-
-    static BoxCollider2D Box(GameObject go, float width, float height, bool isTrigger = false)
-    {
-        BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-        box.size = new Vector2(width, height);
-        box.isTrigger = isTrigger;
-        return box;
-    }
-
     // the stick (12 x 40) stands at x 57 above pointNearStick (57, 12), where the player mixes the water with it
     static void BuildKitchenSink(LevelModel model, Transform level, GameManager gm)
     {
@@ -125,10 +94,10 @@ public static partial class SceneBuilder
         // at most about a pixel a frame along the arrow (the directions are 2 long), full speed in half a second
         lift.movingSpeedMax = 0.5f;
         lift.speedIncConst = 1f;
-        lift.leftArrowCollider = Box(Go("LeftArrow", lift.transform, -24f, 8f), 8f, 8f);
-        lift.rightArrowCollider = Box(Go("RightArrow", lift.transform, 24f, 8f), 8f, 8f);
-        lift.upArrowCollider = Box(Go("UpArrow", lift.transform, 0f, 40f), 8f, 8f);
-        lift.downArrowCollider = Box(Go("DownArrow", lift.transform, 0f, -12f), 8f, 8f);
+        lift.leftArrowCollider = Box("LeftArrow", lift.transform, -24f, 8f, 8f, 8f);
+        lift.rightArrowCollider = Box("RightArrow", lift.transform, 24f, 8f, 8f, 8f);
+        lift.upArrowCollider = Box("UpArrow", lift.transform, 0f, 40f, 8f, 8f);
+        lift.downArrowCollider = Box("DownArrow", lift.transform, 0f, -12f, 8f, 8f);
         floor = Go("LiftFloor", lift.transform).AddComponent<TriggerDetector>();
         Box(floor.gameObject, 28f, 14f, true);
         return lift;
@@ -282,12 +251,11 @@ public static partial class SceneBuilder
     // the fly in the fridge, bouncing off its four walls
     static void BuildFly(LevelModel model, Transform level)
     {
-        GameObject fridge = Go("FridgeLevel3ForFlyObjects", level, active: false);
-        model.levelRoomsAndObjects.Add(fridge);
-        Box(Go("WallLeft", fridge.transform, -165f, 0f), 10f, 216f);
-        Box(Go("WallRight", fridge.transform, 165f, 0f), 10f, 216f);
-        Box(Go("WallTop", fridge.transform, 0f, 100f), 340f, 10f);
-        Box(Go("WallBottom", fridge.transform, 0f, -100f), 340f, 10f);
+        GameObject fridge = LevelObject(model, level);
+        Box("WallLeft", fridge.transform, -165f, 0f, 10f, 216f);
+        Box("WallRight", fridge.transform, 165f, 0f, 10f, 216f);
+        Box("WallTop", fridge.transform, 0f, 100f, 340f, 10f);
+        Box("WallBottom", fridge.transform, 0f, -100f, 340f, 10f);
 
         BzzController fly = Add<BzzController>("Fly", fridge.transform, 60f, 40f);
         fly.gameObject.AddComponent<Rigidbody2D>();

@@ -10,15 +10,8 @@ public static partial class SceneBuilder
     static void BuildLevelScripts2(GameManager gm)
     {
         Transform parent = gm.levelManager.transform;
-        LevelModel Level(LevelType levelType) => gm.levelTypes.levels.Find(l => l.levelType == levelType);
-
         // a level's own object, shown only while its level is played
-        T LevelScript<T>(LevelType levelType) where T : Component
-        {
-            T script = Add<T>(typeof(T).Name, parent, active: false);
-            Level(levelType).levelRoomsAndObjects.Add(script.gameObject);
-            return script;
-        }
+        T LevelScript<T>(LevelType levelType) where T : Component => LevelObject<T>(Level(gm, levelType), parent);
 
         // the drawers: the back wall shows while the player stands behind both slopes; a fire place the flamethrowers
         // aim at (within 4 pixels) catches fire and any other tool aimed at it puts it out
@@ -36,7 +29,7 @@ public static partial class SceneBuilder
 
         // the coffee corner's stream takes the water material the kitchen sink drains, and sets it back at its start
         LevelCoffeeController coffee = LevelScript<LevelCoffeeController>(LevelType.Coffee);
-        LevelSinkController sink = Level(LevelType.KitchenSink).levelRoomsAndObjects.Find(o => o.GetComponentInChildren<LevelSinkController>(true))?.GetComponentInChildren<LevelSinkController>(true);
+        LevelSinkController sink = Level(gm, LevelType.KitchenSink).levelRoomsAndObjects.Find(o => o.GetComponentInChildren<LevelSinkController>(true))?.GetComponentInChildren<LevelSinkController>(true);
         coffee.waterMaterial = sink ? sink.waterMaterial : NewMaterial();
         Sr("Water", coffee.transform, Blank(16, 48), 40f, 40f).material = coffee.waterMaterial;
 
@@ -63,11 +56,7 @@ public static partial class SceneBuilder
         LevelScript<LevelMicrowaveRoof>(LevelType.MicrowaveRoof);
         LevelScript<LevelFridgeDoorBottom>(LevelType.FridgeDoorBottom);
         // the door's bottom: the first stain below the line, the special spray's two beyond it (y > 20 + x / 2)
-        List<LevelItemModel> doorItems = Level(LevelType.FridgeDoorBottom).itemsOnLevel;
-        doorItems[0].position = new Vector2(70f, -40f);
-        doorItems[1].position = new Vector2(-70f, 40f);
-        doorItems[2].position = new Vector2(10f, 70f);
-        Level(LevelType.FridgeDoorBottom).playerInitPosition = new Vector2(0f, -60f);
+        Place(gm, LevelType.FridgeDoorBottom, new Vector2(0f, -60f), new Vector2(70f, -40f), new Vector2(-70f, 40f), new Vector2(10f, 70f));
 
         // the package's front wall hides while the player is inside it
         LevelAPackageOfCookies package = LevelScript<LevelAPackageOfCookies>(LevelType.APackageOfCookies);
@@ -79,7 +68,7 @@ public static partial class SceneBuilder
         // crumbs regrow slowly (some 20 well-aimed strikes clean a cookie, 60 striking it row by row)
         foreach (LevelType cookies in new[] { LevelType.APackageOfCookies, LevelType.BreadBin })
         {
-            Level(cookies).itemsOnLevel.FindAll(i => i.itemToCleanType.ToString().StartsWith("Cookie")).ForEach(i =>
+            Level(gm, cookies).itemsOnLevel.FindAll(i => i.itemToCleanType.ToString().StartsWith("Cookie")).ForEach(i =>
             {
                 i.lerpSpray = 1f;
                 i.radiusMult = 1.5f;
@@ -87,7 +76,7 @@ public static partial class SceneBuilder
             });
         }
 
-        BuildCanCastle(Level(LevelType.CanCastle), LevelScript<LevelCanCastle>(LevelType.CanCastle));
+        BuildCanCastle(gm, LevelScript<LevelCanCastle>(LevelType.CanCastle));
 
         // the tea bag's string hangs from the cup (item 0) while it is dirty
         LevelBreakfastStation breakfast = LevelScript<LevelBreakfastStation>(LevelType.BreakfastStation);
@@ -109,7 +98,7 @@ public static partial class SceneBuilder
 
     // The can castle: five items inside (0 to 4, up and right of the door's slope y = -9 - x / 2), one outside; the
     // player starts outside. The cat can (item 1) has googly eyes.
-    static void BuildCanCastle(LevelModel level, LevelCanCastle castle)
+    static void BuildCanCastle(GameManager gm, LevelCanCastle castle)
     {
         castle.roomOut = Sr("RoomOut", castle.transform, Blank(384, 216), 0f, 0f).gameObject;
         castle.roomIn = Sr("RoomIn", castle.transform, Blank(384, 216), 40f, 40f, false).gameObject;
@@ -117,14 +106,7 @@ public static partial class SceneBuilder
         castle.wallThreshold1 = 100f;
         castle.wallThreshold2 = 100f;
         Vector2[] positions = { new Vector2(20f, 40f), new Vector2(90f, 40f), new Vector2(160f, 40f), new Vector2(55f, 104f), new Vector2(125f, 104f), new Vector2(-120f, -20f) };
-        for (int i = 0; i < positions.Length; i++)
-        {
-            level.itemsOnLevel[i].position = positions[i];
-        }
-
-        level.playerInitPosition = new Vector2(-40f, -60f);
-        level.minCamPosition = Vector2.zero;
-        level.maxCamPosition = new Vector2(40f, 40f);
+        Place(gm, LevelType.CanCastle, new Vector2(-40f, -60f), positions).maxCamPosition = new Vector2(40f, 40f);
 
         foreach (float x in new[] { -8f, 8f })
         {

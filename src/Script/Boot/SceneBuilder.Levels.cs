@@ -10,6 +10,8 @@ public static partial class SceneBuilder
     // (the leaf-blower levels have crumbs to blow off instead: SceneBuilder.Leaves)
     static readonly Dictionary<LevelType, ItemToCleanType[]> levelItems = new Dictionary<LevelType, ItemToCleanType[]>
     {
+        // the tutorial: its front door (SceneBuilder.Level)
+        [LevelType.IntroDoor] = new[] { ItemToCleanType.DoorRust },
         [LevelType.FridgeLevel1] = new[] { ItemToCleanType.JarOrange },
         [LevelType.FridgeFreezer] = new[] { ItemToCleanType.FreezerMoldPuddleUpd },
         [LevelType.FridgeLevel2] = new[] { ItemToCleanType.JarWhite },
@@ -61,6 +63,33 @@ public static partial class SceneBuilder
         },
         [LevelType.DemoWishlist] = new[] { ItemToCleanType.AddToWishlist }
     };
+
+    static LevelModel Level(GameManager gm, LevelType levelType) => gm.levelTypes.levels.Find(l => l.levelType == levelType);
+
+    // the level's player start and its items' positions, the camera held at the origin
+    static LevelModel Place(GameManager gm, LevelType levelType, Vector2 player, params Vector2[] items)
+    {
+        LevelModel model = Level(gm, levelType);
+        model.playerInitPosition = player;
+        model.minCamPosition = Vector2.zero;
+        model.maxCamPosition = Vector2.zero;
+        for (int i = 0; i < items.Length; i++)
+        {
+            model.itemsOnLevel[i].position = items[i];
+        }
+
+        return model;
+    }
+
+    // the level's own object, inactive until the level starts it
+    static GameObject LevelObject(LevelModel model, Transform level)
+    {
+        GameObject go = Go(model.levelType + "Objects", level, active: false);
+        model.levelRoomsAndObjects.Add(go);
+        return go;
+    }
+
+    static T LevelObject<T>(LevelModel model, Transform level) where T : Component => LevelObject(model, level).AddComponent<T>();
 
     static void BuildLevels(GameManager gm)
     {

@@ -71,6 +71,17 @@ public static partial class SceneBuilder
         return sr;
     }
 
+    static BoxCollider2D Box(GameObject go, float width, float height, bool isTrigger = false)
+    {
+        BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+        box.size = new Vector2(width, height);
+        box.isTrigger = isTrigger;
+        return box;
+    }
+
+    static BoxCollider2D Box(string name, Transform parent, float x, float y, float width, float height) =>
+        Box(Go(name, parent, x, y), width, height);
+
     // Art is a blank placeholder: a plain opaque rectangle of the size the code measures, 1 pixel per unit (the game
     // only reads sprite textures, so one texture per size serves them all).
     static Sprite Blank(int width = 8, int height = 8)

@@ -20,7 +20,7 @@ public static partial class SceneBuilder
         GameObject money = Go("Money", t, 160f, 95f);
         hud.textFreshCashAndCoins = Text("MoneyText", money.transform);
         GameObject tool = Go("Tool", t, -170f, -90f);
-        hud.toolIcon = Sr("ToolIcon", tool.transform, Blank(24, 24));
+        hud.toolIcon = Sr("ToolIcon", tool.transform, null);
         GameObject toolMode = Go("ToolMode", t, -145f, -90f);
         hud.toolModeIcon = Sr("ToolModeIcon", toolMode.transform, Blank(12, 12));
         GameObject missions = Go("Missions", t, -150f, 95f);
@@ -72,17 +72,11 @@ public static partial class SceneBuilder
     {
         MainMenuManager mainMenu = Add<MainMenuManager>("MainMenu", active: false);
 
-        ButtonManager buttonManager = Go("MainMenuButtons", mainMenu.transform).AddComponent<ButtonManager>();
-        buttonManager.buttonManagerType = ButtonManagerType.MainMenu;
-        buttonManager.buttonPrefab = Prefab(Button("Button", null, 0f, 0f).gameObject);
-        buttonManager.textSignPrefab = TextSignPrefab();
-        buttonManager.buttonsParent = buttonManager.gameObject;
-        // active at load: the settings signs are made (and localized) under it before SetActiveGroup(0) hides it
-        buttonManager.settingsObjects = Go("SettingsObjects", mainMenu.transform);
-        // main menu: 4 buttons from y 10 down by 20; settings: 4 rows from y 40 down by 23; languages: 6 rows from 50
-        buttonManager.firstButtonYPosition = 10f;
-        buttonManager.offsetBetweenButtons = 20f;
-        buttonManager.settingsButtonsYOffset = 30f;
+        // the buttons under their manager; the settings signs are made (and localized) under SettingsObjects before
+        // SetActiveGroup(0) hides it; main menu: 4 buttons from y 10 down by 20; settings: 4 rows from y 40 down by 23;
+        // languages: 6 rows from 50
+        GameObject buttons = Go("MainMenuButtons", mainMenu.transform);
+        MenuButtons(ButtonManagerType.MainMenu, buttons, buttons, 10f);
         return mainMenu;
     }
 

@@ -71,8 +71,8 @@ public static partial class SceneBuilder
         homeRoom.particleSystemDust = Add<ParticleSystem>("ParticleSystemDust", Go("Dust", homeRoom.transform).transform);
         homeRoom.entertainmentSystem = Go("EntertainmentSystem", homeRoom.transform, active: false);
         homeRoom.lofiSystem = Go("LofiSystem", homeRoom.transform, active: false);
-        homeRoom.dirtyBonusesPicker = Add<ItemPicker>("DirtyBonusesPicker", homeRoom.transform, active: false);
-        homeRoom.cleanBonusesPicker = Add<ItemPicker>("CleanBonusesPicker", homeRoom.transform, active: false);
+        homeRoom.dirtyBonusesPicker = Add<ItemPicker>("DirtyBonusesPicker", homeRoom.transform);
+        homeRoom.cleanBonusesPicker = Add<ItemPicker>("CleanBonusesPicker", homeRoom.transform);
         gm.homeRoomManager = homeRoom;
 
         gm.missionManager = Add<MissionManager>("MissionMap", active: false);
@@ -98,7 +98,6 @@ public static partial class SceneBuilder
         BuildMissionMap(gm);
         BuildHomeRoom(gm);
         BuildBonuses(gm);
-        BuildEnding(gm);
 
         BuildEntertainment(gm);
         BuildExtras(gm);
