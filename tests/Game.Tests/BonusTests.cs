@@ -50,9 +50,8 @@ public class BonusTests
     public void ALevelsHiddenDropIsPickedUpAndWashedIntoAStickerOfTheCleanPicker()
     {
         var play = HomeRoomTests.Home(s => s.cleanedItemNamesInHub.Add("MissionMap"));
-        Vector2 point = RG.gm.levelTypes.levels.Find(l => l.levelType == LevelType.FridgeLevel1).missionPoint;
-        play.Do("key Tab", "frames 10", "mouse " + (point.x + 189) + " " + (point.y + 108), "frames 2", "click", "frames 5", "mouse 345 20", "frames 2", "click", "frames 150");
-        Assert.Equal(LevelType.FridgeLevel1, RG.gm.levelManager.currentLevelType);
+        play.Do("key Tab", "frames 10");
+        MissionMapTests.StartLevel(play, LevelType.FridgeLevel1);
 
         // the drop lies at (-48, -44), left of the player
         play.Do("mouse 144 64", "frames 2", "click", "frames 30");

@@ -13,26 +13,6 @@ public class BuildTypeTests
         LevelType.Coffee, LevelType.FridgeLevel3ForFly, LevelType.KitchenSink, LevelType.DemoWishlist
     };
 
-    // holds Action while the aim sweeps the 64 x 64 item centred on screen (x, y) row by row, each spot for the given
-    // frames, until it is clean
-    static void Wash(Play play, ItemToClean item, int x, int y, int frames)
-    {
-        play.Do("down Mouse0");
-        for (int pass = 0; pass < 3 && !item.isCleaned; pass++)
-        {
-            for (int sy = y - 30; sy <= y + 30 && !item.isCleaned; sy += 6)
-            {
-                for (int sx = x - 30; sx <= x + 30 && !item.isCleaned; sx += 6)
-                {
-                    play.Do("mouse " + sx + " " + sy, "frames " + frames);
-                }
-            }
-        }
-
-        play.Do("up Mouse0", "frames 60");
-        Assert.True(item.isCleaned);
-    }
-
     [Fact]
     public void DemoBuildFailsTheLicenceCheckAndHasTheDemosLevels()
     {
@@ -65,9 +45,7 @@ public class BuildTypeTests
         var points = RG.gm.missionManager.GetComponentsInChildren<MissionPointController>();
         Assert.Equal(demoLevels, points.Where(p => p.levelBranch == 0).Select(p => RG.gm.levelTypes.levelOrderBase[p.levelIndex]));
 
-        Vector2 point = RG.gm.levelTypes.levels.Find(l => l.levelType == LevelType.DemoWishlist).missionPoint;
-        play.Do("mouse " + (point.x + 189) + " " + (point.y + 108), "frames 2", "click", "frames 5", "mouse 345 20", "frames 2", "click", "frames 150");
-        Assert.Equal(LevelType.DemoWishlist, RG.gm.levelManager.currentLevelType);
+        MissionMapTests.StartLevel(play, LevelType.DemoWishlist);
         // the QR code (64 x 64) at (83, -34), right of the player
         play.Do("mouse 275 74", "frames 2");
         Assert.Contains("ItemName: Wishlist!", play.Texts());
@@ -80,10 +58,10 @@ public class BuildTypeTests
         Assert.Equal(Language.English, RG.data.settingsLanguage);
 
         play.Do("down D", "frames 45", "up D");
-        Wash(play, RG.gm.levelManager.itemsToClean[1], 275, 74, 24);
-        play.Do("down A", "frames 45", "up A", "down W", "frames 30", "up W");
-        Wash(play, RG.gm.levelManager.itemsToClean[0], 192, 128, 12);
-        play.Do("frames 120");
+        GarageTests.Wash(play, RG.gm.levelManager.itemsToClean[1], 30, 24);
+        play.Do("frames 30", "down A", "frames 45", "up A", "down W", "frames 30", "up W");
+        GarageTests.Wash(play, RG.gm.levelManager.itemsToClean[0], 30, 12);
+        play.Do("frames 150");
         texts = play.Texts();
         Assert.Contains("Header: Job done!", texts);
         Assert.Contains("DemoEnd: Thanks for playing the demo!", texts);

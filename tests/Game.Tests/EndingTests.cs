@@ -26,10 +26,8 @@ public class EndingTests
     // picks the garbage zone on the map, washes its item (64 x 64 at (0, 20)) and presses OK on the stats popup
     static void BeatTheGarbageZone(Play play)
     {
-        Vector2 point = RG.gm.levelTypes.levels.Find(l => l.levelType == LevelType.GarbageZone).missionPoint;
-        play.Do("key Tab", "frames 10", "mouse " + (point.x + 189) + " " + (point.y + 108), "frames 2", "click", "frames 5");
-        play.Do("mouse 345 20", "frames 2", "click", "frames 150");
-        Assert.Equal(LevelType.GarbageZone, RG.gm.levelManager.currentLevelType);
+        play.Do("key Tab", "frames 10");
+        MissionMapTests.StartLevel(play, LevelType.GarbageZone);
         ItemToClean item = RG.gm.levelManager.itemsToClean[0];
         play.Do("down W", "frames 30", "up W", "down Mouse0");
         for (int y = 98; y <= 158 && !item.isCleaned; y += 6)

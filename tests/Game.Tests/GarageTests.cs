@@ -13,15 +13,13 @@ public class GarageTests
     static Play ToTheMapsLevel(LevelType levelType, System.Action<SaveSlot> setUp = null)
     {
         var play = HomeRoomTests.Home(s => { s.cleanedItemNamesInHub.Add("MissionMap"); s.openedLevelIndexes[0] = 5; setUp?.Invoke(s); });
-        Vector2 point = RG.gm.levelTypes.levels.Find(l => l.levelType == levelType).missionPoint;
-        play.Do("key Tab", "frames 10", "mouse " + (point.x + 189) + " " + (point.y + 108), "frames 2", "click", "frames 5");
+        play.Do("key Tab", "frames 10");
+        MissionMapTests.Select(play, levelType);
         return play;
     }
 
-    static void Go(Play play) => play.Do("mouse 345 20", "frames 2", "click", "frames 150");
-
     // holds Action and sweeps the aim over the item, row by row, until it is clean
-    static void Wash(Play play, ItemToClean item, int half = 24, int frames = 4)
+    internal static void Wash(Play play, ItemToClean item, int half = 24, int frames = 4)
     {
         Vector3 at = item.transform.position - RG.gm.mainSfCamera.transform.position;
         play.Do("down Mouse0");
@@ -47,7 +45,7 @@ public class GarageTests
         string texts = play.Texts();
         Assert.Contains("LevelName: Garage", texts);
         Assert.Contains("MissionText: Clean the toys from the garage.", texts);
-        Go(play);
+        MissionMapTests.Go(play);
         Assert.Contains("MissionText: Cleaned: 0/3 (0%)", play.Texts());
 
         // up under the door: Action opens it
@@ -96,7 +94,7 @@ public class GarageTests
     public void TheLastPacksBoxPaysOnceThenNoNewToysEndTheGarageAndTheMapHasNoOrders()
     {
         var play = ToTheMapsLevel(LevelType.Garage, s => { s.availableGaragePacks.Remove(GaragePackType.Bears); s.beatenGaragePacks.Add(GaragePackType.Bears); });
-        Go(play);
+        MissionMapTests.Go(play);
         play.Do("down W", "frames 50", "up W");
         foreach (ItemToClean toy in RG.gm.levelManager.itemsToClean.ToArray())
         {
@@ -112,8 +110,8 @@ public class GarageTests
         play.Do("key Space", "frames 200");
         Assert.Equal(GameManager.GameScene.TheHomeRoomScene, RG.gm.currentGameScene);
         Assert.Equal(200, RG.data.css.freshCash);
-        Vector2 point = RG.gm.levelTypes.levels.Find(l => l.levelType == LevelType.Garage).missionPoint;
-        play.Do("key Tab", "frames 10", "mouse " + (point.x + 189) + " " + (point.y + 108), "frames 2", "click", "frames 5");
+        play.Do("key Tab", "frames 10");
+        MissionMapTests.Select(play, LevelType.Garage);
         Assert.Contains("MissionText: No orders right now. Come back after a few more jobs.", play.Texts());
         Assert.False(RG.gm.missionManager.okButton.gameObject.activeSelf);
     }
@@ -123,7 +121,7 @@ public class GarageTests
     {
         // only the bears have come: the skeletons wait in the backlog
         var play = ToTheMapsLevel(LevelType.FridgeLevel1, s => { s.availableGaragePacks.Remove(GaragePackType.Skeletons); s.countOfBeatenLevels = 6; });
-        Go(play);
+        MissionMapTests.Go(play);
         DebugTests.Type(play, "fzvbnkoi");
         play.Do("key Return", "frames 60");
         Assert.Equal(7, RG.data.css.countOfBeatenLevels);
@@ -141,7 +139,7 @@ public class GarageTests
     public void TheGarageToCleanUpsDoorOpensOnceItsDirtIsWashedAndItsWallsHideAsThePlayerGoesIn()
     {
         var play = ToTheMapsLevel(LevelType.GarageClean);
-        Go(play);
+        MissionMapTests.Go(play);
         LevelGarageToCleanController garage = RG.gm.levelManager.GetComponentInChildren<LevelGarageToCleanController>();
         ItemToClean[] items = RG.gm.levelManager.itemsToClean.ToArray();
 

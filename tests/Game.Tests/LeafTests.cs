@@ -21,9 +21,8 @@ public class LeafTests
             s.openedTools[1] = true;
         });
         play.Do("key Tab", "frames 10");
-        MissionMapTests.Select(play, levelType);
-        play.Do("mouse 345 20", "frames 2", "click", "frames 150", "key Alpha2", "frames 2");
-        Assert.Equal(levelType, RG.gm.currentLevelType);
+        MissionMapTests.StartLevel(play, levelType);
+        play.Do("key Alpha2", "frames 2");
         Assert.Equal(ToolTypes.ToolType.LeafBlowingTool, ToolTypes.tool);
         return play;
     }

@@ -25,9 +25,7 @@ public class LevelScriptTests1
             s.openedTools = Enumerable.Repeat(true, 7).ToList();
         });
         play.Do("key Tab", "frames 10");
-        MissionMapTests.Select(play, levelType);
-        play.Do("mouse 345 20", "frames 2", "click", "frames 150");
-        Assert.Equal(levelType, Lm.currentLevelType);
+        MissionMapTests.StartLevel(play, levelType);
         return play;
     }
 

@@ -17,10 +17,8 @@ public class LevelScriptTests2
             new List<int> { 19, 4, 0, 3, 4, 3, 0 }.Select((progress, branch) => s.openedLevelIndexes[branch] = progress).ToList();
             s.openedTools = Enumerable.Repeat(true, 7).ToList();
         });
-        Vector2 point = RG.gm.levelTypes.levels.Find(l => l.levelType == levelType).missionPoint;
-        play.Do("key Tab", "frames 10", "mouse " + (point.x + 189) + " " + (point.y + 108), "frames 2", "click", "frames 5");
-        play.Do("mouse 345 20", "frames 2", "click", "frames 150");
-        Assert.Equal(levelType, Lm.currentLevelType);
+        play.Do("key Tab", "frames 10");
+        MissionMapTests.StartLevel(play, levelType);
         return play;
     }
 

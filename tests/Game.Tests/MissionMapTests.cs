@@ -19,12 +19,14 @@ public class MissionMapTests
         play.Do("mouse " + (point.x + 189) + " " + (point.y + 108), "frames 2", "click", "frames 5");
     }
 
-    static void StartTheFirstLevel(Play play)
+    public static void Go(Play play) => play.Do(OnGo, "frames 2", "click", "frames 150");
+
+    // picks a level on the open map and presses Go: the level starts
+    public static void StartLevel(Play play, LevelType levelType)
     {
-        play.Do("key Tab", "frames 10");
-        Select(play, LevelType.FridgeLevel1);
-        play.Do(OnGo, "frames 2", "click", "frames 150");
-        Assert.Equal(LevelType.FridgeLevel1, RG.gm.levelManager.currentLevelType);
+        Select(play, levelType);
+        Go(play);
+        Assert.Equal(levelType, RG.gm.levelManager.currentLevelType);
     }
 
     // walks up to the level's item (64 x 64 at (0, 20)) and washes it, Action held, the aim sweeping it row by row
@@ -121,16 +123,15 @@ public class MissionMapTests
         // with the leaf blower it starts
         RG.data.css.openedTools[1] = true;
         play.Do("key Escape", "frames 10", "key Tab", "frames 10");
-        Select(play, LevelType.Table2);
-        play.Do(OnGo, "frames 2", "click", "frames 150");
-        Assert.Equal(LevelType.Table2, RG.gm.levelManager.currentLevelType);
+        StartLevel(play, LevelType.Table2);
     }
 
     [Fact]
     public void TheLevelMenuRestartsTheLevelAnewAndAbortsWithoutProgress()
     {
         var play = HomeWithTheMapClean();
-        StartTheFirstLevel(play);
+        play.Do("key Tab", "frames 10");
+        StartLevel(play, LevelType.FridgeLevel1);
         ItemToClean item = RG.gm.levelManager.itemsToClean[0];
         float full = item.shaderBuffer.GetFullAlpha();
         play.Do("mouse 192 118", "down Mouse0", "frames 60", "up Mouse0");

@@ -66,9 +66,7 @@ public class ShopTests
         MissionPointController table2 = RG.gm.missionManager.GetComponentsInChildren<MissionPointController>().Single(p => p.levelBranch == 1);
         Assert.False(table2.lockGo.activeSelf);
 
-        Vector2 point = RG.gm.levelTypes.levels.Find(l => l.levelType == LevelType.Table2).missionPoint;
-        play.Do("mouse " + (point.x + 189) + " " + (point.y + 108), "frames 2", "click", "frames 5", "mouse 345 20", "frames 2", "click", "frames 150");
-        Assert.Equal(LevelType.Table2, RG.gm.levelManager.currentLevelType);
+        MissionMapTests.StartLevel(play, LevelType.Table2);
         play.Do("key Alpha1", "frames 1", "key Alpha2", "frames 1");
         Assert.Equal(ToolTypes.ToolType.LeafBlowingTool, RG.gm.levelManager.currentToolType);
     }

@@ -20,8 +20,7 @@ public class ToolTests
         }
 
         RG.gm.levelTypes.levels.Find(l => l.levelType == LevelType.IntroDoor).itemsOnLevel.AddRange(extra);
-        play.Do("frames 120", "mouse 192 118", "frames 2", "click", "frames 160", "click", "frames 5", "click", "frames 150");
-        Assert.Equal(LevelType.IntroDoor, RG.gm.currentLevelType);
+        CleaningTests.NewGameToTheDoor(play);
         RG.data.css.openedTools = new List<bool> { true, true, true, true, true, true, false };
         return play;
     }
