@@ -58,21 +58,4 @@ public class SettingsTests
         Assert.False(RG.data.css.isFirstTutorialFinished);
         Assert.Equal(0, RG.data.css.coins);
     }
-
-    [Fact]
-    public void MKeyMutesTheMusicAndGivesBackItsVolume()
-    {
-        var play = new Play();
-        play.Do("frames 120");
-        RG.data.settingsMusic = 0.5f;
-        Assert.True(RG.sound.IsCurrentMusicPlaying());
-
-        play.Do("key M");
-        Assert.False(RG.sound.IsCurrentMusicPlaying());
-        Assert.Equal(0f, RG.data.settingsMusic);
-
-        play.Do("key M");
-        Assert.True(RG.sound.IsCurrentMusicPlaying());
-        Assert.Equal(0.5f, RG.data.settingsMusic);
-    }
 }

@@ -35,6 +35,7 @@ public class SoundTests
         Assert.Equal(0f, RG.data.settingsMusic);
         play.Do("key M");
         Assert.True(IsPlaying("MusicHub"));
+        Assert.Equal(0.5f, RG.data.settingsMusic);
     }
 
     [Fact]

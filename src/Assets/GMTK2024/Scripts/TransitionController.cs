@@ -14,14 +14,6 @@ public class TransitionController : MonoBehaviour
     private float angle;
     private int animationFrames;
 
-    private void Awake()
-    {
-        if (spriteRenderer == null)
-        {
-            spriteRenderer = GetComponent<SpriteRenderer>();
-        }
-    }
-
     private void Start()
     {
         spriteRenderer.color = color;
