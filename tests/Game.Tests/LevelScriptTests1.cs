@@ -13,7 +13,7 @@ public class LevelScriptTests1
     static float Dirt(int item) => Lm.itemsToClean[item].shaderBuffer.GetFullAlpha();
 
     // a save with every tool and the level's branch open up to it; the level picked on the map and started
-    static Play StartLevel(LevelType levelType)
+    internal static Play StartLevel(LevelType levelType)
     {
         var play = HomeRoomTests.Home(s =>
         {

@@ -1,33 +1,19 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Levels' own rules (second half), each level started from the mission map with every branch open and every tool
+// Levels' own rules (second half), each level started from the mission map with its branch open and every tool
 // owned. Screen = world + (192, 108) while the camera is at rest.
 public class LevelScriptTests2
 {
     static LevelManager Lm => RG.gm.levelManager;
-
-    static Play ToTheLevel(LevelType levelType)
-    {
-        var play = HomeRoomTests.Home(s =>
-        {
-            s.cleanedItemNamesInHub.Add("MissionMap");
-            new List<int> { 19, 4, 0, 3, 4, 3, 0 }.Select((progress, branch) => s.openedLevelIndexes[branch] = progress).ToList();
-            s.openedTools = Enumerable.Repeat(true, 7).ToList();
-        });
-        play.Do("key Tab", "frames 10");
-        MissionMapTests.StartLevel(play, levelType);
-        return play;
-    }
 
     [Fact]
     public void TheCanCastlesInnerItemsAreThereOnlyWhileThePlayerIsInside()
     {
         // the player starts outside at (-40, -60); the can (item 0 of five inside) at (20, 40), the wall outside at (-120, -20)
         const string OnTheCan = "mouse 212 148", OnTheWall = "mouse 72 88";
-        var play = ToTheLevel(LevelType.CanCastle);
+        var play = LevelScriptTests1.StartLevel(LevelType.CanCastle);
         bool[] Shown() => Lm.itemsToClean.Select(i => i.gameObject.activeSelf).ToArray();
         bool[] outside = { false, false, false, false, false, true };
         Assert.Equal(outside, Shown());
@@ -51,7 +37,7 @@ public class LevelScriptTests2
     public void ThePackagesCookieTakesThePickaxeInChipsThatStayOff()
     {
         // the cookie (64 x 64, pickaxe only) at (0, 20): the washer does nothing but bring the hint of the right tool
-        var play = ToTheLevel(LevelType.APackageOfCookies);
+        var play = LevelScriptTests1.StartLevel(LevelType.APackageOfCookies);
         ItemToClean cookie = Lm.itemsToClean[0];
         float full = cookie.shaderBuffer.GetFullAlpha();
         Assert.Contains("TipsText: Switch tools with the mouse wheel.", play.Do("mouse 192 128", "down Mouse0", "frames 60", "up Mouse0", "texts"));
