@@ -13,7 +13,7 @@ public class LevelScriptTests1
     static float Dirt(int item) => Lm.itemsToClean[item].shaderBuffer.GetFullAlpha();
 
     // a save with every tool and the level's branch open up to it; the level picked on the map and started
-    static Play StartLevel(LevelType levelType)
+    internal static Play StartLevel(LevelType levelType)
     {
         var play = HomeRoomTests.Home(s =>
         {
@@ -25,9 +25,7 @@ public class LevelScriptTests1
             s.openedTools = Enumerable.Repeat(true, 7).ToList();
         });
         play.Do("key Tab", "frames 10");
-        MissionMapTests.Select(play, levelType);
-        play.Do("mouse 345 20", "frames 2", "click", "frames 150");
-        Assert.Equal(levelType, Lm.currentLevelType);
+        MissionMapTests.StartLevel(play, levelType);
         return play;
     }
 
