@@ -1,9 +1,11 @@
+using TMPro;
 using UnityEngine;
 
 public class MainMenuManager : MonoBehaviour
 {
     public string errorMessage = "";
     public bool doResetProgress;
+    public TMP_Text errorText;
 
     private void OnEnable()
     {
@@ -14,6 +16,11 @@ public class MainMenuManager : MonoBehaviour
         }
 
         UpdateMainMenuButtonsTexts();
+    }
+
+    private void Update()
+    {
+        errorText.text = errorMessage;
     }
 
     public void UpdateMainMenuButtonsTexts()

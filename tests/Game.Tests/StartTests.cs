@@ -10,8 +10,8 @@ public class StartTests
         play.Do("frames 120");
 
         Assert.Contains("SteamManager.Initialized = False", play.Log);
-        Assert.NotEqual("", RG.gm.mainMenuManager.errorMessage);
         string texts = play.Texts();
+        Assert.Contains("Error: Something went wrong", texts);
         Assert.Contains("Version: 1.0.0", texts);
         Assert.DoesNotContain("New game", texts);
         Assert.DoesNotContain("Exit", texts);

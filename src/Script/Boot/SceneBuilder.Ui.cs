@@ -71,6 +71,7 @@ public static partial class SceneBuilder
     static MainMenuManager BuildMainMenu()
     {
         MainMenuManager mainMenu = Add<MainMenuManager>("MainMenu", active: false);
+        mainMenu.errorText = Text("Error", mainMenu.transform, "", 0f, 30f);
 
         // the buttons under their manager; the settings signs are made (and localized) under SettingsObjects before
         // SetActiveGroup(0) hides it; main menu: 4 buttons from y 10 down by 20; settings: 4 rows from y 40 down by 23;
