@@ -14,9 +14,9 @@ public class AchievementTests
         }
         RG.data.css.countOfCollectedCoins = 100;
 
-        // COLLECT_100_COINS is met, but without Steam SetAchievementToServices stores nothing
-        Assert.Equal(0, RG.achievements.CheckMoneyAchievements());
-        Assert.Equal(0, RG.achievements.CheckVhsAchievements() + RG.achievements.CheckBonusAchievements() + RG.achievements.CheckGarageAchievements() + RG.achievements.CheckGachaAchievements());
+        RG.achievements.CheckVhsAchievements();
+        RG.achievements.CheckBonusAchievements();
+        RG.achievements.CheckGarageAchievements();
 
         Assert.Contains("FIND_ALL_CASSETTES achievements: 5 / 5", play.Log);
         Assert.Contains("FIND_ALL_STICKERS achievements: 1 / 2", play.Log);

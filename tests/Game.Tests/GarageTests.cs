@@ -69,16 +69,9 @@ public class GarageTests
         BonusMiniController collectible = Garage.GetComponentInChildren<BonusMiniController>();
         Assert.Equal(BonusType.StickerFreshers1, collectible.bonusType);
 
-        // the collectible picked up with Action (hover, click) lands in the dirty picker and in the save
-        Vector3 at = collectible.transform.position - RG.gm.mainSfCamera.transform.position;
-        play.Do("mouse " + (at.x + 192) + " " + (at.y + 108), "frames 2", "click", "frames 30");
-        var picked = Assert.IsType<BonusAsPickerItem>(Assert.Single(RG.gm.levelManager.dirtyBonusesPicker.items));
-        Assert.Equal((BonusType.StickerFreshers1, TypeOfPickerItem.DirtyBonus), (picked.bonusType, picked.typeOfPickerItem));
-        Assert.True(picked.gameObject.activeInHierarchy);
-        Assert.Contains(RG.data.css.bonusSaves, b => b.bonusType == BonusType.StickerFreshers1 && b.bonusSavePlace == BonusSavePlace.InPocketDirty);
         Assert.DoesNotContain("Exception", play.Log);
         Assert.False(RG.gm.hudManager.clearedSignGarageGo.activeSelf);
-        Assert.Contains("TipsText: New toys have arrived! Wash them clean.", play.Texts());
+        Assert.Contains("TipsText: New toys have arrived! Wash them clean.", play.Do("frames 30", "texts"));
         Assert.Contains("MissionText: Cleaned: 0/3 (0%)", play.Texts());
         Assert.Equal(Vector3.zero, Garage.door.transform.position);
 

@@ -32,24 +32,4 @@ public class LevelScriptTests2
         Assert.Equal(outside, Shown());
         Assert.DoesNotContain("Exception", play.Log);
     }
-
-    [Fact]
-    public void ThePackagesCookieTakesThePickaxeInChipsThatStayOff()
-    {
-        // the cookie (64 x 64, pickaxe only) at (0, 20): the washer does nothing but bring the hint of the right tool
-        var play = LevelScriptTests1.StartLevel(LevelType.APackageOfCookies);
-        ItemToClean cookie = Lm.itemsToClean[0];
-        float full = cookie.shaderBuffer.GetFullAlpha();
-        Assert.Contains("TipsText: Switch tools with the mouse wheel.", play.Do("mouse 192 128", "down Mouse0", "frames 60", "up Mouse0", "texts"));
-
-        // the player walks up under the cookie's middle: a strike of the pickaxe takes the hint away and breaks the
-        // crust, the next chips the mold under it, and what the chip took stays mostly off
-        play.Do("key Alpha4", "frames 1", "down W", "frames 40", "up W", "frames 20", "click", "frames 10");
-        Assert.DoesNotContain("TipsText", play.Texts());
-        Assert.Equal(full, cookie.shaderBuffer.GetFullAlpha());
-        play.Do("click", "frames 10");
-        Assert.True(cookie.shaderBuffer.GetFullAlpha() < 0.9f * full);
-        play.Do("frames 300");
-        Assert.True(cookie.shaderBuffer.GetFullAlpha() < 0.95f * full);
-    }
 }

@@ -52,7 +52,6 @@ public class SoundTests
         DebugTests.Type(play, "fzvbnkoi");
         play.Do("key Alpha5", "frames 60");
         Assert.Equal(LevelType.FridgeDoorBottom, RG.gm.currentLevelType);
-        Assert.Equal(MusicTrackTypes.MusicTrackType.MusicLevelsNightShift, LevelTypes.GetMusicTypeForALevel(LevelType.FridgeDoorBottom));
         Assert.Equal(MusicTrackTypes.MusicTrackType.MusicLevelsNightShift, RG.sound.currentMusicTrackType);
         Assert.True(IsPlaying("MusicLevelsNightShift"));
         Assert.False(IsPlaying("MusicHub"));

@@ -9,7 +9,7 @@ public static partial class SceneBuilder
 {
     static List<(FieldInfo field, object value)> gameStaticsAtStart;
 
-    public static GameManager Build(GameManager.GameBuildType buildType)
+    public static void Build(GameManager.GameBuildType buildType)
     {
         EngineLoop.Reset();
         ResetGameStatics();
@@ -104,7 +104,6 @@ public static partial class SceneBuilder
         FillBlankReferences();
 
         EngineLoop.EndSceneLoad();
-        return gm;
     }
 
     static void BuildCursor(GameManager gm)

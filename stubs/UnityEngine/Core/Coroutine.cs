@@ -21,8 +21,6 @@ namespace UnityEngine
             stack.Push(routine);
         }
 
-        internal bool Contains(IEnumerator routine) => stack.Contains(routine);
-
         internal bool Ready => !done && Time.frameCount >= resumeFrame && Time.timeD + 1e-6 >= resumeAt && (waitFor == null || waitFor.done);
 
         internal void Stop() => done = true;

@@ -100,7 +100,7 @@ namespace UnityEngine
             bool should = go.activeInHierarchy && mb.enabledValue;
             if (should && !mb.live) { mb.live = true; Callbacks.Call(mb, "OnEnable"); }
             else if (!should && mb.live) { mb.live = false; Callbacks.Call(mb, "OnDisable"); }
-            if (!go.activeInHierarchy) StopCoroutines(mb, null);
+            if (!go.activeInHierarchy) StopCoroutines(mb);
         }
 
         internal static void RefreshTree(GameObject g)
@@ -136,10 +136,10 @@ namespace UnityEngine
 
         internal static void AddCoroutine(Coroutine co) => coroutines.Add(co);
 
-        internal static void StopCoroutines(MonoBehaviour owner, System.Collections.IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (var co in coroutines)
-                if (ReferenceEquals(co.owner, owner) && (routine == null || co.Contains(routine))) co.Stop();
+                if (ReferenceEquals(co.owner, owner)) co.Stop();
         }
 
         static void RunCoroutines()
@@ -175,7 +175,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && mb.awoken) Callbacks.Call(mb, "OnDestroy");
             foreach (var c in comps)
             {
-                if (c is MonoBehaviour mb) StopCoroutines(mb, null);
+                if (c is MonoBehaviour mb) StopCoroutines(mb);
                 c.go.components.Remove(c);
                 c.destroyed = true;
             }

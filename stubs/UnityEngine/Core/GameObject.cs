@@ -14,14 +14,11 @@ namespace UnityEngine
         public int layer { get; set; }
         public GameObject gameObject => this;
 
-        public GameObject() : this("New Game Object") { }
-
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             EngineLoop.Register(this);
             transform = (Transform)Attach(typeof(Transform));
-            foreach (var t in components) AddComponent(t);
         }
 
         public bool activeSelf => activeValue;
@@ -74,12 +71,6 @@ namespace UnityEngine
         {
             foreach (var c in components) if (c is T t) return t;
             return default;
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (var c in components) if (type.IsInstanceOfType(c)) return c;
-            return null;
         }
 
         public T[] GetComponents<T>()

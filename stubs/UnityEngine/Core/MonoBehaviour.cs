@@ -20,7 +20,5 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
-
-        public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutines(this, routine);
     }
 }

@@ -27,19 +27,9 @@ namespace UnityEngine
 
         public override string ToString() => (destroyed ? "null" : name) + " (" + GetType().FullName + ")";
 
-        public static T Instantiate<T>(T original) where T : Object => Cloner.Clone(original, null, false, default, default);
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Clone(original, parent, false, default, default);
 
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            if (!instantiateInWorldSpace || !(Cloner.TransformOf(original) is Transform t)) return Cloner.Clone(original, parent, false, default, default);
-            return Cloner.Clone(original, parent, true, t.position, t.rotation);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Cloner.Clone(original, null, true, position, rotation);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Cloner.Clone(original, parent, true, position, rotation);
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
 
@@ -55,8 +45,6 @@ namespace UnityEngine
             foreach (var o in EngineLoop.FindAll<T>(false)) return o;
             return null;
         }
-
-        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
 
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => new List<T>(EngineLoop.FindAll<T>(includeInactive)).ToArray();
     }

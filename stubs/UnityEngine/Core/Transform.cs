@@ -72,19 +72,6 @@ namespace UnityEngine
             EngineLoop.RefreshTree(gameObject);
         }
 
-        public Transform Find(string path)
-        {
-            Transform t = this;
-            foreach (var part in path.Split('/'))
-            {
-                Transform next = null;
-                foreach (var c in t.children) if (c.name == part) { next = c; break; }
-                if (next == null) return null;
-                t = next;
-            }
-            return t;
-        }
-
         internal void CopyFrom(Transform other)
         {
             localPosition = other.localPosition;

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Application (Unity engine): save folder, version, quit request and the log event.
-using System;
 using System.IO;
 
 namespace UnityEngine
@@ -17,14 +16,12 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        // GAME_PERSISTENT_DATA_PATH wins over the set value; the default is a folder under the system temp folder.
+        // the default is a folder under the system temp folder.
         public static string persistentDataPath
         {
             get
             {
-                string path = Environment.GetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH");
-                if (string.IsNullOrEmpty(path))
-                    path = dataPath ??= Path.Combine(Path.GetTempPath(), "MoldwasherData");
+                string path = dataPath ??= Path.Combine(Path.GetTempPath(), "MoldwasherData");
                 Directory.CreateDirectory(path);
                 return path;
             }
