@@ -20,11 +20,11 @@ public class SettingsTests
         Assert.Equal("de", LocalizationSettings.SelectedLocale.Identifier.Code);
         play.Do("mouse 192 48", "frames 2", "click", "frames 5");
         Assert.Contains("Saved: save data after updating the settings", play.Log);
-        Assert.Contains("Label: New game", play.Texts());
+        Assert.Contains("Label: Neues Spiel", play.Texts());
 
         var next = new Play(folder: play.folder);
         next.Do("frames 120", "mouse 192 98", "frames 2", "click", "frames 10");
-        Assert.Contains("Label: Music\nValue: 3\n", next.Texts());
+        Assert.Contains("Label: Musik\nValue: 3\n", next.Texts());
         Assert.Equal(0.3f, RG.data.saveData.settings_musicVolume, 0.001f);
         Assert.Equal(Language.Deutsch, RG.data.settingsLanguage);
         Assert.Equal("de", LocalizationSettings.SelectedLocale.Identifier.Code);
