@@ -1,12 +1,14 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
-// The home room's stereo, TV, VHS player and vending machine, once cleaned.
+// The home room's stereo, TV, VHS player and vending machine, once cleaned; the VHS player rubbed clean.
 public class EntertainmentTests
 {
     // the camera stays at the origin: the stereo (-120, -87), the TV (-38, -55), the vending machine (27, -51) and the
-    // VHS player (-28, -114) are 64 x 64; the CD picker rises at x -80, the tape picker at x -20, from the bottom
+    // VHS player (-28, -114) are 64 x 64, the VHS player only its top 25 rows (screen x 132 to 195, y 1 to 26, above
+    // its table); the CD picker rises at x -80, the tape picker at x -20, from the bottom
     const string OnTheStereo = "mouse 72 38";
     const string OnTheTv = "mouse 152 68";
     const string OnTheVending = "mouse 222 68";
@@ -16,10 +18,13 @@ public class EntertainmentTests
     static HomeRoomManager Room => RG.gm.homeRoomManager;
     static TvVhsManager Tv => Room.tvVhsManager;
     static ItemPicker CdPicker => RG.gm.musicPlayer.itemPickerForCds;
+    static ItemToClean Vhs => Room.itemsToClean.Find(i => i.itemToCleanData.uniqueName == "Vhs");
 
     // a save with the hub opened and cleaned, the coins and the collectibles given (CDs in the stereo, tapes by the
-    // VHS player, the rest clean in the pocket)
-    static Play Hub(int coins, params BonusType[] owned) => HomeRoomTests.Home(s =>
+    // VHS player, the rest clean in the pocket), then set up as given
+    static Play Hub(int coins, params BonusType[] owned) => Hub(s => { }, coins, owned);
+
+    static Play Hub(Action<SaveSlot> setUp, int coins, params BonusType[] owned) => HomeRoomTests.Home(s =>
     {
         s.openedLevelIndexes[0] = 3;
         s.cleanedItemNamesInHub.AddRange(new[] { "MissionMap", "Stereo", "TvInHomeRoom", "Vending", "Vhs" });
@@ -29,14 +34,15 @@ public class EntertainmentTests
             s.bonusSaves.Add(new BonusSave { bonusType = bonus, bonusSavePlace = name.StartsWith("Cd") ? BonusSavePlace.InPlayer : name.StartsWith("Vhs") ? BonusSavePlace.Vhs : BonusSavePlace.InPocketClean });
         }
         s.coins = coins;
+        setUp(s);
     });
 
     static List<BonusType> Items(ItemPicker picker) => picker.items.Select(i => ((BonusAsPickerItem)i).bonusType).ToList();
 
     [Fact]
-    public void TheStereoPlaysAFoundCdTheTvPlaysATapeAndTheVendingMachineSellsACollectible()
+    public void TheStereoPlaysAFoundCdTheVhsPlayerRubbedCleanPlaysATapeAndTheVendingMachineSellsACollectible()
     {
-        var play = Hub(7, BonusType.CdDiscChillVol1, BonusType.CdDiscJazzhop, BonusType.Vhs);
+        var play = Hub(s => s.cleanedItemNamesInHub.Remove("Vhs"), 7, BonusType.CdDiscChillVol1, BonusType.CdDiscJazzhop, BonusType.Vhs);
         play.Do(OnTheStereo, "frames 2", "click", "frames 40");
         Assert.Equal(new List<BonusType> { BonusType.CdDiscChillVol1, BonusType.CdDiscJazzhop }, Items(CdPicker));
         play.Do("mouse 97 24", "frames 2", "click", "frames 30");
@@ -51,6 +57,21 @@ public class EntertainmentTests
         Assert.True(Tv.tvScreenWnSr.gameObject.activeSelf);
         Assert.Equal(1f, Tv.tvScreenWnMaterial.GetFloat("_Height"));
 
+        // the dirty VHS player rubbed clean with the mouse, row by row
+        play.Do(OnTheVhs, "frames 2", "down Mouse0");
+        for (int pass = 0; pass < 3 && !Vhs.isCleaned; pass++)
+        {
+            for (int y = 0; y <= 24 && !Vhs.isCleaned; y += 6)
+            {
+                for (int x = 132; x <= 196 && !Vhs.isCleaned; x += 4)
+                {
+                    play.Do("mouse " + x + " " + y, "frames 1");
+                }
+            }
+        }
+
+        play.Do("up Mouse0", "frames 2");
+        Assert.Contains("Vhs", RG.data.css.cleanedItemNamesInHub);
         play.Do(OnTheVhs, "frames 2", "click", "frames 40");
         Assert.Equal(new List<BonusType> { BonusType.EjectIcon, BonusType.Vhs }, Items(Tv.itemPickerForVhs));
         play.Do("mouse 217 24", "frames 2", "click", "frames 200");
@@ -73,9 +94,9 @@ public class EntertainmentTests
     }
 
     [Fact]
-    public void ACdPlayedIsRecordedAndTheStereoAndTheVhsPlayerTakeBackWhatPlays()
+    public void ACdPlayedIsRecordedTheVhsPlayerRubbedCleanWithTheGamepadPlaysATapeAndBothTakeBackWhatPlays()
     {
-        var play = Hub(0, BonusType.CdDiscPiano, BonusType.VhsPizza);
+        var play = Hub(s => s.cleanedItemNamesInHub.Remove("Vhs"), 0, BonusType.CdDiscPiano, BonusType.VhsPizza);
         play.Do(OnTheStereo, "frames 2", "click", "frames 40", "mouse 112 24", "frames 2", "click", "frames 100");
         Assert.True(SoundTests.IsPlaying("MusicCdPiano"));
         Assert.Equal(new List<int> { (int)BonusType.CdDiscPiano }, RG.data.css.playedCds);
@@ -87,12 +108,23 @@ public class EntertainmentTests
         Assert.Equal(new List<BonusType> { BonusType.CdDiscPiano }, Items(CdPicker));
         play.Do(Outside, "frames 2", "click", "frames 5");
 
-        play.Do(OnTheVhs, "frames 2", "click", "frames 40", "mouse 217 24", "frames 2", "click", "frames 200");
+        // the dirty VHS player rubbed clean with the gamepad: its cursor, down in the corner (it stops at y -99), then
+        // swept side to side over the player with South held, a little higher each sweep
+        play.Do("gamepad connect", "button buttonNorth", "stick right -1 -1", "frames 130", "stick right 1 0", "frames 55", "buttondown buttonSouth");
+        for (int pass = 0; pass < 9 && !Vhs.isCleaned; pass++)
+        {
+            play.Do("stick right 1 0", "frames 22", "stick right -1 0", "frames 22", "stick right 0 1", "frames 1");
+        }
+
+        play.Do("stick right 0 0", "buttonup buttonSouth", "frames 2");
+        Assert.Contains("Vhs", RG.data.css.cleanedItemNamesInHub);
+        // South on it opens the tape picker; the stick over to the tape, right of the eject icon, and South plays it
+        play.Do("button buttonSouth", "frames 40", "stick right 1 0", "frames 32", "stick right 0 0", "frames 2", "button buttonSouth", "frames 200");
         Assert.Equal(VhsType.Pizza, Tv.currentVhsType);
-        // with the tape in, the picker offers only the eject icon
-        play.Do(OnTheVhs, "frames 2", "click", "frames 40");
+        // with the tape in, South back on the VHS player: the picker offers only the eject icon, South on it ejects
+        play.Do("stick right -1 0", "frames 32", "stick right 0 0", "frames 2", "button buttonSouth", "frames 40");
         Assert.Equal(new List<BonusType> { BonusType.EjectIcon }, Items(Tv.itemPickerForVhs));
-        play.Do("mouse 172 24", "frames 2", "click", "frames 100");
+        play.Do("stick right 1 0", "frames 14", "stick right 0 0", "frames 2", "button buttonSouth", "frames 100");
         Assert.False(Tv.itemPickerForVhs.gameObject.activeSelf);
         Assert.Equal(VhsType.None, Tv.currentVhsType);
         Assert.Equal(new List<string> { "Play", "Eject" }, Tv.vhsTapeInsertAnimator.triggers);
@@ -120,5 +152,22 @@ public class EntertainmentTests
         play.Do("key Escape", "frames 5", "mouse 192 128", "frames 2", "click", "frames 5", "mouse 82 132", "frames 2", "click", "frames 5", "key D", "key Return", "frames 200");
         Assert.Contains("Label: New game", play.Texts());
         Assert.Equal(RG.gm.bonusTypes.randomGachaBonuses, RG.gm.bonusManager.randomGachaBonusesLeft);
+    }
+
+    [Fact]
+    public void TheVendingMachineHoldsNoGaragePackRewardButTheOneThePlayerMissed()
+    {
+        // both packs beaten: the skeletons' pumpkin cup taken from their box, the bears' sticker missed; every other
+        // collectible of the machine owned but the kitty
+        var play = Hub(s => s.beatenGaragePacks.AddRange(new[] { GaragePackType.Bears, GaragePackType.Skeletons }), 10, BonusType.PumpkinCup, BonusType.StickerEgg, BonusType.StickerIndicatorKing, BonusType.ToyStar, BonusType.ToyPando, BonusType.Broccoli, BonusType.StickerVekselFish1);
+        Assert.DoesNotContain(BonusType.PumpkinCup, RG.gm.bonusTypes.randomGachaBonuses);
+        Assert.DoesNotContain(BonusType.StickerFreshers1, RG.gm.bonusTypes.randomGachaBonuses);
+        Assert.Equal(new List<BonusType> { BonusType.ToyKitty, BonusType.StickerFreshers1 }, RG.gm.bonusManager.randomGachaBonusesLeft);
+
+        play.Do(OnTheVending, "frames 2", "click", "frames 300", OnTheVending, "frames 2", "click", "frames 300");
+        Assert.Equal(0, RG.data.css.coins);
+        Assert.Empty(RG.gm.bonusManager.randomGachaBonusesLeft);
+        Assert.Single(RG.data.css.bonusSaves, b => b.bonusType == BonusType.PumpkinCup);
+        Assert.Single(RG.data.css.bonusSaves, b => b.bonusType == BonusType.StickerFreshers1);
     }
 }

@@ -86,6 +86,13 @@ public static partial class SceneBuilder
                 data.materialForSoundType = ItemToCleanTypesTbd.GetFilterNameByItem(type);
                 data.mainSprite = Blank(64, 64);
                 data.moldSprite = Blank(64, 64);
+                // the code centres every item's picture (hit box, dirt) on its position: the VHS player's, at (-28, -114),
+                // counts only its top 25 rows, above its table (top at y -107); the rest lies below the screen (y -108)
+                if (type == ItemToCleanType.Vhs)
+                {
+                    data.pixelsToCheckMax = new Vector2Int(63, 25);
+                }
+
                 Resources.Register("ItemsToCleanData", data);
                 if (type == ItemToCleanType.QrSteam)
                 {

@@ -43,6 +43,8 @@ public static partial class SceneBuilder
             new GaragePackModel { garagePackType = GaragePackType.Skeletons, itemToCleanSprites = Blanks(3, 48, 48), freshCashReward = 200, bonusReward = BonusType.PumpkinCup }
         };
         garage.garagePacksAll = new List<GaragePackType> { GaragePackType.Bears, GaragePackType.Skeletons };
+        // the vending machine holds none of the packs' collectibles: the home room adds those the player missed
+        gm.bonusTypes.randomGachaBonuses.RemoveAll(b => garage.garagePackModels.Exists(p => p.bonusReward == b));
         garage.garagePacksInBackLog = new List<GaragePackType>(garage.garagePacksAll);
 
         BuildGarageClean(gm);
