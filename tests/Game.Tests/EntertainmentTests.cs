@@ -58,19 +58,7 @@ public class EntertainmentTests
         Assert.Equal(1f, Tv.tvScreenWnMaterial.GetFloat("_Height"));
 
         // the dirty VHS player rubbed clean with the mouse, row by row
-        play.Do(OnTheVhs, "frames 2", "down Mouse0");
-        for (int pass = 0; pass < 3 && !Vhs.isCleaned; pass++)
-        {
-            for (int y = 0; y <= 24 && !Vhs.isCleaned; y += 6)
-            {
-                for (int x = 132; x <= 196 && !Vhs.isCleaned; x += 4)
-                {
-                    play.Do("mouse " + x + " " + y, "frames 1");
-                }
-            }
-        }
-
-        play.Do("up Mouse0", "frames 2");
+        HomeRoomTests.Rub(play, Vhs, OnTheVhs, 132, 196, 0, 24, 6);
         Assert.Contains("Vhs", RG.data.css.cleanedItemNamesInHub);
         play.Do(OnTheVhs, "frames 2", "click", "frames 40");
         Assert.Equal(new List<BonusType> { BonusType.EjectIcon, BonusType.Vhs }, Items(Tv.itemPickerForVhs));

@@ -32,15 +32,18 @@ public class HomeRoomTests
         return play;
     }
 
-    // holds Action and rubs the cursor across the map, row by row, until it is clean
-    public static void RubTheMap(Play play)
+    public static void RubTheMap(Play play) => Rub(play, Map, OnTheMap, 36, 92, 90, 142, 8);
+
+    // holds Action on the item and rubs the cursor across it (screen x left to right, y bottom to top), row by row,
+    // until it is clean
+    public static void Rub(Play play, ItemToClean item, string onTheItem, int left, int right, int bottom, int top, int rowStep)
     {
-        play.Do(OnTheMap, "frames 2", "down Mouse0");
-        for (int pass = 0; pass < 3 && !Map.isCleaned; pass++)
+        play.Do(onTheItem, "frames 2", "down Mouse0");
+        for (int pass = 0; pass < 3 && !item.isCleaned; pass++)
         {
-            for (int y = 90; y <= 142 && !Map.isCleaned; y += 8)
+            for (int y = bottom; y <= top && !item.isCleaned; y += rowStep)
             {
-                for (int x = 36; x <= 92 && !Map.isCleaned; x += 4)
+                for (int x = left; x <= right && !item.isCleaned; x += 4)
                 {
                     play.Do("mouse " + x + " " + y, "frames 1");
                 }
@@ -48,7 +51,7 @@ public class HomeRoomTests
         }
 
         play.Do("up Mouse0", "frames 2");
-        Assert.True(Map.isCleaned);
+        Assert.True(item.isCleaned);
     }
 
     [Fact]
