@@ -12,7 +12,6 @@ public class AchievementTests
         {
             RG.data.css.bonusSaves.Add(new BonusSave { bonusType = bonus });
         }
-        RG.data.css.countOfCollectedCoins = 100;
 
         RG.achievements.CheckVhsAchievements();
         RG.achievements.CheckBonusAchievements();
