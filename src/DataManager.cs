@@ -236,7 +236,7 @@ public class DataManager
     {
         //для отладки сохранений
         BinaryFormatter bf = new BinaryFormatter();
-        FileStream file = File.Open(Application.persistentDataPath + FILE_NAME, FileMode.Open);
+        using FileStream file = File.Open(Application.persistentDataPath + FILE_NAME, FileMode.Open);
         var debugSave = (SaveData)bf.Deserialize(file);
         var jsonData = JsonUtility.ToJson(debugSave, prettyPrint: true);
         Debug.Log($"<color=green>Save file</color> Content:\n{jsonData}");

@@ -71,7 +71,7 @@ public class ItemPicker : MonoBehaviour
         float zoneXEnd = (itemPickerPanelWidth * 0.5f) + halfItemSize * 0.5f;
 
         if (relativeMousePosition.y > yThreshold || relativeMousePosition.x < zoneXStart ||
-            relativeMousePosition.x > zoneXEnd || items.Count == 0)
+            relativeMousePosition.x >= zoneXEnd || items.Count == 0)
         {
             SetIsOnCursorPanel(false);
 

@@ -94,6 +94,13 @@ public class EntertainmentTests
         Assert.True(SoundTests.IsPlaying("MusicHub"));
         Assert.False(SoundTests.IsPlaying("MusicCdPiano"));
         Assert.Equal(new List<BonusType> { BonusType.CdDiscPiano }, Items(CdPicker));
+        // played again to its end: the room's music comes back and the picker offers the CD once
+        play.Do("mouse 112 24", "frames 2", "click", "frames 100");
+        SoundTests.Event("MusicCdPiano").stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        play.Do("frames 2");
+        Assert.True(SoundTests.IsPlaying("MusicHub"));
+        play.Do(OnTheStereo, "frames 2", "click", "frames 40");
+        Assert.Equal(new List<BonusType> { BonusType.CdDiscPiano }, Items(CdPicker));
         play.Do(Outside, "frames 2", "click", "frames 5");
 
         // the dirty VHS player rubbed clean with the gamepad: its cursor, down in the corner (it stops at y -99), then

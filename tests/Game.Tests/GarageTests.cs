@@ -75,12 +75,11 @@ public class GarageTests
         Assert.Contains("MissionText: Cleaned: 0/3 (0%)", play.Texts());
         Assert.Equal(Vector3.zero, Garage.door.transform.position);
 
-        // as coded, a pack counts as beaten once its toys are brought in
+        // a pack counts as beaten once its box is opened: the skeletons brought in still wait after a restart
         new Play(folder: play.folder).Do("frames 60");
         Assert.Equal(150, RG.data.css.freshCash);
-        Assert.Contains(GaragePackType.Bears, RG.data.css.beatenGaragePacks);
-        Assert.Contains(GaragePackType.Skeletons, RG.data.css.beatenGaragePacks);
-        Assert.Empty(RG.data.css.availableGaragePacks);
+        Assert.Equal(new[] { GaragePackType.Bears }, RG.data.css.beatenGaragePacks);
+        Assert.Equal(new[] { GaragePackType.Skeletons }, RG.data.css.availableGaragePacks);
     }
 
     [Fact]

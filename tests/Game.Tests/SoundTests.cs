@@ -55,5 +55,16 @@ public class SoundTests
         Assert.Equal(MusicTrackTypes.MusicTrackType.MusicLevelsNightShift, RG.sound.currentMusicTrackType);
         Assert.True(IsPlaying("MusicLevelsNightShift"));
         Assert.False(IsPlaying("MusicHub"));
+
+        // the level menu's Home, music turned off, 0 starts the first level: the old music stops; turned back on,
+        // the first level's music alone
+        play.Do("key Escape", "frames 5", "mouse 192 68", "frames 2", "click", "frames 200");
+        RG.data.settingsMusic = 0;
+        play.Do("key Alpha0", "frames 60");
+        Assert.Equal(LevelType.FridgeLevel1, RG.gm.currentLevelType);
+        Assert.False(IsPlaying("MusicLevelsNightShift"));
+        RG.data.settingsMusic = 0.5f;
+        Assert.Equal(MusicTrackTypes.MusicTrackType.MusicLevels1, RG.sound.currentMusicTrackType);
+        Assert.True(IsPlaying("MusicLevels1"));
     }
 }

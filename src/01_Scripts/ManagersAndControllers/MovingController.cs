@@ -97,7 +97,7 @@ public class MovingController : MonoBehaviour
             
             transform.position = Vector3.Lerp(line1Out, line2Out, tOut*tOut);
             
-            transform.localScale = Vector3.Lerp(new Vector3(outStartScale, outStartScale, 1f), new Vector3(1f, outEndScale, 1f), tOut*tOut);
+            transform.localScale = Vector3.Lerp(new Vector3(outStartScale, outStartScale, 1f), new Vector3(outEndScale, outEndScale, 1f), tOut*tOut);
 
         } else if (tOut < 2f) {
             if (gameObject.activeSelf) {
@@ -120,7 +120,7 @@ public class MovingController : MonoBehaviour
     public void MoveToPositionFromCurrent(Vector3 position, bool ignoreX = false) {
         tIn = 0f;
         startPosition = transform.position;
-        endPosition = ignoreX ? new Vector3(startPosition.x, position.y) : position;
+        endPosition = ignoreX ? new Vector3(startPosition.x, position.y, startPosition.z) : position;
     }
     
     public void SetRotationFromCurrent(Vector3 rotation) {

@@ -173,10 +173,10 @@ public class RgInputManager : MonoBehaviour {
                 userInputDeviceType = UserInputDeviceType.MouseAndKeyboard;
                 return true;
             }
-            if (gameButton == GameButtonType.Up && Keyboard.current.wKey.isPressed ||
+            if (Keyboard.current != null && (gameButton == GameButtonType.Up && Keyboard.current.wKey.isPressed ||
             gameButton == GameButtonType.Down && Keyboard.current.sKey.isPressed ||
             gameButton == GameButtonType.Left && Keyboard.current.aKey.isPressed ||
-            gameButton == GameButtonType.Right && Keyboard.current.dKey.isPressed) {
+            gameButton == GameButtonType.Right && Keyboard.current.dKey.isPressed)) {
                 userInputDeviceType = UserInputDeviceType.MouseAndKeyboard;
                 return true;
             }
@@ -206,15 +206,16 @@ public class RgInputManager : MonoBehaviour {
                 userInputDeviceType = UserInputDeviceType.MouseAndKeyboard;
                 return true;
             }
-            if (gameButton == GameButtonType.Up && Keyboard.current.wKey.wasPressedThisFrame ||
+            if (Keyboard.current != null && (gameButton == GameButtonType.Up && Keyboard.current.wKey.wasPressedThisFrame ||
             gameButton == GameButtonType.Down && Keyboard.current.sKey.wasPressedThisFrame ||
             gameButton == GameButtonType.Left && Keyboard.current.aKey.wasPressedThisFrame ||
-            gameButton == GameButtonType.Right && Keyboard.current.dKey.wasPressedThisFrame) {
+            gameButton == GameButtonType.Right && Keyboard.current.dKey.wasPressedThisFrame)) {
                 userInputDeviceType = UserInputDeviceType.MouseAndKeyboard;
                 return true;
             }
         } else {
             if (Input.GetKeyDown(GetKeyCodeByButtonType(gameButton)) || Input.GetKeyDown(GetAltKeyCodeByButtonType(gameButton))) {
+                userInputDeviceType = UserInputDeviceType.MouseAndKeyboard;
                 CheckKeyCodesForDebugEvent?.Invoke(gameButton);
                 IsAnyKeyPressedAction?.Invoke();
                 return true;
@@ -239,10 +240,10 @@ public class RgInputManager : MonoBehaviour {
                 userInputDeviceType = UserInputDeviceType.MouseAndKeyboard;
                 return true;
             }
-            if (gameButton == GameButtonType.Up && Keyboard.current.wKey.wasReleasedThisFrame ||
+            if (Keyboard.current != null && (gameButton == GameButtonType.Up && Keyboard.current.wKey.wasReleasedThisFrame ||
             gameButton == GameButtonType.Down && Keyboard.current.sKey.wasReleasedThisFrame ||
             gameButton == GameButtonType.Left && Keyboard.current.aKey.wasReleasedThisFrame ||
-            gameButton == GameButtonType.Right && Keyboard.current.dKey.wasReleasedThisFrame) {
+            gameButton == GameButtonType.Right && Keyboard.current.dKey.wasReleasedThisFrame)) {
                 userInputDeviceType = UserInputDeviceType.MouseAndKeyboard;
                 return true;
             }

@@ -144,6 +144,10 @@ public class BonusController : MonoBehaviour
         shaderBuffer.material.
             SetFloat("_Rad", RG.input.IsGamepadMode() ? 16*RG.gm.balanceParameters.gamepadRadiusIncreaser : 16);
     }
+    private void OnDestroy()
+    {
+        Destroy(backgroundSpriteRenderer.material);
+    }
     public float UpdateAndGetDirtyPercentage()
     {
         if (moldedSpriteRenderer.sprite == null)

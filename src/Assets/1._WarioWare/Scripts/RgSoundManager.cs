@@ -107,7 +107,9 @@ public class RgSoundManager : MonoBehaviour
         if (RG.data.settingsMusic == 0 || RG.DebugMuteMusic)
         {
             useFreqBands = false;
+            StopCurrentMusic();
             currentMusicInstance = musicInstances[(int)trackName];
+            currentMusicTrackType = trackName;
             return;
         }
 

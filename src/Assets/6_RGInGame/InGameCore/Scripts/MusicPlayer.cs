@@ -182,6 +182,7 @@ public class MusicPlayer : MonoBehaviour
 		if ( isCdPlayer && RG.data.settingsMusic != 0 && !RG.sound.IsCurrentMusicPlaying() )
 		{
 			isCdPlayer = false;
+			currentCdTrackBonusType = BonusType.StickerEgg;
 			RG.sound.PlayMusic(currentAmbienceTrack);
 		}
 	}

@@ -30,7 +30,7 @@ public class HelperMoldwasher
         BonusMiniController bonusMiniController = null;
         var circleCastRadius = 256;
         Physics2D.RaycastAll(GameManager.aimPosition, Vector2.zero, circleCastRadius)
-            .ToList().ForEach(hit => { bonusMiniController = hit.collider.GetComponent<BonusMiniController>(); });
+            .ToList().ForEach(hit => { bonusMiniController ??= hit.collider.GetComponent<BonusMiniController>(); });
         //保证拿不到 locked 的物件
         return bonusMiniController is not null && bonusMiniController.isLocked is false ? bonusMiniController : null;
     }

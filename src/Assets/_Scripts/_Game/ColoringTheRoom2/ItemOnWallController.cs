@@ -141,7 +141,7 @@ public class ItemOnWallController : MonoBehaviour
             Vector2 sizeInPixels = maxPixel - minPixel;
 
             // Центр BoundingBox в мировых координатах
-            Vector2 centerInPixels = (minPixel + maxPixel) / 2;
+            Vector2 centerInPixels = (minPixel + maxPixel) / 2 - new Vector2(envelopingRect.xMin, envelopingRect.yMin);
             Vector2 centerInWorld = centerInPixels / sprite.sprite.pixelsPerUnit;
 
             // Учитываем pivot спрайта

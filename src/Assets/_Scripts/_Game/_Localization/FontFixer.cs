@@ -13,6 +13,11 @@ public class FontFixer : MonoBehaviour
         LocalizationSettings.SelectedLocaleChanged += OnLocaleChanged;
     }
 
+    private void OnDestroy()
+    {
+        LocalizationSettings.SelectedLocaleChanged -= OnLocaleChanged;
+    }
+
     private void Update()
     {
         if (doUpdateFontMaterialFixOnUpdate == true)

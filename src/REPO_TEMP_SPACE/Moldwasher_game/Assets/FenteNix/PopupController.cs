@@ -268,6 +268,7 @@ public class PopupController : MonoBehaviour
 
         doNotClosePopupByAction = false;
         forceOkButtonActionOnBackEscape = false;
+        spaceAlowed = false;
 
 
         backgroundSpriteRenderer.sprite = backgroundSprites[1]; //default background for popups

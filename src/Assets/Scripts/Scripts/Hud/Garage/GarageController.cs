@@ -96,9 +96,6 @@ public class GarageController : MonoBehaviour {
             itc.SetWaterTrail(true);
             itc.baseCollider.SetActive(true);
         });
-        
-        RG.data.css.beatenGaragePacks.Add(RG.data.css.availableGaragePacks[0]);
-        RG.data.css.availableGaragePacks.RemoveAt(0);
     }
 
     private void OnLevelCleared() {
@@ -233,6 +230,8 @@ public class GarageController : MonoBehaviour {
         RG.sound.PlaySound(SoundTypes.SoundType.GetMoneyFromBox);
         RG.data.currentSaveSlot.freshCash += currentGaragePackModel.freshCashReward;
         RG.data.css.countOfCollectedFreshCash += currentGaragePackModel.freshCashReward;
+        RG.data.css.beatenGaragePacks.Add(RG.data.css.availableGaragePacks[0]);
+        RG.data.css.availableGaragePacks.RemoveAt(0);
         GameManager.hud.SetBubbleText("+"+currentGaragePackModel.freshCashReward, giftCollider.gameObject.transform.position + Vector3.up * 15f);
         GameManager.hud.UpdateHudInfo();
         RG.achievements.CheckMoneyAchievements();
