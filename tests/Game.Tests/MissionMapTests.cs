@@ -156,6 +156,21 @@ public class MissionMapTests
         Assert.Equal(0, RG.data.css.freshCash);
     }
 
+    // a save at player level 3 (40000 exp): the first washing in a level gives both level-ups' speed (5.5 each over
+    // the walk of 60) and no "Speed up!"
+    [Fact]
+    public void ASavedPlayerLevelGivesItsSpeedWithoutALevelUp()
+    {
+        var play = HomeWithTheMapClean(s => s.exp = 40000f);
+        play.Do("key Tab", "frames 10");
+        StartLevel(play, LevelType.FridgeLevel1);
+        play.Do("down W", "frames 30", "up W", "mouse 192 128", "down Mouse0", "frames 20", "up Mouse0");
+        Assert.Equal(71f, GameManager.character.moveSpeed);
+        string texts = play.Texts();
+        Assert.Contains("XpText: L3", texts);
+        Assert.DoesNotContain("Speed up!", texts);
+    }
+
     [Fact]
     public void TheMapIsLeftByItsExitByBackAndByEscape()
     {

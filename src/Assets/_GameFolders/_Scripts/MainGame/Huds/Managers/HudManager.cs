@@ -212,12 +212,20 @@ public class HudManager : MonoBehaviour
 
     public float lineScaleMax = 0.05709566f;
     int prevLevelMax = 1;
+    bool isSavedLevelApplied;
     public void UpdateXp()
     {
         Vector2 level = GetPlayerLevel();
-        if(prevLevelMax < level.x)
+        if(!isSavedLevelApplied && GameManager.character)
         {
+            // the levels of the loaded save give their speed without a level-up's sound and bubble
+            isSavedLevelApplied = true;
+            GameManager.character.moveSpeed += 5.5f * (level.x - prevLevelMax);
             prevLevelMax = Mathf.RoundToInt(level.x);
+        }
+        while(prevLevelMax < level.x)
+        {
+            prevLevelMax++;
             OnLevelInc();
         }
         xpLineSr.transform.localScale = new Vector3(lineScaleMax * level.y, xpLineSr.transform.localScale.y, 1);
