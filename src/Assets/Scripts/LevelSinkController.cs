@@ -82,6 +82,7 @@ public class LevelSinkController : MonoBehaviour
     {
         stickMouseZoneColliderController.onMouseEnterZone -= OnStickMouseEnterZone;
         stickMouseZoneColliderController.onMouseExitZone -= OnStickMouseExitZone;
+        RG.gm.levelManager.onLevelStartAction -= OnLevelSinkStart;
     }
 
     IEnumerator afterWhile()

@@ -124,6 +124,11 @@ public class LevelVent : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        RG.gm.levelManager.onLevelStartAction -= OnLevelVentStart;
+    }
+
     private void OnEnable()
     {
         liftTriggerDetector.OnEntered.AddListener(HandleEntry);
