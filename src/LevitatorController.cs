@@ -29,12 +29,12 @@ public class LevitatorController : MonoBehaviour
             else
             {
                 // смягчаем переход начальной позиции
-                smoothlyUpdateInitialYPosition -= smoothSpeed * Mathf.Sign(smoothlyUpdateInitialYPosition);
+                smoothlyUpdateInitialYPosition -= smoothSpeed * Mathf.Sign(smoothlyUpdateInitialYPosition) * 60 * Time.fixedDeltaTime;
                 initialYPosition += (smoothSpeed * Mathf.Sign(smoothlyUpdateInitialYPosition) * 60 * Time.fixedDeltaTime);
 
-                if (Mathf.Abs(smoothlyUpdateInitialYPosition) < smoothSpeed)
+                if (Mathf.Abs(smoothlyUpdateInitialYPosition) < smoothSpeed * 60 * Time.fixedDeltaTime)
                 {
-                    initialYPosition += smoothlyUpdateInitialYPosition * 60 * Time.fixedDeltaTime;
+                    initialYPosition += smoothlyUpdateInitialYPosition;
                     smoothlyUpdateInitialYPosition = 0;
                 }
             }
