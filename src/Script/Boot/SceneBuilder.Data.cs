@@ -27,7 +27,7 @@ public static partial class SceneBuilder
         levelTypes.levelOrderComboLevels = new List<LevelType> { LevelType.InsideTheWall, LevelType.InsideTheVentilation, LevelType.GasStovetop, LevelType.GroundBeef };
         levelTypes.levelOrderIntroLevels = new List<LevelType> { LevelType.IntroDoor };
         levelTypes.levels = new List<LevelModel>();
-        foreach (LevelType levelType in Enum.GetValues<LevelType>())
+        foreach (LevelType levelType in Enum.GetValues(typeof(LevelType)))
         {
             if (levelType != LevelType.NoneCurrentBranchIsBeaten)
             {
@@ -39,7 +39,7 @@ public static partial class SceneBuilder
         gm.balanceParameters = Add<BalanceParameters>("BalanceParameters");
 
         SpriteCollections spriteCollections = Add<SpriteCollections>("SpriteCollections");
-        int toolCount = Enum.GetValues<ToolTypes.ToolType>().Length;
+        int toolCount = Enum.GetValues(typeof(ToolTypes.ToolType)).Length;
         spriteCollections.toolSprites = Blanks(toolCount, 24, 24);
         spriteCollections.toolSpritesBig = Blanks(toolCount, 32, 32);
         spriteCollections.toolModeSprites = Blanks(toolCount * 2, 12, 12);
@@ -48,7 +48,7 @@ public static partial class SceneBuilder
         BonusTypes bonusTypes = Add<BonusTypes>("BonusTypes");
         bonusTypes.bonusModels = new List<BonusModel>();
         bonusTypes.randomGachaBonuses = new List<BonusType>();
-        foreach (BonusType bonusType in Enum.GetValues<BonusType>())
+        foreach (BonusType bonusType in Enum.GetValues(typeof(BonusType)))
         {
             if (bonusType == BonusType.None)
             {
@@ -75,7 +75,7 @@ public static partial class SceneBuilder
         Console.SetOut(TextWriter.Null);
         try
         {
-            foreach (ItemToCleanType type in Enum.GetValues<ItemToCleanType>())
+            foreach (ItemToCleanType type in Enum.GetValues(typeof(ItemToCleanType)))
             {
                 ItemToCleanData data = ScriptableObject.CreateInstance<ItemToCleanData>();
                 data.name = type.ToString();

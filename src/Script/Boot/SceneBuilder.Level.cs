@@ -78,7 +78,7 @@ public static partial class SceneBuilder
         }
 
         homeRoom.lockSprites = Blanks(5, 16, 16);
-        homeRoom.mapSprites = Blanks(System.Enum.GetValues<Language>().Length, 64, 64);
+        homeRoom.mapSprites = Blanks(System.Enum.GetValues(typeof(Language)).Length, 64, 64);
         homeRoom.homeRoomMenuButtons = Go("HomeRoomMenu", homeRoom.transform, active: false);
         homeRoom.homeRoomMenuButtonManager = MenuButtons(ButtonManagerType.HomeRoom, Go("HomeRoomMenuButtons", homeRoom.transform), homeRoom.homeRoomMenuButtons, 40f);
     }

@@ -8,7 +8,7 @@ public static partial class SceneBuilder
     static ShopManager BuildShop()
     {
         ShopManager shop = Add<ShopManager>("Shop", active: false);
-        int toolCount = System.Enum.GetValues<ToolTypes.ToolType>().Length;
+        int toolCount = System.Enum.GetValues(typeof(ToolTypes.ToolType)).Length;
 
         // the washer and the hard nozzle are sold from the start; HomeRoomManager stocks the others as branch 0 opens
         shop.toolsInStock = new List<bool> { true, false, true, false, false, false, false };
