@@ -179,7 +179,7 @@ public class LeafManager : MonoBehaviour
 
                     leafControllers.ForEach(delegate(LeafController leaf)
                     {
-                        int column = Mathf.RoundToInt((leaf.pos.x - xMin) / (xMax - xMin) * countOfSectors);
+                        int column = Mathf.FloorToInt((leaf.pos.x - xMin) / (xMax - xMin) * countOfSectors);
                         column = Mathf.Min(countOfSectors - 1, column);
                         int row = Mathf.FloorToInt((leaf.pos.y - yMin) / (yMax - yMin) * countOfSectors);
                         row = Mathf.Min(countOfSectors - 1, row);

@@ -503,7 +503,7 @@ public class SprayController : MonoBehaviour
 				num *= 5.5f;
 			}
 			shape.arc = num * 1.5f;
-			shape.rotation = new Vector3(0f, 0f, Mathf.Atan2(direction.y, direction.x) * 57.29578f - num * 0.5f);
+			shape.rotation = new Vector3(0f, 0f, Mathf.Atan2(direction.y, direction.x) * 57.29578f - num * 0.75f);
 			if (IsTripleTool())
 			{
 				ParticleSystem.ShapeModule shape2 = sprayMainPsD1.shape;

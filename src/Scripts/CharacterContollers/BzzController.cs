@@ -113,7 +113,7 @@ public class BzzController : MonoBehaviour
     {
         Vector2 normal = collision.contacts[0].normal;
         moveDirection = Vector2.Reflect(moveDirection, normal).normalized;
-        rb.velocity = moveDirection * baseSpeed;
+        rb.velocity = moveDirection * (flyState == FlyState.Base ? baseSpeed : ( flyState == FlyState.Sticky ? 0 : baseSpeed * 0.5f));
         UpdateFlip();
     }
 

@@ -25,6 +25,11 @@ public class FireController : MonoBehaviour
         if (size > 1.99f) Destroy(gameObject);
     }
 
+    private void OnDestroy()
+    {
+        Destroy(particleSystemRenderer.material);
+    }
+
     public void SetLayer(int sortingOrder)
     {
         particleSystemRenderer.sortingOrder = sortingOrder;

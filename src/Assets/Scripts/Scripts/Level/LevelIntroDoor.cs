@@ -25,6 +25,7 @@ public class IntroDoorScene : MonoBehaviour {
             doorItemToCleanGo = GameManager.instance.levelManager.itemsToClean[0];
             stateIntroDoorLevel = 0;
             timer = 0;
+            pressureTimer = 0;
             doorEdges.SetActive(true);
             StartCoroutine(WaitAndHideUi());
         }

@@ -23,7 +23,7 @@ public class LevelFreezerJuice : MonoBehaviour
         {
             if (isFlameMode && iceColliders[i].gameObject.activeInHierarchy && iceColliders[i].OverlapPoint(GameManager.aimPosition))
             {
-                iceHps[i] -= 0.0046f;
+                iceHps[i] -= 0.0046f * 60f * Time.deltaTime;
 
                 if (iceHps[i] < 0)
                 {

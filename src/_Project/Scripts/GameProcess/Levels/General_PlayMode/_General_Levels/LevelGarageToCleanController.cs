@@ -92,6 +92,8 @@ public class LevelGarageToCleanController : MonoBehaviour
             isDoorOpened = false;
             isDoorLocked = true;
             doorTimer = -1;
+            door.transform.position = Vector3.zero;
+            levelTimer = 0;
             doorCollider.gameObject.SetActive(true);
         }
     }
