@@ -1,7 +1,0 @@
-namespace Modules.GalleryModule
-{
-}
-
-namespace Modules.UISystem
-{
-}
