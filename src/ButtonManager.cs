@@ -93,18 +93,18 @@ public class ButtonManager : UnityEngine.MonoBehaviour
             }
             else
             {
-                int num = 20;
-                ButtonController buttonController = selectedButton.relatedButtonRight;
-                while (num > 0 && buttonController.isDeactivated && buttonController.relatedButtonRight is not null)
+                int searchLimit = 20;
+                ButtonController nextButton = selectedButton.relatedButtonRight;
+                while (searchLimit > 0 && nextButton.isDeactivated && nextButton.relatedButtonRight is not null)
                 {
-                    buttonController = buttonController.relatedButtonRight;
-                    num--;
+                    nextButton = nextButton.relatedButtonRight;
+                    searchLimit--;
                 }
 
-                if (buttonController is not null && !buttonController.isDeactivated)
+                if (nextButton is not null && !nextButton.isDeactivated)
                 {
                     selectedButton.isSelected = false;
-                    buttonController.isSelected = true;
+                    nextButton.isSelected = true;
                 }
             }
         }
@@ -117,18 +117,18 @@ public class ButtonManager : UnityEngine.MonoBehaviour
             }
             else
             {
-                int num2 = 20;
-                ButtonController buttonController2 = selectedButton.relatedButtonLeft;
-                while (num2 > 0 && buttonController2.isDeactivated && buttonController2.relatedButtonLeft is not null)
+                int searchLimit = 20;
+                ButtonController nextButton = selectedButton.relatedButtonLeft;
+                while (searchLimit > 0 && nextButton.isDeactivated && nextButton.relatedButtonLeft is not null)
                 {
-                    buttonController2 = buttonController2.relatedButtonLeft;
-                    num2--;
+                    nextButton = nextButton.relatedButtonLeft;
+                    searchLimit--;
                 }
 
-                if (buttonController2 is not null && !buttonController2.isDeactivated)
+                if (nextButton is not null && !nextButton.isDeactivated)
                 {
                     selectedButton.isSelected = false;
-                    buttonController2.isSelected = true;
+                    nextButton.isSelected = true;
                 }
             }
         }
@@ -154,18 +154,18 @@ public class ButtonManager : UnityEngine.MonoBehaviour
                 }
                 else
                 {
-                    int num3 = 20;
-                    ButtonController buttonController3 = selectedButton.relatedButtonDown;
-                    while (num3 > 0 && buttonController3.isDeactivated && buttonController3.relatedButtonDown is not null)
+                    int searchLimit = 20;
+                    ButtonController nextButton = selectedButton.relatedButtonDown;
+                    while (searchLimit > 0 && nextButton.isDeactivated && nextButton.relatedButtonDown is not null)
                     {
-                        buttonController3 = buttonController3.relatedButtonDown;
-                        num3--;
+                        nextButton = nextButton.relatedButtonDown;
+                        searchLimit--;
                     }
 
-                    if (buttonController3 is not null && !buttonController3.isDeactivated)
+                    if (nextButton is not null && !nextButton.isDeactivated)
                     {
                         selectedButton.isSelected = false;
-                        buttonController3.isSelected = true;
+                        nextButton.isSelected = true;
                     }
                 }
             }
@@ -185,18 +185,18 @@ public class ButtonManager : UnityEngine.MonoBehaviour
                 }
                 else
                 {
-                    int num4 = 20;
-                    ButtonController buttonController4 = selectedButton.relatedButtonUp;
-                    while (num4 > 0 && buttonController4.isDeactivated && buttonController4.relatedButtonUp is not null)
+                    int searchLimit = 20;
+                    ButtonController nextButton = selectedButton.relatedButtonUp;
+                    while (searchLimit > 0 && nextButton.isDeactivated && nextButton.relatedButtonUp is not null)
                     {
-                        buttonController4 = buttonController4.relatedButtonUp;
-                        num4--;
+                        nextButton = nextButton.relatedButtonUp;
+                        searchLimit--;
                     }
 
-                    if (buttonController4 is not null && !buttonController4.isDeactivated)
+                    if (nextButton is not null && !nextButton.isDeactivated)
                     {
                         selectedButton.isSelected = false;
-                        buttonController4.isSelected = true;
+                        nextButton.isSelected = true;
                     }
                 }
             }
@@ -217,23 +217,23 @@ public class ButtonManager : UnityEngine.MonoBehaviour
     {
         UnityEngine.Debug.Log("GetMenuButtons");
         buttons = new System.Collections.Generic.List<System.Collections.Generic.List<ButtonController>>();
-        System.Collections.Generic.List<ButtonController> list = new System.Collections.Generic.List<ButtonController>();
-        list.Add(AddButton("button.new_game", delegate
+        System.Collections.Generic.List<ButtonController> menuButtons = new System.Collections.Generic.List<ButtonController>();
+        menuButtons.Add(AddButton("button.new_game", delegate
         {
             RG.gm.mainMenuManager.RunNewGameOrContinue();
         }));
-        list.Add(AddButton("button.settings", delegate
+        menuButtons.Add(AddButton("button.settings", delegate
         {
             SetActiveGroup(1);
             onSettingsOpen?.Invoke();
         }));
-        list.Add(AddButton("button.credits", delegate
+        menuButtons.Add(AddButton("button.credits", delegate
         {
             GameManager.instance.DisplayCredits();
         }));
         if (RG.gm.GAME_BUILD_TYPE != GameManager.GameBuildType.OfflineEvent)
         {
-            list.Add(AddButton("button.exit", delegate
+            menuButtons.Add(AddButton("button.exit", delegate
             {
                 RG.gm.popupController.DisplayPopup("", RG.Trns("popup.exit"));
                 RG.gm.popupController.SetYesNoButtons(delegate
@@ -259,11 +259,9 @@ public class ButtonManager : UnityEngine.MonoBehaviour
             }));
         }
 
-        buttons.Add(list);
-        System.Collections.Generic.List<ButtonController> settingsButtons = GetSettingsButtons();
-        buttons.Add(settingsButtons);
-        System.Collections.Generic.List<ButtonController> languageButtons = GetLanguageButtons();
-        buttons.Add(languageButtons);
+        buttons.Add(menuButtons);
+        buttons.Add(GetSettingsButtons());
+        buttons.Add(GetLanguageButtons());
         return buttons;
     }
 
@@ -271,23 +269,23 @@ public class ButtonManager : UnityEngine.MonoBehaviour
     {
         UnityEngine.Debug.Log("GetHomeRoomButtons");
         buttons = new System.Collections.Generic.List<System.Collections.Generic.List<ButtonController>>();
-        System.Collections.Generic.List<ButtonController> list = new System.Collections.Generic.List<ButtonController>();
-        list.Add(AddButton("button.resume", delegate
+        System.Collections.Generic.List<ButtonController> menuButtons = new System.Collections.Generic.List<ButtonController>();
+        menuButtons.Add(AddButton("button.resume", delegate
         {
             GameManager.hrManager.CloseMenu();
         }));
-        list.Add(AddButton("button.settings", delegate
+        menuButtons.Add(AddButton("button.settings", delegate
         {
             onSettingsOpen?.Invoke();
             SetActiveGroup(1);
         }));
-        list.Add(AddButton("button.main_menu", delegate
+        menuButtons.Add(AddButton("button.main_menu", delegate
         {
             GameManager.instance.GoToMainMenu();
         }));
         if (GameManager.instance.GAME_BUILD_TYPE == GameManager.GameBuildType.Demo || RG.gm.GAME_BUILD_TYPE == GameManager.GameBuildType.MainSkuDemo)
         {
-            list.Add(
+            menuButtons.Add(
                 AddButton("button.wishlist",
                     delegate
                     {
@@ -304,12 +302,12 @@ public class ButtonManager : UnityEngine.MonoBehaviour
                         }
                     }));
             UnityEngine.ColorUtility.TryParseHtmlString("#6ADBD6", out UnityEngine.Color color);
-            list[^1].mainColor = color;
+            menuButtons[^1].mainColor = color;
         }
 
         if (GameManager.instance.GAME_BUILD_TYPE == GameManager.GameBuildType.OfflineEvent)
         {
-            list.Add(AddButton("button.settings.language", delegate
+            menuButtons.Add(AddButton("button.settings.language", delegate
             {
                 if (RG.data.settingsLanguage == Language.English)
                 {
@@ -322,11 +320,9 @@ public class ButtonManager : UnityEngine.MonoBehaviour
             }));
         }
 
-        buttons.Add(list);
-        System.Collections.Generic.List<ButtonController> settingsButtons = GetSettingsButtons();
-        buttons.Add(settingsButtons);
-        System.Collections.Generic.List<ButtonController> languageButtons = GetLanguageButtons();
-        buttons.Add(languageButtons);
+        buttons.Add(menuButtons);
+        buttons.Add(GetSettingsButtons());
+        buttons.Add(GetLanguageButtons());
         return buttons;
     }
 
@@ -334,12 +330,12 @@ public class ButtonManager : UnityEngine.MonoBehaviour
     {
         UnityEngine.Debug.Log("GetLevelRoomButtons");
         buttons = new System.Collections.Generic.List<System.Collections.Generic.List<ButtonController>>();
-        System.Collections.Generic.List<ButtonController> list = new System.Collections.Generic.List<ButtonController>();
-        list.Add(AddButton("button.resume", delegate
+        System.Collections.Generic.List<ButtonController> menuButtons = new System.Collections.Generic.List<ButtonController>();
+        menuButtons.Add(AddButton("button.resume", delegate
         {
             GameManager.lm.CloseLevelMenu();
         }));
-        list.Add(AddButton("button.restart", delegate
+        menuButtons.Add(AddButton("button.restart", delegate
         {
             LevelManager.levelIsNotLoaded = true;
             RG.gm.levelManager.CloseLevelMenu();
@@ -348,19 +344,19 @@ public class ButtonManager : UnityEngine.MonoBehaviour
                 RG.gm.cameraController.StartChromaticAberration(intro: false);
             }));
         }));
-        list.Add(AddButton("button.abort", delegate
+        menuButtons.Add(AddButton("button.abort", delegate
         {
             GameManager.lm.CloseLevelMenu();
             LevelManager.levelIsNotLoaded = true;
             GameManager.instance.GoToScene(GameManager.GameScene.TheHomeRoomScene);
         }));
-        customButtonAbort = list[^1];
-        list.Add(AddButton("button.settings", delegate
+        customButtonAbort = menuButtons[^1];
+        menuButtons.Add(AddButton("button.settings", delegate
         {
             onSettingsOpen?.Invoke();
             SetActiveGroup(1);
         }));
-        list.Add(
+        menuButtons.Add(
             AddButton("button.home",
                 delegate
                 {
@@ -374,10 +370,10 @@ public class ButtonManager : UnityEngine.MonoBehaviour
                         GameManager.instance.GoToScene(GameManager.GameScene.TheHomeRoomScene);
                     }
                 }));
-        this.customButtonGoToHome = list[^1];
+        this.customButtonGoToHome = menuButtons[^1];
         if (GameManager.instance.GAME_BUILD_TYPE == GameManager.GameBuildType.Demo || RG.gm.GAME_BUILD_TYPE == GameManager.GameBuildType.MainSkuDemo)
         {
-            list.Add(
+            menuButtons.Add(
                 AddButton("button.wishlist",
                     delegate
                     {
@@ -394,12 +390,12 @@ public class ButtonManager : UnityEngine.MonoBehaviour
                         }
                     }));
             UnityEngine.ColorUtility.TryParseHtmlString("#6ADBD6", out UnityEngine.Color color);
-            list[^1].mainColor = color;
+            menuButtons[^1].mainColor = color;
         }
 
         if (GameManager.instance.GAME_BUILD_TYPE == GameManager.GameBuildType.OfflineEvent)
         {
-            list.Add(AddButton("button.settings.language", delegate
+            menuButtons.Add(AddButton("button.settings.language", delegate
             {
                 if (RG.data.settingsLanguage == Language.English)
                 {
@@ -412,11 +408,9 @@ public class ButtonManager : UnityEngine.MonoBehaviour
             }));
         }
 
-        buttons.Add(list);
-        System.Collections.Generic.List<ButtonController> settingsButtons = GetSettingsButtons();
-        buttons.Add(settingsButtons);
-        System.Collections.Generic.List<ButtonController> languageButtons = GetLanguageButtons();
-        buttons.Add(languageButtons);
+        buttons.Add(menuButtons);
+        buttons.Add(GetSettingsButtons());
+        buttons.Add(GetLanguageButtons());
         return buttons;
     }
 
@@ -429,80 +423,80 @@ public class ButtonManager : UnityEngine.MonoBehaviour
 
     private System.Collections.Generic.List<ButtonController> GetLanguageButtons()
     {
-        System.Collections.Generic.List<ButtonController> list = new System.Collections.Generic.List<ButtonController>();
-        list.Add(AddButton("English", delegate
+        System.Collections.Generic.List<ButtonController> languageButtons = new System.Collections.Generic.List<ButtonController>();
+        languageButtons.Add(AddButton("English", delegate
         {
             UpdateLanguage(Language.English);
         }, -1, keyIsValue: true));
-        list.Add(AddButton("French", delegate
+        languageButtons.Add(AddButton("French", delegate
         {
             UpdateLanguage(Language.French);
         }, -1, keyIsValue: true));
-        list.Add(AddButton("Italian", delegate
+        languageButtons.Add(AddButton("Italian", delegate
         {
             UpdateLanguage(Language.Italian);
         }, -1, keyIsValue: true));
-        list.Add(AddButton("Deutsch", delegate
+        languageButtons.Add(AddButton("Deutsch", delegate
         {
             UpdateLanguage(Language.Deutsch);
         }, -1, keyIsValue: true));
-        list.Add(AddButton("Spanish", delegate
+        languageButtons.Add(AddButton("Spanish", delegate
         {
             UpdateLanguage(Language.Spanish);
         }, -1, keyIsValue: true));
-        list.Add(AddButton("Japanese", delegate
+        languageButtons.Add(AddButton("Japanese", delegate
         {
             UpdateLanguage(Language.Japanese);
         }, -1, keyIsValue: true));
-        list.Add(AddButton("Chinese", delegate
+        languageButtons.Add(AddButton("Chinese", delegate
         {
             UpdateLanguage(Language.Chinese);
         }, -1, keyIsValue: true));
-        list.Add(AddButton("Russian", delegate
+        languageButtons.Add(AddButton("Russian", delegate
         {
             UpdateLanguage(Language.Russian);
         }, -1, keyIsValue: true));
-        list.Add(AddButton("Polish", delegate
+        languageButtons.Add(AddButton("Polish", delegate
         {
             UpdateLanguage(Language.Polish);
         }, -1, keyIsValue: true));
-        list.Add(AddButton("Portugese", delegate
+        languageButtons.Add(AddButton("Portugese", delegate
         {
             UpdateLanguage(Language.Portugal);
         }, -1, keyIsValue: true));
-        list.Add(AddButton("Turkish", delegate
+        languageButtons.Add(AddButton("Turkish", delegate
         {
             UpdateLanguage(Language.Turkish);
         }, -1, keyIsValue: true));
-        list.Add(AddButton("Korean", delegate
+        languageButtons.Add(AddButton("Korean", delegate
         {
             UpdateLanguage(Language.Korean);
         }, -1, keyIsValue: true));
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < languageButtons.Count; i++)
         {
-            list[i].mainPositionX = ((i % 2 == 0) ? (-50) : 50);
-            list[i].hardcodedYPosition = -1f * offsetBetweenButtons * UnityEngine.Mathf.Floor((float)i * 0.5f) + 50f;
+            languageButtons[i].mainPositionX = ((i % 2 == 0) ? (-50) : 50);
+            languageButtons[i].hardcodedYPosition = -1f * offsetBetweenButtons * UnityEngine.Mathf.Floor((float)i * 0.5f) + 50f;
         }
 
-        list.Add(AddButton("button.back", delegate
+        languageButtons.Add(AddButton("button.back", delegate
         {
             SetActiveGroup(1);
         }));
-        list[^1].hardcodedYPosition = -1f * offsetBetweenButtons * UnityEngine.Mathf.Floor(6.5f) + 50f;
-        return list;
+        languageButtons[^1].hardcodedYPosition = -1f * offsetBetweenButtons * UnityEngine.Mathf.Floor(6.5f) + 50f;
+        return languageButtons;
     }
 
     private System.Collections.Generic.List<ButtonController> GetSettingsButtons()
     {
-        System.Collections.Generic.List<ButtonController> list = new System.Collections.Generic.List<ButtonController>();
-        System.Collections.Generic.List<ButtonController> list2 = new System.Collections.Generic.List<ButtonController>();
-        System.Collections.Generic.List<ButtonController> list3 = new System.Collections.Generic.List<ButtonController>();
-        System.Collections.Generic.List<ButtonController> list4 = new System.Collections.Generic.List<ButtonController>();
-        System.Collections.Generic.List<ButtonController> list5 = new System.Collections.Generic.List<ButtonController>();
-        list.Add(AddButton("button.settings.music", delegate
+        System.Collections.Generic.List<ButtonController> settingsButtons = new System.Collections.Generic.List<ButtonController>();
+        System.Collections.Generic.List<ButtonController> gameplayButtons = new System.Collections.Generic.List<ButtonController>();
+        System.Collections.Generic.List<ButtonController> audioButtons = new System.Collections.Generic.List<ButtonController>();
+        System.Collections.Generic.List<ButtonController> displayButtons = new System.Collections.Generic.List<ButtonController>();
+        System.Collections.Generic.List<ButtonController> controlsButtons = new System.Collections.Generic.List<ButtonController>();
+        settingsButtons.Add(AddButton("button.settings.music", delegate
         {
         }));
-        ButtonController musicButton = list[^1];
+        ButtonController musicButton = settingsButtons[^1];
         musicButton.SetSlider();
         musicButton.updateButtonState = delegate
         {
@@ -515,11 +509,11 @@ public class ButtonManager : UnityEngine.MonoBehaviour
             RG.data.settingsMusic = value;
             musicButton.UpdateSettingButtonValue((UnityEngine.Mathf.Round(RG.data.settingsMusic * 10f)).ToString() ?? "");
         };
-        list3.Add(list[^1]);
-        list.Add(AddButton("button.settings.sfx", delegate
+        audioButtons.Add(settingsButtons[^1]);
+        settingsButtons.Add(AddButton("button.settings.sfx", delegate
         {
         }));
-        ButtonController sfxButton = list[^1];
+        ButtonController sfxButton = settingsButtons[^1];
         sfxButton.SetSlider();
         sfxButton.updateButtonState = delegate
         {
@@ -532,11 +526,11 @@ public class ButtonManager : UnityEngine.MonoBehaviour
             RG.data.settingsSound = value;
             sfxButton.UpdateSettingButtonValue(((UnityEngine.Mathf.Round(RG.data.settingsSound * 10f)) * 1f).ToString() ?? "");
         };
-        list3.Add(list[^1]);
-        list.Add(AddButton("button.settings.toggle_to_clean", delegate
+        audioButtons.Add(settingsButtons[^1]);
+        settingsButtons.Add(AddButton("button.settings.toggle_to_clean", delegate
         {
         }));
-        ButtonController toggleButton = list[^1];
+        ButtonController toggleButton = settingsButtons[^1];
         toggleButton.updateButtonState = delegate
         {
             toggleButton.UpdateSettingButtonValue(RG.data.css.toggleToClean ? ButtonController.ButtonSettingState.ToggleOff : ButtonController.ButtonSettingState.ToggleOn);
@@ -547,11 +541,11 @@ public class ButtonManager : UnityEngine.MonoBehaviour
             RG.data.css.toggleToClean = !RG.data.css.toggleToClean;
             toggleButton.UpdateSettingButtonValue(RG.data.css.toggleToClean ? ButtonController.ButtonSettingState.ToggleOff : ButtonController.ButtonSettingState.ToggleOn);
         };
-        list5.Add(list[^1]);
-        list.Add(AddButton("button.settings.gamepad_speed", delegate
+        controlsButtons.Add(settingsButtons[^1]);
+        settingsButtons.Add(AddButton("button.settings.gamepad_speed", delegate
         {
         }));
-        ButtonController gamepadSpeedButton = list[^1];
+        ButtonController gamepadSpeedButton = settingsButtons[^1];
         gamepadSpeedButton.SetSlider();
         gamepadSpeedButton.updateButtonState = delegate
         {
@@ -564,11 +558,11 @@ public class ButtonManager : UnityEngine.MonoBehaviour
             RG.data.settingsGamepadSpeed = UnityEngine.Mathf.Lerp(0.5f, 1.5f, value);
             gamepadSpeedButton.UpdateSettingButtonValue(((float)System.Math.Round((double)RG.data.settingsGamepadSpeed, 2)).ToString(System.Globalization.CultureInfo.InvariantCulture));
         };
-        list5.Add(list[^1]);
-        list.Add(AddButton("button.settings.crt", delegate
+        controlsButtons.Add(settingsButtons[^1]);
+        settingsButtons.Add(AddButton("button.settings.crt", delegate
         {
         }));
-        ButtonController crtButton = list[^1];
+        ButtonController crtButton = settingsButtons[^1];
         crtButton.updateButtonState = delegate
         {
             UnityEngine.Debug.Log("updateButtonState crt. 1 = off " + RG.data.saveData.settings_crt);
@@ -599,11 +593,11 @@ public class ButtonManager : UnityEngine.MonoBehaviour
                 ? ButtonController.ButtonSettingState.ToggleOff
                 : ButtonController.ButtonSettingState.ToggleOn);
         };
-        list4.Add(crtButton);
-        list.Add(AddButton("button.settings.fullscreen", delegate
+        displayButtons.Add(crtButton);
+        settingsButtons.Add(AddButton("button.settings.fullscreen", delegate
         {
         }));
-        ButtonController fullscreenButton = list[^1];
+        ButtonController fullscreenButton = settingsButtons[^1];
         fullscreenButton.buttonAction = delegate
         {
             isDirtySettings = true;
@@ -614,16 +608,16 @@ public class ButtonManager : UnityEngine.MonoBehaviour
         {
             fullscreenButton.UpdateSettingButtonValue(UnityEngine.Screen.fullScreen ? ButtonController.ButtonSettingState.ToggleOn : ButtonController.ButtonSettingState.ToggleOff);
         };
-        list4.Add(fullscreenButton);
-        list.Add(AddButton("button.settings.language", delegate
+        displayButtons.Add(fullscreenButton);
+        settingsButtons.Add(AddButton("button.settings.language", delegate
         {
             SetActiveGroup(2);
         }));
-        list2.Add(list[^1]);
-        list.Add(AddButton("button.mode.zen", delegate
+        gameplayButtons.Add(settingsButtons[^1]);
+        settingsButtons.Add(AddButton("button.mode.zen", delegate
         {
         }));
-        this.zenModeButton = list[^1];
+        this.zenModeButton = settingsButtons[^1];
         zenModeButton.updateButtonState = delegate
         {
             zenModeButton.UpdateSettingButtonValue(RG.data.css.settingZenMode ? ButtonController.ButtonSettingState.ToggleOn : ButtonController.ButtonSettingState.ToggleOff);
@@ -641,16 +635,16 @@ public class ButtonManager : UnityEngine.MonoBehaviour
                 });
             }
         };
-        list2.Add(this.zenModeButton);
-        list.Add(AddButton("ui.settings.sign.controls", delegate
+        gameplayButtons.Add(this.zenModeButton);
+        settingsButtons.Add(AddButton("ui.settings.sign.controls", delegate
         {
             RG.gm.popupController.DisplayPopup(RG.Trns("ui.settings.sign.controls"), "");
             RG.gm.popupController.ShowControl();
         }));
-        list5.Add(list[^1]);
+        controlsButtons.Add(settingsButtons[^1]);
         if (RG.gm.GAME_BUILD_TYPE != GameManager.GameBuildType.OfflineEvent)
         {
-            list.Add(AddButton("button.settings.delete_save", delegate
+            settingsButtons.Add(AddButton("button.settings.delete_save", delegate
             {
                 RG.gm.popupController.DisplayPopup("", RG.Trns("popup.delete_save"));
                 RG.gm.popupController.SetYesNoButtons(delegate
@@ -679,11 +673,11 @@ public class ButtonManager : UnityEngine.MonoBehaviour
                 }, isNoSelected: true);
             }));
             UnityEngine.ColorUtility.TryParseHtmlString("#FFB6CB", out UnityEngine.Color color);
-            list[^1].mainColor = color;
-            list2.Add(list[^1]);
+            settingsButtons[^1].mainColor = color;
+            gameplayButtons.Add(settingsButtons[^1]);
         }
 
-        list.Add(AddButton("button.back", delegate
+        settingsButtons.Add(AddButton("button.back", delegate
         {
             if (isDirtySettings)
             {
@@ -692,89 +686,88 @@ public class ButtonManager : UnityEngine.MonoBehaviour
 
             Back();
         }));
-        System.Collections.Generic.List<System.Collections.Generic.List<ButtonController>> list6 = new System.Collections.Generic.List<System.Collections.Generic.List<ButtonController>>();
-        list6.Add(list2);
-        list6.Add(list4);
-        list6.Add(list5);
-        System.Collections.Generic.List<System.Collections.Generic.List<ButtonController>> list7 = list6;
-        list7[1].AddRange(list3);
-        System.Collections.Generic.List<string> list8 = new System.Collections.Generic.List<string>
+        System.Collections.Generic.List<System.Collections.Generic.List<ButtonController>> columns = new System.Collections.Generic.List<System.Collections.Generic.List<ButtonController>>();
+        columns.Add(gameplayButtons);
+        columns.Add(displayButtons);
+        columns.Add(controlsButtons);
+        columns[1].AddRange(audioButtons);
+        System.Collections.Generic.List<string> signKeys = new System.Collections.Generic.List<string>
         {
             "ui.settings.sign.gameplay",
             "ui.settings.sign.audio",
             "ui.settings.sign.controls"
         };
-        float num = 103f;
-        float num2 = UnityEngine.Mathf.Round((float)list7.Count * 0.5f - 0.5f) * -1f * num;
-        for (int i = 0; i < list8.Count; i++)
+        float columnWidth = 103f;
+        float firstColumnX = UnityEngine.Mathf.Round((float)columns.Count * 0.5f - 0.5f) * -1f * columnWidth;
+        for (int i = 0; i < signKeys.Count; i++)
         {
-            UnityEngine.GameObject gameObject = UnityEngine.Object.Instantiate(textSignPrefab, UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity);
-            gameObject.transform.parent = settingsObjects.transform;
-            gameObject.transform.localPosition = new UnityEngine.Vector3((float)i * num + num2, firstButtonYPosition + offsetBetweenButtons + 3f + settingsButtonsYOffset);
-            TMPro.TextMeshProUGUI componentInChildren = gameObject.GetComponentInChildren<TMPro.TextMeshProUGUI>();
-            if (componentInChildren != null)
+            UnityEngine.GameObject sign = UnityEngine.Object.Instantiate(textSignPrefab, UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity);
+            sign.transform.parent = settingsObjects.transform;
+            sign.transform.localPosition = new UnityEngine.Vector3((float)i * columnWidth + firstColumnX, firstButtonYPosition + offsetBetweenButtons + 3f + settingsButtonsYOffset);
+            TMPro.TextMeshProUGUI signText = sign.GetComponentInChildren<TMPro.TextMeshProUGUI>();
+            if (signText != null)
             {
-                UnityEngine.Localization.Components.LocalizeStringEvent localizeStringEvent = componentInChildren.GetComponent<UnityEngine.Localization.Components.LocalizeStringEvent>();
+                UnityEngine.Localization.Components.LocalizeStringEvent localizeStringEvent = signText.GetComponent<UnityEngine.Localization.Components.LocalizeStringEvent>();
                 if (localizeStringEvent == null)
                 {
-                    localizeStringEvent = componentInChildren.gameObject.AddComponent<UnityEngine.Localization.Components.LocalizeStringEvent>();
+                    localizeStringEvent = signText.gameObject.AddComponent<UnityEngine.Localization.Components.LocalizeStringEvent>();
                 }
 
-                localizeStringEvent.StringReference.SetReference(LocalizeHelper.mainLocalTableName, list8[i]);
+                localizeStringEvent.StringReference.SetReference(LocalizeHelper.mainLocalTableName, signKeys[i]);
                 localizeStringEvent.OnUpdateString.RemoveAllListeners();
                 localizeStringEvent.OnUpdateString.AddListener(delegate (string value)
                 {
-                    componentInChildren.text = value;
+                    signText.text = value;
                 });
                 localizeStringEvent.RefreshString();
             }
         }
 
-        firstSettingsButton = list7[0][0];
-        int num3 = 0;
-        for (int j = 0; j < list7.Count; j++)
+        firstSettingsButton = columns[0][0];
+        int longestColumnCount = 0;
+        for (int j = 0; j < columns.Count; j++)
         {
-            for (int k = 0; k < list7[j].Count; k++)
+            for (int k = 0; k < columns[j].Count; k++)
             {
-                list7[j][k].mainPositionX = (float)j * num + num2 - 7f;
-                list7[j][k].hardcodedYPosition = -(float)k * (offsetBetweenButtons + 3f) + firstButtonYPosition + settingsButtonsYOffset;
-                if (j + 1 < list7.Count && k < list7[j + 1].Count)
+                columns[j][k].mainPositionX = (float)j * columnWidth + firstColumnX - 7f;
+                columns[j][k].hardcodedYPosition = -(float)k * (offsetBetweenButtons + 3f) + firstButtonYPosition + settingsButtonsYOffset;
+                if (j + 1 < columns.Count && k < columns[j + 1].Count)
                 {
-                    list7[j][k].relatedButtonRight = list7[j + 1][k];
+                    columns[j][k].relatedButtonRight = columns[j + 1][k];
                 }
 
-                if (j - 1 >= 0 && k < list7[j - 1].Count)
+                if (j - 1 >= 0 && k < columns[j - 1].Count)
                 {
-                    list7[j][k].relatedButtonLeft = list7[j - 1][k];
+                    columns[j][k].relatedButtonLeft = columns[j - 1][k];
                 }
 
-                if (k + 1 < list7[j].Count)
+                if (k + 1 < columns[j].Count)
                 {
-                    list7[j][k].relatedButtonDown = list7[j][k + 1];
+                    columns[j][k].relatedButtonDown = columns[j][k + 1];
                 }
                 else
                 {
-                    list7[j][k].relatedButtonDown = list[^1];
+                    columns[j][k].relatedButtonDown = settingsButtons[^1];
                 }
 
                 if (k - 1 >= 0)
                 {
-                    list7[j][k].relatedButtonUp = list7[j][k - 1];
+                    columns[j][k].relatedButtonUp = columns[j][k - 1];
                 }
                 else
                 {
-                    list7[j][k].relatedButtonUp = list[^1];
+                    columns[j][k].relatedButtonUp = settingsButtons[^1];
                 }
 
-                list[^1].relatedButtonDown = firstSettingsButton;
-                list[^1].relatedButtonUp = list7[1][list7[1].Count - 1];
+                settingsButtons[^1].relatedButtonDown = firstSettingsButton;
+                settingsButtons[^1].relatedButtonUp = columns[1][columns[1].Count - 1];
             }
 
-            num3 = UnityEngine.Mathf.Max(list7[j].Count, num3);
+            longestColumnCount = UnityEngine.Mathf.Max(columns[j].Count, longestColumnCount);
         }
 
-        list[^1].hardcodedYPosition = -1 * (num3 + 1) * offsetBetweenButtons + firstButtonYPosition + settingsButtonsYOffset;
-        return list;
+        settingsButtons[^1].hardcodedYPosition = -1 * (longestColumnCount + 1) * offsetBetweenButtons + firstButtonYPosition + settingsButtonsYOffset;
+        return settingsButtons;
     }
 
     private void Back()
@@ -800,23 +793,23 @@ public class ButtonManager : UnityEngine.MonoBehaviour
 
     private ButtonController AddButton(string key, System.Action action, int index = -1, bool keyIsValue = false)
     {
-        ButtonController component = UnityEngine.Object.Instantiate(buttonPrefab, new UnityEngine.Vector3(0f, 0f, 0f), UnityEngine.Quaternion.identity).GetComponent<ButtonController>();
-        component.gameObject.transform.SetParent(buttonsParent.transform);
+        ButtonController button = UnityEngine.Object.Instantiate(buttonPrefab, new UnityEngine.Vector3(0f, 0f, 0f), UnityEngine.Quaternion.identity).GetComponent<ButtonController>();
+        button.gameObject.transform.SetParent(buttonsParent.transform);
         if (keyIsValue)
         {
-            component.buttonMainText.text = key;
+            button.buttonMainText.text = key;
         }
         else
         {
-            component.UpdateTextByKey(key);
+            button.UpdateTextByKey(key);
         }
 
-        component.isHidden = false;
-        component.buttonAction = action;
-        component.mainPositionX = 0f;
-        component.doUpdateFontMaterialFixOnUpdate = true;
+        button.isHidden = false;
+        button.buttonAction = action;
+        button.mainPositionX = 0f;
+        button.doUpdateFontMaterialFixOnUpdate = true;
 
-        return component;
+        return button;
     }
 
     private ButtonController GetSelectedButton()
@@ -954,7 +947,7 @@ public class ButtonManager : UnityEngine.MonoBehaviour
             return;
         }
 
-        bool flag = false;
+        bool anySelected = false;
         for (int k = 0; k < buttons[buttonGroupIndex].Count; k++)
         {
             ButtonController buttonController = buttons[buttonGroupIndex][k];
@@ -962,16 +955,16 @@ public class ButtonManager : UnityEngine.MonoBehaviour
             buttonController.ignoreIsSliderPressedThisFrame = true;
             buttonController.isSliderPressed = false;
             buttonController.updateButtonState?.Invoke();
-            float num = ((firstButtonYPosition != -1f) ? firstButtonYPosition : 0f);
-            float num2 = ((offsetBetweenButtons != -1f) ? offsetBetweenButtons : 0f);
-            buttonController.transform.localPosition = new UnityEngine.Vector3(buttonController.mainPositionX, float.IsNaN(buttonController.hardcodedYPosition) ? ((0f - (float)k) * num2 + num) : buttonController.hardcodedYPosition, 0f);
+            float firstButtonY = ((firstButtonYPosition != -1f) ? firstButtonYPosition : 0f);
+            float buttonOffsetY = ((offsetBetweenButtons != -1f) ? offsetBetweenButtons : 0f);
+            buttonController.transform.localPosition = new UnityEngine.Vector3(buttonController.mainPositionX, float.IsNaN(buttonController.hardcodedYPosition) ? ((0f - (float)k) * buttonOffsetY + firstButtonY) : buttonController.hardcodedYPosition, 0f);
             if (buttonController.isSelected)
             {
-                flag = true;
+                anySelected = true;
             }
         }
 
-        if (!flag && buttons[buttonGroupIndex].Count > 0)
+        if (!anySelected && buttons[buttonGroupIndex].Count > 0)
         {
             if (buttonGroupIndex == 1)
             {
