@@ -1458,7 +1458,7 @@ public class HomeRoomManager : MonoBehaviour
 
          float shineTimer = 0f;
 
-         bool soundIsNotPlayedYet = false;
+         bool isItemSoundPlayed = false;
 
          RG.sound.PlaySound(SoundTypes.SoundType.GachaShine);
          while (shineTimer < 1f)
@@ -1499,10 +1499,10 @@ public class HomeRoomManager : MonoBehaviour
             }
             else
             {
-               if (!soundIsNotPlayedYet)
+               if (!isItemSoundPlayed)
                {
                   RG.sound.PlaySound(SoundTypes.SoundType.GetItem);
-                  soundIsNotPlayedYet = true;
+                  isItemSoundPlayed = true;
                }
                float powerScale = (shineTimer - 0.5f) * (1f/0.1f);
                shinedIcon.gameObject.transform.localScale = Vector3.Lerp(new Vector3(1, 1) * 0.23f, new Vector3(1, 1),
