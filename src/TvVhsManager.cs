@@ -228,8 +228,7 @@ public class TvVhsManager : MonoBehaviour
             availableVhsCassettes = new List<BonusType>();
             availableVhsCassettes.Add(BonusType.EjectIcon);
             vhsCollection.ForEach(v => {
-                var bt = GetBonusTypeByVhsType(v);
-                availableVhsCassettes.Add(bt);
+                availableVhsCassettes.Add(GetBonusTypeByVhsType(v));
             });
             
             if (EnableVhsPicker()) {
