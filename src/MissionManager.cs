@@ -356,31 +356,31 @@ public class MissionManager : MonoBehaviour
 	
 	List<string> AdditionalMissionText()
 	{
-		List<string> list = new List<string>();
+		List<string> missionTexts = new List<string>();
 		if ( RG.gm.selectedBranchAndIndex.x == 0 )
 		{
 			if( RG.gm.selectedBranchAndIndex.y == 0  )
 			{
-				list.Add("");
-				list.Add(RG.Trns("mission.reward") + ":\n" + RG.Trns("mission.lofi") + "\n\n");
+				missionTexts.Add("");
+				missionTexts.Add(RG.Trns("mission.reward") + ":\n" + RG.Trns("mission.lofi") + "\n\n");
 			}
 			if( RG.gm.selectedBranchAndIndex.y == 1  )
 			{
-				list.Add(RG.Trns("mission.sausage") + " ");
-				list.Add("");
+				missionTexts.Add(RG.Trns("mission.sausage") + " ");
+				missionTexts.Add("");
 			}
 			if( RG.gm.selectedBranchAndIndex.y == 2  )
 			{
-				list.Add("");
-				list.Add(RG.Trns("mission.reward") + ":\n" + RG.Trns("mission.media") + "\n\n");
+				missionTexts.Add("");
+				missionTexts.Add(RG.Trns("mission.reward") + ":\n" + RG.Trns("mission.media") + "\n\n");
 			}    
 		}
-		if ( list.Count == 0 )
+		if ( missionTexts.Count == 0 )
 		{
-			list.Add("");
-			list.Add("");
+			missionTexts.Add("");
+			missionTexts.Add("");
 		}
-		return list;
+		return missionTexts;
 	}
 	
 
