@@ -16,7 +16,7 @@ public class RgSoundManager : MonoBehaviour
     public float[] freqBand;
     public bool useFreqBands;
     
-    private float[] samples = new float[512];
+    private float[] samples = new float[MAX_SAMPLES];
 
     public bool isMusicPlaying;
     public MusicTrackTypes.MusicTrackType currentMusicTrackType;
