@@ -54,14 +54,14 @@ public class CutSceneManager : MonoBehaviour
         timer = timers[(int)currentCutScene].segmentTimers[currentSceneSegmentId];
         scenes[(int)currentCutScene].sceneSegments[currentSceneSegmentId].SetActive(true);
 
-        if (currentCutScene == 0)
+        if (currentCutScene == CutSceneType.Intro)
         {
             if (currentSceneSegmentId == 0)
             {
                 RG.sound.PlayMusic(MusicTrackTypes.MusicTrackType.MusicSceneIntro, false);
 
-                var alpha = customSpriteRenderers[0].color;
-                customSpriteRenderers[0].color = new Color(alpha.r, alpha.g, alpha.b, 0);
+                var color = customSpriteRenderers[0].color;
+                customSpriteRenderers[0].color = new Color(color.r, color.g, color.b, 0);
 
                 customObjects[0].transform.position = new Vector3(150, 0);
                 customObjects[1].transform.position = new Vector3(-150, 0);
@@ -172,20 +172,20 @@ public class CutSceneManager : MonoBehaviour
         }
         else blackForegroundSr.color = new Color(0, 0, 0, 0);
 
-        if (currentCutScene == 0)
+        if (currentCutScene == CutSceneType.Intro)
         {
             if (currentSceneSegmentId == 0)
             {
-                var alpha = customSpriteRenderers[0].color;
+                var color = customSpriteRenderers[0].color;
 
                 if (timer < 2.5f && timer > 1.5f)
                 {
                     var curveTimer = 1 - (timer - 1.5f);
-                    customSpriteRenderers[0].color = new Color(alpha.r, alpha.g, alpha.b, curveTimer * curveTimer * 0.35f);
+                    customSpriteRenderers[0].color = new Color(color.r, color.g, color.b, curveTimer * curveTimer * 0.35f);
                 }
                 else if (timer < 1.5f)
                 {
-                    customSpriteRenderers[0].color = new Color(alpha.r, alpha.g, alpha.b, 0.35f);
+                    customSpriteRenderers[0].color = new Color(color.r, color.g, color.b, 0.35f);
                 }
 
                 if (timer < 2.5f && timer > 1.5f)
