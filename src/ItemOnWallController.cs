@@ -31,8 +31,8 @@ public class ItemOnWallController : MonoBehaviour
             var isOverlapsWithOtherColliders = false;
             if (bonusCategory == BonusCategory.Sticker)
             {
-                foreach (var i in GameManager.hrManager.boxCollidersForStickers)
-                    if (!isOverlapsWithOtherColliders && boxCollider2D.bounds.Intersects(i.bounds))
+                foreach (var stickerCollider in GameManager.hrManager.boxCollidersForStickers)
+                    if (!isOverlapsWithOtherColliders && boxCollider2D.bounds.Intersects(stickerCollider.bounds))
                         isOverlapsWithOtherColliders = true;
             }
             else if (bonusCategory == BonusCategory.Toy)
@@ -42,21 +42,21 @@ public class ItemOnWallController : MonoBehaviour
                 var isOveralappsWithOtherToys = false;
                 var isOveralappsWithShelfs = false;
                 var pixelOffset = BonusTypes.GetPixelOffsetForToysToShelfs(bonusType);
-                foreach (var i in GameManager.hrManager.boxCollidersForToys)
-                    if (!isOveralappsWithOtherToys && boxCollider2D.bounds.Intersects(i.bounds))
+                foreach (var toyCollider in GameManager.hrManager.boxCollidersForToys)
+                    if (!isOveralappsWithOtherToys && boxCollider2D.bounds.Intersects(toyCollider.bounds))
                         isOveralappsWithOtherToys = true;
 
                 if (!isOveralappsWithOtherToys)
-                    foreach (var i in GameManager.hrManager.boxCollidersShelfsForForToys)
+                    foreach (var shelfCollider in GameManager.hrManager.boxCollidersShelfsForForToys)
                         if (!isOveralappsWithShelfs)
                         {
                             var itemBottom = boxCollider2D.bounds.min.y;
-                            var shelfTop = i.bounds.max.y;
+                            var shelfTop = shelfCollider.bounds.max.y;
                             var heightBetweenColliders = itemBottom - shelfTop + pixelOffset;
                             if (heightBetweenColliders > 0 && heightBetweenColliders < 10)
                             {
-                                if (boxCollider2D.bounds.center.x > i.bounds.min.x)
-                                    if (boxCollider2D.bounds.center.x < i.bounds.max.x)
+                                if (boxCollider2D.bounds.center.x > shelfCollider.bounds.min.x)
+                                    if (boxCollider2D.bounds.center.x < shelfCollider.bounds.max.x)
                                     {
                                         isOveralappsWithShelfs = true;
                                         spriteRenderer.gameObject.transform.localPosition =
@@ -101,9 +101,9 @@ public class ItemOnWallController : MonoBehaviour
 
     public void SetBoxCollider()
     {
-        var sprite = additionalSpriteRenderer.sprite != null ? additionalSpriteRenderer : spriteRenderer;
-        var envelopingRect = sprite.sprite.textureRect;
-        var texture = sprite.sprite.texture;
+        var sr = additionalSpriteRenderer.sprite != null ? additionalSpriteRenderer : spriteRenderer;
+        var envelopingRect = sr.sprite.textureRect;
+        var texture = sr.sprite.texture;
         Color32[] pixels = texture.GetPixels32(); // Получаем пиксели один раз
 
         // Границы видимых пикселей
@@ -142,13 +142,13 @@ public class ItemOnWallController : MonoBehaviour
 
             // Центр BoundingBox в мировых координатах
             Vector2 centerInPixels = (minPixel + maxPixel) / 2 - new Vector2(envelopingRect.xMin, envelopingRect.yMin);
-            Vector2 centerInWorld = centerInPixels / sprite.sprite.pixelsPerUnit;
+            Vector2 centerInWorld = centerInPixels / sr.sprite.pixelsPerUnit;
 
             // Учитываем pivot спрайта
-            Vector2 pivotOffset = sprite.sprite.pivot / sprite.sprite.pixelsPerUnit;
+            Vector2 pivotOffset = sr.sprite.pivot / sr.sprite.pixelsPerUnit;
             centerInWorld -= pivotOffset;
 
-            boxCollider2D.size = sizeInPixels / sprite.sprite.pixelsPerUnit + Vector2.one*0.5f;
+            boxCollider2D.size = sizeInPixels / sr.sprite.pixelsPerUnit + Vector2.one*0.5f;
             boxCollider2D.offset = centerInWorld + Vector2.one*0.5f;
         }
         else

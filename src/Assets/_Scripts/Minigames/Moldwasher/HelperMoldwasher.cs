@@ -28,8 +28,8 @@ public class HelperMoldwasher
     public static BonusMiniController GetHoveredMiniBonus()
     {
         BonusMiniController bonusMiniController = null;
-        var circleCastRadius = 256;
-        Physics2D.RaycastAll(GameManager.aimPosition, Vector2.zero, circleCastRadius)
+        var rayDistance = 256;
+        Physics2D.RaycastAll(GameManager.aimPosition, Vector2.zero, rayDistance)
             .ToList().ForEach(hit => { bonusMiniController ??= hit.collider.GetComponent<BonusMiniController>(); });
         //保证拿不到 locked 的物件
         return bonusMiniController is not null && bonusMiniController.isLocked is false ? bonusMiniController : null;
