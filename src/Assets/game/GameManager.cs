@@ -291,14 +291,14 @@ public class GameManager : MonoBehaviour
         if (GAME_BUILD_TYPE == GameBuildType.OfflineEvent)
         {
 
-            LevelItemModel qrlevelItem = new LevelItemModel();
-            qrlevelItem.itemToCleanData = qrLevelItem;
-            qrlevelItem.position = new Vector2(83f, -34f);
-            qrlevelItem.growSpeed = 0.05f;
-            qrlevelItem.lerpSpray = 0.05f;
-            qrlevelItem.shrink = 1.2f;
-            qrlevelItem.radiusMult = 1f;
-            levelTypes.levels.Find(l => l.levelType == LevelType.DemoWishlist).itemsOnLevel.Add(qrlevelItem); // add qr code on last level
+            LevelItemModel qrCodeItem = new LevelItemModel();
+            qrCodeItem.itemToCleanData = qrLevelItem;
+            qrCodeItem.position = new Vector2(83f, -34f);
+            qrCodeItem.growSpeed = 0.05f;
+            qrCodeItem.lerpSpray = 0.05f;
+            qrCodeItem.shrink = 1.2f;
+            qrCodeItem.radiusMult = 1f;
+            levelTypes.levels.Find(l => l.levelType == LevelType.DemoWishlist).itemsOnLevel.Add(qrCodeItem); // add qr code on last level
 
             IS_SAVES_DISABLED = true;
         }
@@ -456,15 +456,15 @@ public class GameManager : MonoBehaviour
         StartCoroutine(goToSceneWithTransition(GameScene.CutScenes, screenTransitionController.mainMenuScreenColor, Color.black, delegate { }));
     }
 
-    public IEnumerator goToSceneWithTransition(GameScene gameScene, Color c1, Color c2, Action customFunctionBeforeSceneLoading)
+    public IEnumerator goToSceneWithTransition(GameScene gameScene, Color coverColor, Color uncoverColor, Action customFunctionBeforeSceneLoading)
     {
-        screenTransitionController.RunTransition(true, c1, true);
-        yield return new WaitForSeconds(c1 == Color.magenta ? .1f : 1.3f);
+        screenTransitionController.RunTransition(true, coverColor, true);
+        yield return new WaitForSeconds(coverColor == Color.magenta ? .1f : 1.3f);
 
         customFunctionBeforeSceneLoading?.Invoke();
 
         GoToScene(gameScene);
-        screenTransitionController.RunTransition(false, c2, false);
+        screenTransitionController.RunTransition(false, uncoverColor, false);
         yield return new WaitForSeconds(0.8f);
     }
 
@@ -511,10 +511,10 @@ public class GameManager : MonoBehaviour
             {
                 if (RG.data.css.countOfBeatenLevels % 2 == 0)
                 {
-                    int ind = UnityEngine.Random.Range(0, garageController.garagePacksInBackLog.Count);
-                    RG.data.css.availableGaragePacks.Add(garageController.garagePacksInBackLog[ind]);
-                    Debug.Log("new garage toy pack available " + garageController.garagePacksInBackLog[ind]);
-                    garageController.garagePacksInBackLog.RemoveAt(ind);
+                    int packIndex = UnityEngine.Random.Range(0, garageController.garagePacksInBackLog.Count);
+                    RG.data.css.availableGaragePacks.Add(garageController.garagePacksInBackLog[packIndex]);
+                    Debug.Log("new garage toy pack available " + garageController.garagePacksInBackLog[packIndex]);
+                    garageController.garagePacksInBackLog.RemoveAt(packIndex);
                 }
             }
         }
