@@ -92,27 +92,27 @@ public class ItemPicker : MonoBehaviour
             SetIsOnCursorPanel(true);
 
             float step = 1f / items.Count;
-            int tempSector = Mathf.FloorToInt((relativeMousePosition.x - zoneXStart) /
+            int hoveredSector = Mathf.FloorToInt((relativeMousePosition.x - zoneXStart) /
                                               (zoneXEnd - zoneXStart) /
                                               step);
             
 
 
-            if (selectedSector != tempSector)
+            if (selectedSector != hoveredSector)
             {
-                selectedSector = tempSector;
+                selectedSector = hoveredSector;
                 UpdateLayersAndMovements();
             }
 
             if (RG.input.GetButtonDown(RgInputManager.GameButtonType.Action, false))
             {
-                (items[tempSector] as IPickerItem)?.OnClick();
+                (items[hoveredSector] as IPickerItem)?.OnClick();
 
                 //фикс работы с кнопкой фонариком, когда вся машинерия удалена после отключения основной панели
                 if (gameObject.activeInHierarchy)
                 {
-                    StartCoroutine(destroyAfterWhile(items[tempSector]));
-                    items.RemoveAt(tempSector);
+                    StartCoroutine(destroyAfterWhile(items[hoveredSector]));
+                    items.RemoveAt(hoveredSector);
                     UpdatePositions();
                 }
             }
