@@ -259,8 +259,7 @@ public class RgInputManager : MonoBehaviour {
     }
     public float GetAxis(AxesType axesType) {
         float value = 0f;
-        bool doChecker = !RG.isXboxConsole;
-        if (doChecker && Gamepad.current != null) {
+        if (!RG.isXboxConsole && Gamepad.current != null) {
             switch (axesType) {
                 case AxesType.Horizontal:
                     value = Gamepad.current.leftStick.ReadValue().x;
@@ -297,7 +296,7 @@ public class RgInputManager : MonoBehaviour {
     }
     public float GetVerticalInputForButtons() {
         int inputVertical = 0;
-        float getAxis = GetAxis(AxesType.Vertical);
+        float axisValue = GetAxis(AxesType.Vertical);
 
         if (GetButtonDown(GameButtonType.Down, false)) {
             inputVertical = 1;
@@ -307,26 +306,26 @@ public class RgInputManager : MonoBehaviour {
         }
         else {
             if (Mathf.Abs(previousVertical) <= 0.75f) {
-                if (getAxis < -0.75f) {
+                if (axisValue < -0.75f) {
                     inputVertical = 1;
                 }
-                else if (getAxis > 0.75f) {
+                else if (axisValue > 0.75f) {
                     inputVertical = -1;
                 }
             }
         }
-        previousVertical = getAxis;
+        previousVertical = axisValue;
         return inputVertical;
     }
     public int GetHorizontalInputForButtons() {
         int inputHorizontal = 0;
-        float getAxis = GetAxis(AxesType.Horizontal);
+        float axisValue = GetAxis(AxesType.Horizontal);
 
         if (Mathf.Abs(previousHorizontal) <= 0.75f) {
-            if (getAxis < -0.75f) {
+            if (axisValue < -0.75f) {
                 inputHorizontal = -1;
             }
-            else if (getAxis > 0.75f) {
+            else if (axisValue > 0.75f) {
                 inputHorizontal = 1;
             }
         }
@@ -337,7 +336,7 @@ public class RgInputManager : MonoBehaviour {
         if (GetButtonDown(GameButtonType.Left, false)) {
             inputHorizontal = -1;
         }
-        previousHorizontal = getAxis;
+        previousHorizontal = axisValue;
         return inputHorizontal;
     }
 
@@ -385,8 +384,6 @@ public class RgInputManager : MonoBehaviour {
         var gamepad = Gamepad.current;
         if (gamepad == null) return false;
 
-        bool isXbox = RG.isXboxConsole;
-
         switch (gameButtonType) {
             case GameButtonType.Action: //A                  
                 return gamepad.buttonSouth.wasPressedThisFrame || gamepad.rightTrigger.wasPressedThisFrame;
@@ -427,8 +424,6 @@ public class RgInputManager : MonoBehaviour {
     private bool IsGamepadKeyWasReleased(GameButtonType gameButtonType) {
         var gamepad = Gamepad.current;
         if (gamepad == null) return false;
-
-        bool isXbox = RG.isXboxConsole;
 
         switch (gameButtonType) {
             case GameButtonType.Action: //A
@@ -477,8 +472,6 @@ public class RgInputManager : MonoBehaviour {
     private bool IsGamepadKeyIsPressed(GameButtonType gameButtonType) {
         var gamepad = Gamepad.current;
         if (gamepad == null) return false;
-
-        bool isXbox = RG.isXboxConsole;
 
         switch (gameButtonType) {
             case GameButtonType.Action: //A                  
