@@ -120,9 +120,9 @@ public class BonusController : MonoBehaviour
                 depthSpriteRenderer.gameObject.transform.position+= new Vector3(0, 0, 1);
                 for (int i = 2; i <= bds.depthValue; i++)
                 {
-                    GameObject gg = Instantiate(depthSpriteRenderer.gameObject, 
+                    GameObject depthCopy = Instantiate(depthSpriteRenderer.gameObject, 
                         depthSpriteRenderer.gameObject.transform.parent);
-                    gg.transform.position+= new Vector3(0, 0, i-1);
+                    depthCopy.transform.position+= new Vector3(0, 0, i-1);
                 }
             }
         });

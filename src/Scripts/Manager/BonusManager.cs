@@ -67,10 +67,10 @@ public class BonusManager : MonoBehaviour
             StartCoroutine(AskToPlayCd(bonusType));
         }
     }
-    public IEnumerator AskToPlayCd(BonusType bonusType, float whiteFor = 1.5f) // need for movement room sounds to be turned off first, than play cd
+    public IEnumerator AskToPlayCd(BonusType bonusType, float delayInSeconds = 1.5f) // need for movement room sounds to be turned off first, than play cd
     {
         beforePlayCd = true;
-        yield return new WaitForSeconds(whiteFor);
+        yield return new WaitForSeconds(delayInSeconds);
         RG.gm.popupController.DisplayPopup("", RG.Trns("popup.play_cd_question"));
         RG.gm.popupController.SetYesNoButtons(() =>
         {
