@@ -725,12 +725,11 @@ public class HomeRoomManager : MonoBehaviour
       itemOnWallController.bonusCategory = bm.bonusCategory;
       itemOnWallController.spriteRenderer.sprite = bm.backgroundSprite;
       itemOnWallController.additionalSpriteRenderer.sprite = bm.additionalSprite;
-      var baasm = GameManager.bts.bonusAdditionalSpriteMaterials.Find(bb => bb.bonusType == bonusType);
-      var asm = baasm?.additionalSpriteMaterial;
-      if (asm != null)
+      var additionalSpriteMaterial = GameManager.bts.bonusAdditionalSpriteMaterials.Find(bb => bb.bonusType == bonusType)?.additionalSpriteMaterial;
+      if (additionalSpriteMaterial != null)
       {
 
-         itemOnWallController.additionalSpriteRenderer.material = new (asm);
+         itemOnWallController.additionalSpriteRenderer.material = new (additionalSpriteMaterial);
          if (GameManager.bts.useMainSpriteAsAdditionalTextureInShader.Contains(bonusType))
          {
             itemOnWallController.additionalSpriteRenderer.material.SetTexture("_TexStickerImg", bm.backgroundSprite.texture);   
