@@ -725,12 +725,11 @@ public class HomeRoomManager : MonoBehaviour
       itemOnWallController.bonusCategory = bm.bonusCategory;
       itemOnWallController.spriteRenderer.sprite = bm.backgroundSprite;
       itemOnWallController.additionalSpriteRenderer.sprite = bm.additionalSprite;
-      var baasm = GameManager.bts.bonusAdditionalSpriteMaterials.Find(bb => bb.bonusType == bonusType);
-      var asm = baasm?.additionalSpriteMaterial;
-      if (asm != null)
+      var additionalSpriteMaterial = GameManager.bts.bonusAdditionalSpriteMaterials.Find(bb => bb.bonusType == bonusType)?.additionalSpriteMaterial;
+      if (additionalSpriteMaterial != null)
       {
 
-         itemOnWallController.additionalSpriteRenderer.material = new (asm);
+         itemOnWallController.additionalSpriteRenderer.material = new (additionalSpriteMaterial);
          if (GameManager.bts.useMainSpriteAsAdditionalTextureInShader.Contains(bonusType))
          {
             itemOnWallController.additionalSpriteRenderer.material.SetTexture("_TexStickerImg", bm.backgroundSprite.texture);   
@@ -1458,7 +1457,7 @@ public class HomeRoomManager : MonoBehaviour
 
          float shineTimer = 0f;
 
-         bool soundIsNotPlayedYet = false;
+         bool isItemSoundPlayed = false;
 
          RG.sound.PlaySound(SoundTypes.SoundType.GachaShine);
          while (shineTimer < 1f)
@@ -1499,10 +1498,10 @@ public class HomeRoomManager : MonoBehaviour
             }
             else
             {
-               if (!soundIsNotPlayedYet)
+               if (!isItemSoundPlayed)
                {
                   RG.sound.PlaySound(SoundTypes.SoundType.GetItem);
-                  soundIsNotPlayedYet = true;
+                  isItemSoundPlayed = true;
                }
                float powerScale = (shineTimer - 0.5f) * (1f/0.1f);
                shinedIcon.gameObject.transform.localScale = Vector3.Lerp(new Vector3(1, 1) * 0.23f, new Vector3(1, 1),
