@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Modules.GalleryModule;
-using Modules.UISystem;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
