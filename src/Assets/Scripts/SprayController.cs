@@ -162,9 +162,9 @@ public class SprayController : MonoBehaviour
 			sprayMainPsrs[2].sortingOrder = sprayMainPsrs[0].sortingOrder;
 		}
 		tripleRadiusTimer += Time.deltaTime * tripleRadiusSpeed;
-		float num = Mathf.Cos(tripleRadiusTimer) * 0.5f + 0.5f;
-		num = Mathf.Pow(num, triplePow);
-		tripleCurrentRadius = num * tripleRadiusMax;
+		float radiusFactor = Mathf.Cos(tripleRadiusTimer) * 0.5f + 0.5f;
+		radiusFactor = Mathf.Pow(radiusFactor, triplePow);
+		tripleCurrentRadius = radiusFactor * tripleRadiusMax;
 		tripleAngle += Time.deltaTime * tripleAngleSpeed;
 	}
 
@@ -172,13 +172,13 @@ public class SprayController : MonoBehaviour
 	{
 		if ((bool)GameManager.lm && isLeafAltTool)
 		{
-			int particles = sprayMainBackAlt.GetParticles(this.particles);
-			for (int i = 0; i < particles; i++)
+			int particleCount = sprayMainBackAlt.GetParticles(particles);
+			for (int i = 0; i < particleCount; i++)
 			{
-				Vector3 vector = ((Vector3)GameManager.lm.characterController.gunPosition - this.particles[i].position).normalized;
-				this.particles[i].velocity = vector * 220f;
+				Vector3 toGun = ((Vector3)GameManager.lm.characterController.gunPosition - particles[i].position).normalized;
+				particles[i].velocity = toGun * 220f;
 			}
-			sprayMainBackAlt.SetParticles(this.particles, particles);
+			sprayMainBackAlt.SetParticles(particles, particleCount);
 		}
 	}
 
@@ -250,8 +250,8 @@ public class SprayController : MonoBehaviour
 					secondColor = itemToClean.GetColorOfHoveredPixel(itemToClean.shaderBuffer);
 					if (secondColor.a > 0.08f)
 					{
-						ParticleSystem.MainModule main2 = sprayPickaxe.main;
-						main2.startColor = new ParticleSystem.MinMaxGradient(new Color(secondColor.r - 0.2f, secondColor.g - 0.2f, secondColor.b - 0.2f), new Color(secondColor.r + 0.2f, secondColor.g + 0.2f, secondColor.b + 0.2f));
+						ParticleSystem.MainModule main = sprayPickaxe.main;
+						main.startColor = new ParticleSystem.MinMaxGradient(new Color(secondColor.r - 0.2f, secondColor.g - 0.2f, secondColor.b - 0.2f), new Color(secondColor.r + 0.2f, secondColor.g + 0.2f, secondColor.b + 0.2f));
 						pickaxeStatus = PickaxeStatus.SecondButMainLayer;
 					}
 				}
@@ -271,8 +271,8 @@ public class SprayController : MonoBehaviour
 						firstColor = itemToClean.GetColorOfHoveredPixel(itemToClean.shaderBufferAdd);
 						if (firstColor.a > 0.5f)
 						{
-							ParticleSystem.MainModule main3 = sprayPickaxe.main;
-							main3.startColor = new ParticleSystem.MinMaxGradient(new Color(firstColor.r - 0.2f, firstColor.g - 0.2f, firstColor.b - 0.2f), new Color(firstColor.r + 0.2f, firstColor.g + 0.2f, firstColor.b + 0.2f));
+							ParticleSystem.MainModule main = sprayPickaxe.main;
+							main.startColor = new ParticleSystem.MinMaxGradient(new Color(firstColor.r - 0.2f, firstColor.g - 0.2f, firstColor.b - 0.2f), new Color(firstColor.r + 0.2f, firstColor.g + 0.2f, firstColor.b + 0.2f));
 							pickaxeStatus = PickaxeStatus.FirstTopLayer;
 						}
 						else
@@ -280,8 +280,8 @@ public class SprayController : MonoBehaviour
 							secondColor = itemToClean.GetColorOfHoveredPixel(itemToClean.shaderBuffer);
 							if (secondColor.a > 0.08f)
 							{
-								ParticleSystem.MainModule main4 = sprayPickaxe.main;
-								main4.startColor = new ParticleSystem.MinMaxGradient(new Color(secondColor.r - 0.2f, secondColor.g - 0.2f, secondColor.b - 0.2f), new Color(secondColor.r + 0.2f, secondColor.g + 0.2f, secondColor.b + 0.2f));
+								ParticleSystem.MainModule main = sprayPickaxe.main;
+								main.startColor = new ParticleSystem.MinMaxGradient(new Color(secondColor.r - 0.2f, secondColor.g - 0.2f, secondColor.b - 0.2f), new Color(secondColor.r + 0.2f, secondColor.g + 0.2f, secondColor.b + 0.2f));
 								pickaxeStatus = PickaxeStatus.SecondButMainLayer;
 							}
 						}
@@ -310,8 +310,8 @@ public class SprayController : MonoBehaviour
 			RG.sound.PlaySound(soundType);
 			if (pickaxeStatus == PickaxeStatus.OutOfItem)
 			{
-				ParticleSystem.MainModule main5 = sprayPickaxe.main;
-				main5.startColor = new ParticleSystem.MinMaxGradient(new Color(0.33f, 0.33f, 0.33f), new Color(0.66f, 0.66f, 0.66f));
+				ParticleSystem.MainModule main = sprayPickaxe.main;
+				main.startColor = new ParticleSystem.MinMaxGradient(new Color(0.33f, 0.33f, 0.33f), new Color(0.66f, 0.66f, 0.66f));
 			}
 			break;
 		}
@@ -368,14 +368,14 @@ public class SprayController : MonoBehaviour
 			trails.colorOverTrail = new ParticleSystem.MinMaxGradient(ToolTypes.SprayColorOverTrails());
 			if (IsTripleTool())
 			{
-				ParticleSystem.MainModule main2 = sprayMainPsD1.main;
-				main2.startColor = new ParticleSystem.MinMaxGradient(sprayInitColor[0], sprayInitColor[1]);
-				ParticleSystem.MainModule main3 = sprayMainPsD2.main;
-				main3.startColor = new ParticleSystem.MinMaxGradient(sprayInitColor[0], sprayInitColor[1]);
-				ParticleSystem.TrailModule trails2 = sprayMainPsD1.trails;
-				trails2.colorOverTrail = new ParticleSystem.MinMaxGradient(ToolTypes.SprayColorOverTrails());
-				ParticleSystem.TrailModule trails3 = sprayMainPsD2.trails;
-				trails3.colorOverTrail = new ParticleSystem.MinMaxGradient(ToolTypes.SprayColorOverTrails());
+				ParticleSystem.MainModule mainD1 = sprayMainPsD1.main;
+				mainD1.startColor = new ParticleSystem.MinMaxGradient(sprayInitColor[0], sprayInitColor[1]);
+				ParticleSystem.MainModule mainD2 = sprayMainPsD2.main;
+				mainD2.startColor = new ParticleSystem.MinMaxGradient(sprayInitColor[0], sprayInitColor[1]);
+				ParticleSystem.TrailModule trailsD1 = sprayMainPsD1.trails;
+				trailsD1.colorOverTrail = new ParticleSystem.MinMaxGradient(ToolTypes.SprayColorOverTrails());
+				ParticleSystem.TrailModule trailsD2 = sprayMainPsD2.trails;
+				trailsD2.colorOverTrail = new ParticleSystem.MinMaxGradient(ToolTypes.SprayColorOverTrails());
 			}
 		}
 		Vector3 leafSplashParameters = ToolTypes.GetLeafSplashParameters();
@@ -395,45 +395,45 @@ public class SprayController : MonoBehaviour
 			return;
 		}
 		Vector2 gunPosition = GameManager.lm.characterController.gunPosition;
-		float num = leafSplashRadius + ToolTypes.GetToolRadiusUpgradeInc() * 42f;
-		float num2 = coneAngle + ToolTypes.GetToolRadiusUpgradeInc() * 166.6667f;
+		float splashRadius = leafSplashRadius + ToolTypes.GetToolRadiusUpgradeInc() * 42f;
+		float sprayConeAngle = coneAngle + ToolTypes.GetToolRadiusUpgradeInc() * 166.6667f;
 		foreach (LeafController leafController in GameManager.lm.leafManager.leafControllers)
 		{
-			Vector2 vector = (Vector2)leafController.gameObject.transform.position - gunPosition;
-			float num3 = Vector2.Angle(direction.normalized, vector.normalized);
-			Vector2 vector2 = Vector2.zero;
+			Vector2 toLeaf = (Vector2)leafController.gameObject.transform.position - gunPosition;
+			float angleToLeaf = Vector2.Angle(direction.normalized, toLeaf.normalized);
+			Vector2 splashImpulse = Vector2.zero;
 			if (leafMaxStrengthOfSplash > 0f && !isLeafAltTool)
 			{
-				float sqrMagnitude = (leafController.gameObject.transform.position - GameManager.aimPosition).sqrMagnitude;
-				if (sqrMagnitude < num * num)
+				float sqrDistanceToAim = (leafController.gameObject.transform.position - GameManager.aimPosition).sqrMagnitude;
+				if (sqrDistanceToAim < splashRadius * splashRadius)
 				{
-					float num4 = Mathf.Clamp01(1f - sqrMagnitude / (num * num));
-					num4 = Mathf.Pow(num4, leafDistFactorSplashPow);
-					vector2 = leafMaxStrengthOfSplash * num4 * (Vector2)(leafController.gameObject.transform.position - GameManager.aimPosition).normalized;
+					float splashFactor = Mathf.Clamp01(1f - sqrDistanceToAim / (splashRadius * splashRadius));
+					splashFactor = Mathf.Pow(splashFactor, leafDistFactorSplashPow);
+					splashImpulse = leafMaxStrengthOfSplash * splashFactor * (Vector2)(leafController.gameObject.transform.position - GameManager.aimPosition).normalized;
 				}
 			}
-			if (num3 > num2 * 0.5f && vector2 == Vector2.zero)
+			if (angleToLeaf > sprayConeAngle * 0.5f && splashImpulse == Vector2.zero)
 			{
 				continue;
 			}
-			float sqrMagnitude2 = vector.sqrMagnitude;
+			float sqrDistanceToGun = toLeaf.sqrMagnitude;
 			float playerToAimDistance = GameManager.lm.GetPlayerToAimDistance();
-			if (sqrMagnitude2 > playerToAimDistance * playerToAimDistance && vector2 == Vector2.zero)
+			if (sqrDistanceToGun > playerToAimDistance * playerToAimDistance && splashImpulse == Vector2.zero)
 			{
 				continue;
 			}
-			float num5 = Mathf.Clamp01(1f - Mathf.Sqrt(sqrMagnitude2) / playerToAimDistance);
-			float num6 = Mathf.Cos(num3 * (MathF.PI / 180f));
-			float num7 = leafMaxSprayStrength * Mathf.Pow(num5, leafDistFactorPow) * Mathf.Pow(num6, leafAngleFactorPow);
-			num7 *= 1f / (1f + leafFalloff * (1f - num5));
-			Vector2 linearImulse = direction.normalized * num7;
+			float distanceFactor = Mathf.Clamp01(1f - Mathf.Sqrt(sqrDistanceToGun) / playerToAimDistance);
+			float angleFactor = Mathf.Cos(angleToLeaf * (MathF.PI / 180f));
+			float sprayStrength = leafMaxSprayStrength * Mathf.Pow(distanceFactor, leafDistFactorPow) * Mathf.Pow(angleFactor, leafAngleFactorPow);
+			sprayStrength *= 1f / (1f + leafFalloff * (1f - distanceFactor));
+			Vector2 linearImulse = direction.normalized * sprayStrength;
 			if (isLeafAltTool)
 			{
 				linearImulse = -linearImulse;
 			}
-			Vector2 vector3 = linearImulse + vector2;
-			vector3 *= 1f + ToolTypes.GetToolStrengthUpgradeInc() * (float)((ToolTypes.tool == ToolTypes.ToolType.LeafBlowingTool) ? 60 : 4);
-			leafController.ApplyWindImpulse(vector3);
+			Vector2 impulse = linearImulse + splashImpulse;
+			impulse *= 1f + ToolTypes.GetToolStrengthUpgradeInc() * (float)((ToolTypes.tool == ToolTypes.ToolType.LeafBlowingTool) ? 60 : 4);
+			leafController.ApplyWindImpulse(impulse);
 		}
 	}
 
@@ -447,11 +447,11 @@ public class SprayController : MonoBehaviour
 		float playerToAimDistance = GameManager.lm.GetPlayerToAimDistance();
 		Vector2 gunPosition = GameManager.lm.characterController.gunPosition;
 		Gizmos.DrawWireSphere(GameManager.lm.characterController.gunPosition, playerToAimDistance);
-		Vector2 vector = direction.normalized;
-		Vector2 vector2 = Quaternion.Euler(0f, 0f, (0f - coneAngle) * 0.5f) * vector;
-		Vector2 vector3 = Quaternion.Euler(0f, 0f, coneAngle * 0.5f) * vector;
-		Gizmos.DrawLine(gunPosition, gunPosition + vector2 * playerToAimDistance);
-		Gizmos.DrawLine(gunPosition, gunPosition + vector3 * playerToAimDistance);
+		Vector2 aimDirection = direction.normalized;
+		Vector2 coneEdgeRight = Quaternion.Euler(0f, 0f, (0f - coneAngle) * 0.5f) * aimDirection;
+		Vector2 coneEdgeLeft = Quaternion.Euler(0f, 0f, coneAngle * 0.5f) * aimDirection;
+		Gizmos.DrawLine(gunPosition, gunPosition + coneEdgeRight * playerToAimDistance);
+		Gizmos.DrawLine(gunPosition, gunPosition + coneEdgeLeft * playerToAimDistance);
 	}
 
 	private void CountSprayRadiusStrengthLerp()
@@ -461,103 +461,103 @@ public class SprayController : MonoBehaviour
 			return;
 		}
 		BalanceParameters balanceParameters = GameManager.instance.balanceParameters;
-		float num = GameManager.instance.levelManager.characterController.sprayRadius * distanceBetweenCharacterAndAimIn01;
-		float num2 = Mathf.Lerp(balanceParameters.constSprayParamRadiusMin, balanceParameters.constSprayParamRadiusMax, Mathf.Pow(num * ToolTypes.GetToolRadiusMult() + ToolTypes.GetToolRadiusUpgradeInc(), balanceParameters.constSprayParamRadiusPow));
-		float num3;
-		if (num == 0f)
+		float sprayFactor = GameManager.instance.levelManager.characterController.sprayRadius * distanceBetweenCharacterAndAimIn01;
+		float radius = Mathf.Lerp(balanceParameters.constSprayParamRadiusMin, balanceParameters.constSprayParamRadiusMax, Mathf.Pow(sprayFactor * ToolTypes.GetToolRadiusMult() + ToolTypes.GetToolRadiusUpgradeInc(), balanceParameters.constSprayParamRadiusPow));
+		float strength;
+		if (sprayFactor == 0f)
 		{
-			num3 = 3f;
+			strength = 3f;
 			switch (RG.gm.currentLevelType)
 			{
 			case LevelType.FridgeDoorBottom:
 			case LevelType.FridgeDoorLift:
-				num2 /= 1.25f;
+				radius /= 1.25f;
 				break;
 			default:
-				num2 /= 1.75f;
+				radius /= 1.75f;
 				break;
 			}
 		}
 		else
 		{
-			num3 = Mathf.Lerp(balanceParameters.constSprayParamStrengthMin, balanceParameters.constSprayParamStrengthMax, Mathf.Pow(num, balanceParameters.constSprayParamStrengthPow));
-			num3 = (num3 * ToolTypes.GetToolStrengthMult() + ToolTypes.GetToolStrengthUpgradeInc()) * GameManager.balance.strengthMult;
+			strength = Mathf.Lerp(balanceParameters.constSprayParamStrengthMin, balanceParameters.constSprayParamStrengthMax, Mathf.Pow(sprayFactor, balanceParameters.constSprayParamStrengthPow));
+			strength = (strength * ToolTypes.GetToolStrengthMult() + ToolTypes.GetToolStrengthUpgradeInc()) * GameManager.balance.strengthMult;
 		}
-		float num4 = Mathf.Lerp(balanceParameters.constSprayParamLerpMin, balanceParameters.constSprayParamLerpMax, Mathf.Pow(num, balanceParameters.constSprayParamLerpPow));
-		sprayRadiusStrengthLerp = new Vector3(num2, num3, num4);
+		float lerp = Mathf.Lerp(balanceParameters.constSprayParamLerpMin, balanceParameters.constSprayParamLerpMax, Mathf.Pow(sprayFactor, balanceParameters.constSprayParamLerpPow));
+		sprayRadiusStrengthLerp = new Vector3(radius, strength, lerp);
 	}
 
 	private void UpdateSprayParameters()
 	{
-		Vector2 vector = GameManager.character.gunPosition + sprayStartPositionOffset;
+		Vector2 sprayStart = GameManager.character.gunPosition + sprayStartPositionOffset;
 		if (sprayMainPs.isPlaying)
 		{
 			ParticleSystem.ShapeModule shape = sprayMainPs.shape;
-			float num = ToolTypes.GetToolRadiusMult() * Mathf.Lerp(1f, 10f, GameManager.character.sprayRadius) + ToolTypes.GetToolRadiusUpgradeInc();
+			float spread = ToolTypes.GetToolRadiusMult() * Mathf.Lerp(1f, 10f, GameManager.character.sprayRadius) + ToolTypes.GetToolRadiusUpgradeInc();
 			if (ToolTypes.tool == ToolTypes.ToolType.PowerWashingHardTool)
 			{
-				num *= 1.5f;
+				spread *= 1.5f;
 			}
 			else if (ToolTypes.tool == ToolTypes.ToolType.Flamethrowers)
 			{
-				num *= 5.5f;
+				spread *= 5.5f;
 			}
-			shape.arc = num * 1.5f;
-			shape.rotation = new Vector3(0f, 0f, Mathf.Atan2(direction.y, direction.x) * 57.29578f - num * 0.75f);
+			shape.arc = spread * 1.5f;
+			shape.rotation = new Vector3(0f, 0f, Mathf.Atan2(direction.y, direction.x) * 57.29578f - spread * 0.75f);
 			if (IsTripleTool())
 			{
-				ParticleSystem.ShapeModule shape2 = sprayMainPsD1.shape;
-				ParticleSystem.ShapeModule shape3 = sprayMainPsD2.shape;
-				shape2.arc = num * 1.5f;
-				shape3.arc = num * 1.5f;
-				float num2 = MathF.PI * 2f / 3f;
-				Vector2[] array = new Vector2[3];
+				ParticleSystem.ShapeModule shapeD1 = sprayMainPsD1.shape;
+				ParticleSystem.ShapeModule shapeD2 = sprayMainPsD2.shape;
+				shapeD1.arc = spread * 1.5f;
+				shapeD2.arc = spread * 1.5f;
+				float tripleAngleStep = MathF.PI * 2f / 3f;
+				Vector2[] triplePoints = new Vector2[3];
 				for (int i = 0; i < 3; i++)
 				{
-					float f = tripleAngle + num2 * (float)i;
-					array[i] = (Vector2)GameManager.aimPosition + new Vector2(Mathf.Cos(f), Mathf.Sin(f)) * tripleCurrentRadius;
+					float angle = tripleAngle + tripleAngleStep * (float)i;
+					triplePoints[i] = (Vector2)GameManager.aimPosition + new Vector2(Mathf.Cos(angle), Mathf.Sin(angle)) * tripleCurrentRadius;
 				}
-				Vector2 vector2 = array[0] - vector;
-				vector2.Normalize();
-				Vector2 vector3 = array[1] - vector;
-				vector3.Normalize();
-				Vector2 vector4 = array[2] - vector;
-				vector4.Normalize();
-				shape.rotation = new Vector3(0f, 0f, Mathf.Atan2(vector2.y, vector2.x) * 57.29578f);
-				shape2.rotation = new Vector3(0f, 0f, Mathf.Atan2(vector3.y, vector3.x) * 57.29578f);
-				shape3.rotation = new Vector3(0f, 0f, Mathf.Atan2(vector4.y, vector4.x) * 57.29578f);
-				float num3 = 0.0017f;
-				sprayMainPs.transform.position = vector;
+				Vector2 toFirstPoint = triplePoints[0] - sprayStart;
+				toFirstPoint.Normalize();
+				Vector2 toSecondPoint = triplePoints[1] - sprayStart;
+				toSecondPoint.Normalize();
+				Vector2 toThirdPoint = triplePoints[2] - sprayStart;
+				toThirdPoint.Normalize();
+				shape.rotation = new Vector3(0f, 0f, Mathf.Atan2(toFirstPoint.y, toFirstPoint.x) * 57.29578f);
+				shapeD1.rotation = new Vector3(0f, 0f, Mathf.Atan2(toSecondPoint.y, toSecondPoint.x) * 57.29578f);
+				shapeD2.rotation = new Vector3(0f, 0f, Mathf.Atan2(toThirdPoint.y, toThirdPoint.x) * 57.29578f);
+				float lifetimePerDistance = 0.0017f;
+				sprayMainPs.transform.position = sprayStart;
 				ParticleSystem.MainModule main = sprayMainPs.main;
 				main.startSpeed = 600f;
-				main.startLifetime = Vector3.Distance(vector, array[0]) * num3;
-				sprayMainPsD1.transform.position = vector;
-				ParticleSystem.MainModule main2 = sprayMainPsD1.main;
-				main2.startSpeed = 600f;
-				main2.startLifetime = Vector3.Distance(vector, array[1]) * num3;
-				sprayMainPsD2.transform.position = vector;
-				ParticleSystem.MainModule main3 = sprayMainPsD2.main;
-				main3.startSpeed = 600f;
-				main3.startLifetime = Vector3.Distance(vector, array[2]) * num3;
+				main.startLifetime = Vector3.Distance(sprayStart, triplePoints[0]) * lifetimePerDistance;
+				sprayMainPsD1.transform.position = sprayStart;
+				ParticleSystem.MainModule mainD1 = sprayMainPsD1.main;
+				mainD1.startSpeed = 600f;
+				mainD1.startLifetime = Vector3.Distance(sprayStart, triplePoints[1]) * lifetimePerDistance;
+				sprayMainPsD2.transform.position = sprayStart;
+				ParticleSystem.MainModule mainD2 = sprayMainPsD2.main;
+				mainD2.startSpeed = 600f;
+				mainD2.startLifetime = Vector3.Distance(sprayStart, triplePoints[2]) * lifetimePerDistance;
 			}
 		}
-		ParticleSystem.ShapeModule shape4 = spraySplashesPs.shape;
-		shape4.rotation = new Vector3(0f, 0f, Mathf.Atan2(direction.y, direction.x) * 57.29578f - shape4.arc * 0.5f);
-		ParticleSystem.ShapeModule shape5 = spraySplashesMoldPs.shape;
-		float z = ((!isLeafAltTool) ? Mathf.Atan2(direction.y, direction.x) : Mathf.Atan2(0f - direction.y, 0f - direction.x)) * 57.29578f - shape5.arc * 0.5f;
-		shape5.rotation = new Vector3(0f, 0f, z);
-		ParticleSystem.MainModule main4 = spraySplashesMoldPs.main;
-		main4.startColor = new ParticleSystem.MinMaxGradient(GameManager.lm.colorPicker);
+		ParticleSystem.ShapeModule splashesShape = spraySplashesPs.shape;
+		splashesShape.rotation = new Vector3(0f, 0f, Mathf.Atan2(direction.y, direction.x) * 57.29578f - splashesShape.arc * 0.5f);
+		ParticleSystem.ShapeModule splashesMoldShape = spraySplashesMoldPs.shape;
+		float z = ((!isLeafAltTool) ? Mathf.Atan2(direction.y, direction.x) : Mathf.Atan2(0f - direction.y, 0f - direction.x)) * 57.29578f - splashesMoldShape.arc * 0.5f;
+		splashesMoldShape.rotation = new Vector3(0f, 0f, z);
+		ParticleSystem.MainModule splashesMoldMain = spraySplashesMoldPs.main;
+		splashesMoldMain.startColor = new ParticleSystem.MinMaxGradient(GameManager.lm.colorPicker);
 		ParticleSystem.EmissionModule emission = spraySplashesMoldPs.emission;
 		emission.rateOverTime = GameManager.lm.moldDiffFromSelectedItemToClean * 250f;
 		if (!IsTripleTool())
 		{
-			sprayMainPs.transform.position = vector;
-			ParticleSystem.MainModule main5 = sprayMainPs.main;
-			main5.startSpeed = 600f;
+			sprayMainPs.transform.position = sprayStart;
+			ParticleSystem.MainModule main = sprayMainPs.main;
+			main.startSpeed = 600f;
 			float lineLengthMax = GameManager.lm.GetLineLengthMax();
 			distanceBetweenCharacterAndAimIn01 = GameManager.lm.GetPlayerToAimDistance() / lineLengthMax;
-			main5.startLifetime = distanceBetweenCharacterAndAimIn01 / (599.99805f / lineLengthMax);
+			main.startLifetime = distanceBetweenCharacterAndAimIn01 / (599.99805f / lineLengthMax);
 		}
 		if (sprayFire.isPlaying)
 		{
