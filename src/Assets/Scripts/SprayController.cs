@@ -99,14 +99,14 @@ public class SprayController : MonoBehaviour
 		sprayFire.Stop();
 		sprayPickaxe.Stop();
 		particles = new ParticleSystem.Particle[sprayMainBackAlt.main.maxParticles];
-		RG.gm.levelManager.onHoveredItemToCleanChange = (Action)Delegate.Combine(RG.gm.levelManager.onHoveredItemToCleanChange, new Action(OnItemToCleanChange));
+		RG.gm.levelManager.onHoveredItemToCleanChange += OnItemToCleanChange;
 		int length = Enum.GetValues(typeof(MaterialForSoundType)).Length;
 		materialForSoundEnabled = new List<bool>();
 		materialForSoundValue = new List<float>();
 		for (int i = 0; i < length; i++)
 		{
-			materialForSoundEnabled.Add(item: false);
-			materialForSoundValue.Add(item: 0f);
+			materialForSoundEnabled.Add(false);
+			materialForSoundValue.Add(0f);
 		}
 		OnToolUpdate();
 	}
@@ -124,7 +124,6 @@ public class SprayController : MonoBehaviour
 		{
 			sprayMainBackAlt.gameObject.transform.position = GameManager.aimPosition;
 		}
-		_ = currentCleanSoundType;
 		if (GameManager.lm.hoveredItemToClean != null && GameManager.lm.moldDiffFromSelectedItemToClean > moldDiffThreshold)
 		{
 			currentSoundFilterValue -= 0.5f * Time.deltaTime * 60f;
@@ -209,15 +208,15 @@ public class SprayController : MonoBehaviour
 		RG.sound.SetParameterToSound("Tool3", cleanSoundByTool, (ToolTypes.tool == ToolTypes.ToolType.PowerWashingHardTool) ? 1 : 0);
 		if (IsTripleTool())
 		{
-			sprayMainPsD1.gameObject.SetActive(value: true);
-			sprayMainPsD2.gameObject.SetActive(value: true);
+			sprayMainPsD1.gameObject.SetActive(true);
+			sprayMainPsD2.gameObject.SetActive(true);
 			sprayMainPsD1.Play();
 			sprayMainPsD2.Play();
 		}
 		else
 		{
-			sprayMainPsD1.gameObject.SetActive(value: false);
-			sprayMainPsD2.gameObject.SetActive(value: false);
+			sprayMainPsD1.gameObject.SetActive(false);
+			sprayMainPsD2.gameObject.SetActive(false);
 		}
 		if (ToolTypes.tool == ToolTypes.ToolType.Flamethrowers)
 		{
@@ -423,7 +422,7 @@ public class SprayController : MonoBehaviour
 				continue;
 			}
 			float distanceFactor = Mathf.Clamp01(1f - Mathf.Sqrt(sqrDistanceToGun) / playerToAimDistance);
-			float angleFactor = Mathf.Cos(angleToLeaf * (MathF.PI / 180f));
+			float angleFactor = Mathf.Cos(angleToLeaf * Mathf.Deg2Rad);
 			float sprayStrength = leafMaxSprayStrength * Mathf.Pow(distanceFactor, leafDistFactorPow) * Mathf.Pow(angleFactor, leafAngleFactorPow);
 			sprayStrength *= 1f / (1f + leafFalloff * (1f - distanceFactor));
 			Vector2 linearImulse = direction.normalized * sprayStrength;
@@ -544,8 +543,7 @@ public class SprayController : MonoBehaviour
 		ParticleSystem.ShapeModule splashesShape = spraySplashesPs.shape;
 		splashesShape.rotation = new Vector3(0f, 0f, Mathf.Atan2(direction.y, direction.x) * 57.29578f - splashesShape.arc * 0.5f);
 		ParticleSystem.ShapeModule splashesMoldShape = spraySplashesMoldPs.shape;
-		float z = ((!isLeafAltTool) ? Mathf.Atan2(direction.y, direction.x) : Mathf.Atan2(0f - direction.y, 0f - direction.x)) * 57.29578f - splashesMoldShape.arc * 0.5f;
-		splashesMoldShape.rotation = new Vector3(0f, 0f, z);
+		splashesMoldShape.rotation = new Vector3(0f, 0f, ((!isLeafAltTool) ? Mathf.Atan2(direction.y, direction.x) : Mathf.Atan2(0f - direction.y, 0f - direction.x)) * 57.29578f - splashesMoldShape.arc * 0.5f);
 		ParticleSystem.MainModule splashesMoldMain = spraySplashesMoldPs.main;
 		splashesMoldMain.startColor = new ParticleSystem.MinMaxGradient(GameManager.lm.colorPicker);
 		ParticleSystem.EmissionModule emission = spraySplashesMoldPs.emission;
