@@ -34,10 +34,10 @@ public class CursorView : MonoBehaviour
         if (RG.gm.currentGameScene == GameManager.GameScene.LevelGameplayScene
              && RG.gm.levelManager.currentLevelStatusType == LevelStatusType.ToolWheel)
             return;
-        bool flag = RG.gm.currentGameScene == GameManager.GameScene.LevelGameplayScene
+        bool isPlayingLevel = RG.gm.currentGameScene == GameManager.GameScene.LevelGameplayScene
              && !RG.gm.levelManager.isMenuOpened;
         if ((double) RG.input.GetRightStickValue().sqrMagnitude > 0.230000004172325
-             && !flag)
+             && !isPlayingLevel)
             this.isCursorDisplayedWhileRightStick = true;
         if (this.isCursorDisplayedWhileRightStick
              && (RG.input.GetButtonDown(RgInputManager.GameButtonType.Left, false)
@@ -133,7 +133,7 @@ public class CursorView : MonoBehaviour
 
     public void SetPointSprite()
     {
-        if (!((UnityEngine.Object) this.cursorSpriteRenderer.sprite != (UnityEngine.Object) this.pointSprite))
+        if (!(this.cursorSpriteRenderer.sprite != this.pointSprite))
             return;
         this.cursorSpriteRenderer.color = Color.white;
         this.cursorSpriteRenderer.sprite = this.pointSprite;
@@ -141,8 +141,8 @@ public class CursorView : MonoBehaviour
     }
 
     public bool IsTakeSprite() =>
-        (UnityEngine.Object) this.cursorSpriteRenderer.sprite
-        == (UnityEngine.Object) this.takeSprite;
+        this.cursorSpriteRenderer.sprite
+        == this.takeSprite;
 
     private void SetAimOnlyCursor()
     {
@@ -162,7 +162,7 @@ public class CursorView : MonoBehaviour
 
     private void OnRoomChangeSelectedItem(ItemToClean itemToClean)
     {
-        if ((bool) (UnityEngine.Object) itemToClean)
+        if ((bool) itemToClean)
         {
             if (itemToClean.isCleaned)
             {
@@ -181,7 +181,7 @@ public class CursorView : MonoBehaviour
     private void OnSceneUpdateAction(GameManager.GameScene previousGameScene)
     {
         this.SetDefaultSprite();
-        if (RG.gm.currentGameScene != default(GameManager.GameScene)
+        if (RG.gm.currentGameScene != GameManager.GameScene.MainMenu
              || !RG.input.IsGamepadMode())
             return;
         this.cursorSpriteRenderer.color = Color.clear;
