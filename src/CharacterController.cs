@@ -137,7 +137,7 @@ public class CharacterController : MonoBehaviour
 
         if(throwToolTimer > 0)
         {
-            throwToolSpriteRenderer.gameObject.transform.position = Vector3.Lerp((Vector2)gunPosition, throwToolEndPoint, throwToolTimer*throwToolTimer);
+            throwToolSpriteRenderer.gameObject.transform.position = Vector3.Lerp(gunPosition, throwToolEndPoint, throwToolTimer*throwToolTimer);
             throwToolTimer -= Time.deltaTime * throwToolSpeed;
             if (throwToolTimer < 0.5f)
             {
@@ -187,10 +187,10 @@ public class CharacterController : MonoBehaviour
             {
                 float v = RG.input.GetAxis(RgInputManager.AxesType.Vertical);
                 float h = RG.input.GetAxis(RgInputManager.AxesType.Horizontal);
-                float thresold = new Vector2(h, v).magnitude;
-                if (thresold > 0.25f)
+                float inputMagnitude = new Vector2(h, v).magnitude;
+                if (inputMagnitude > 0.25f)
                 {
-                    power = thresold;
+                    power = inputMagnitude;
                     direction = new Vector2(h, v);
                 }
                 else
@@ -282,21 +282,21 @@ public class CharacterController : MonoBehaviour
 
         if (GameManager.instance.levelManager.currentLevelStatusType == LevelStatusType.BonusMode) return;
 
-        Vector2 poss = this.transform.position + playerCenterOffset;
-        gunDirection = ((Vector2)GameManager.aimPosition - poss).normalized;
+        Vector2 playerCenter = this.transform.position + playerCenterOffset;
+        gunDirection = ((Vector2)GameManager.aimPosition - playerCenter).normalized;
         gunDirectionShrinked = (Vector2)new Vector3(gunDirection.x, gunDirection.y * gunYShrimp);
-        gunPosition = poss + gunDirectionShrinked * gunDistance + ((sr.flipX) ? new Vector2(gunFlipOffset, 0) : Vector2.zero);
+        gunPosition = playerCenter + gunDirectionShrinked * gunDistance + ((sr.flipX) ? new Vector2(gunFlipOffset, 0) : Vector2.zero);
 
         testAngle = Mathf.Atan2(gunDirection.y, Mathf.Abs(gunDirection.x)) * (180 / 3.14159f);
 
-        bool isB = (testAngle > angleToBack) || isMovementBlocked;
+        bool isBackNow = (testAngle > angleToBack) || isMovementBlocked;
 
-        if ((isBack != isB))
+        if ((isBack != isBackNow))
         {
-            animator.SetBool("isBack", isB);
-            isBack = isB;
+            animator.SetBool("isBack", isBackNow);
+            isBack = isBackNow;
             animator.SetTrigger((isRunning) ? "run" : "idle");
-            srGun.gameObject.SetActive(!isB);
+            srGun.gameObject.SetActive(!isBackNow);
         }
 
         srGun.gameObject.transform.position = new Vector3(Mathf.Round(gunPosition.x), Mathf.Round(gunPosition.y));
