@@ -539,7 +539,7 @@ public class ItemToClean : MonoBehaviour
         {
             var radiusStrengthLerp = GameManager.lm.sprayController.sprayRadiusStrengthLerp;
             float tempRadius = radiusStrengthLerp.x * initRadius * (RG.input.IsGamepadMode() ? RG.gm.balanceParameters.gamepadRadiusIncreaser : 1);
-            float tempMold = radiusStrengthLerp.y * GetCustomStrengthMultiplier(itemToCleanData.uniqueName);
+            float tempStrength = radiusStrengthLerp.y * GetCustomStrengthMultiplier(itemToCleanData.uniqueName);
             float tempLerp = radiusStrengthLerp.z * initSprayLerp;
             
             if(ToolTypes.tool == ToolTypes.ToolType.Flamethrowers)
@@ -550,51 +550,51 @@ public class ItemToClean : MonoBehaviour
                     tempRadius *= 8;
             }
             
-            float temppickaxerad = ToolTypes.tool == ToolTypes.ToolType.Axe ? RG.gm.levelManager.axePower * RG.gm.levelManager.characterController.axePowerRadiusAdd : 0;
+            float axePowerRadius = ToolTypes.tool == ToolTypes.ToolType.Axe ? RG.gm.levelManager.axePower * RG.gm.levelManager.characterController.axePowerRadiusAdd : 0;
 
-            float temppickaxerad2 = 1;
+            float moldRadiusMult = 1;
             switch(ToolTypes.tool)
             {
                 case ToolTypes.ToolType.Pickaxe: case ToolTypes.ToolType.Axe:
                     if (RG.gm.levelManager.sprayController.pickaxeStatus == PickaxeStatus.OutOfItem)
-                        temppickaxerad2 = 0.89f;
+                        moldRadiusMult = 0.89f;
 
                     if (RG.gm.levelManager.sprayController.pickaxeStatus == PickaxeStatus.FirstTopLayer)
-                        temppickaxerad2 = 5E-08f;
+                        moldRadiusMult = 5E-08f;
                     
                     if (RG.gm.levelManager.sprayController.pickaxeStatus == PickaxeStatus.SecondButMainLayer)
-                        temppickaxerad2 = 1.75f;
+                        moldRadiusMult = 1.75f;
 
                     if (RG.gm.levelManager.sprayController.pickaxeStatus == PickaxeStatus.BothLayers)
-                        temppickaxerad2 = 1.75f;
+                        moldRadiusMult = 1.75f;
                 break;
             }
 
-            moldSr.material.SetFloat("_Rad", tempRadius * temppickaxerad2 + temppickaxerad);
-            moldSr.material.SetFloat("_Strength", tempMold);
+            moldSr.material.SetFloat("_Rad", tempRadius * moldRadiusMult + axePowerRadius);
+            moldSr.material.SetFloat("_Strength", tempStrength);
             moldSr.material.SetFloat("_SprayLerp", tempLerp);
 
             if(hasAdditionalMoldSprite)
             {
-                float temppickaxerad3 = 2;
+                float moldAddRadiusMult = 2;
                 switch(ToolTypes.tool)
                 {
                     case ToolTypes.ToolType.Pickaxe: case ToolTypes.ToolType.Axe:
                         if (RG.gm.levelManager.sprayController.pickaxeStatus == PickaxeStatus.OutOfItem)
-                            temppickaxerad3 = 0.99f;
+                            moldAddRadiusMult = 0.99f;
 
                         if (RG.gm.levelManager.sprayController.pickaxeStatus == PickaxeStatus.FirstTopLayer)
-                            temppickaxerad3 = 2.45f;
+                            moldAddRadiusMult = 2.45f;
                         
                         if (RG.gm.levelManager.sprayController.pickaxeStatus == PickaxeStatus.SecondButMainLayer)
-                            temppickaxerad3 = 1.5f;
+                            moldAddRadiusMult = 1.5f;
 
                         if (RG.gm.levelManager.sprayController.pickaxeStatus == PickaxeStatus.BothLayers)
-                            temppickaxerad3 = 2.45f;
+                            moldAddRadiusMult = 2.45f;
                     break;
                 }
-                moldAdditionalSr.material.SetFloat("_Rad", tempRadius * temppickaxerad3 + temppickaxerad);
-                moldAdditionalSr.material.SetFloat("_Strength", tempMold * 1.5f);
+                moldAdditionalSr.material.SetFloat("_Rad", tempRadius * moldAddRadiusMult + axePowerRadius);
+                moldAdditionalSr.material.SetFloat("_Strength", tempStrength * 1.5f);
                 moldAdditionalSr.material.SetFloat("_SprayLerp", tempLerp);
             }
 
