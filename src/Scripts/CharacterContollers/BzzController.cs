@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Serialization;
 
 public class BzzController : MonoBehaviour
 {
@@ -17,7 +18,7 @@ public class BzzController : MonoBehaviour
     public Vector3 positionOffsetForShader;
 
     public float baseSpeed = 5f;
-    public float vvv = 50;
+    [FormerlySerializedAs("vvv")] public float sprayPushWeight = 50;
     public float drySpeed = 0.3f;
 
     public BzzController.FlyState flyState;
@@ -104,7 +105,7 @@ public class BzzController : MonoBehaviour
     private void Washing()
     {
         float speed = flyState == FlyState.Base ? baseSpeed : ( flyState == FlyState.Sticky ? 0 : baseSpeed * 0.5f);
-        rb.velocity = (-new Vector3(GameManager.playerToAimDir.x,GameManager.playerToAimDir.y) * vvv + 
+        rb.velocity = (-new Vector3(GameManager.playerToAimDir.x,GameManager.playerToAimDir.y) * sprayPushWeight + 
                        (bzzPosition - GameManager.aimPosition)).normalized * speed * 1.5f;
         UpdateFlip();
     }
