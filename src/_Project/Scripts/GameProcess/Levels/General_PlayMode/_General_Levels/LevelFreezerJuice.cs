@@ -11,8 +11,8 @@ public class LevelFreezerJuice : MonoBehaviour
 
     private void Start()
     {
-        RG.gm.levelManager.onLevelStartAction += OnLevelSewerStart;
-        OnLevelSewerStart();
+        RG.gm.levelManager.onLevelStartAction += OnLevelFreezerJuiceStart;
+        OnLevelFreezerJuiceStart();
     }
 
     private void Update()
@@ -55,7 +55,7 @@ public class LevelFreezerJuice : MonoBehaviour
         }
     }
     
-    private void OnLevelSewerStart()
+    private void OnLevelFreezerJuiceStart()
     {
         if (gameObject.activeInHierarchy)
         {
