@@ -122,11 +122,11 @@ public class HudManager : MonoBehaviour
         Vector2Int levelItems = GameManager.instance.levelManager.GetCountOfItemCleanedAndAll();
         if (levelItems.y != 0)
         {
-            string ts1 = LocalizationSettings.StringDatabase.GetLocalizedString("MainLocTable", "ui.missions.cleaned");
+            string cleanedLabel = LocalizationSettings.StringDatabase.GetLocalizedString("MainLocTable", "ui.missions.cleaned");
             if (levelItems.x == levelItems.y)
             {
-                result = "<color=#6bd364>" + ts1 + ": " + levelItems.x + "/" + levelItems.y + " (" + (Mathf.Round(100f * levelItems.x / levelItems.y) + "%)</color>");
-            } else result = ts1 + ": " + levelItems.x + "/" + levelItems.y + " (" + (Mathf.Round(100f * levelItems.x / levelItems.y) + "%)");
+                result = "<color=#6bd364>" + cleanedLabel + ": " + levelItems.x + "/" + levelItems.y + " (" + (Mathf.Round(100f * levelItems.x / levelItems.y) + "%)</color>");
+            } else result = cleanedLabel + ": " + levelItems.x + "/" + levelItems.y + " (" + (Mathf.Round(100f * levelItems.x / levelItems.y) + "%)");
         }
 
         if (GameManager.instance.levelManager.hasCrumbs)
@@ -137,24 +137,24 @@ public class HudManager : MonoBehaviour
                 leafCollectedIconCount = GameManager.instance.levelManager.leafManager.leafClearedCount;
             }
             result += (levelItems.y == 0 ? "" : "\n");
-            string ts2 = LocalizationSettings.StringDatabase.GetLocalizedString("MainLocTable", "ui.missions.grain");
+            string grainLabel = LocalizationSettings.StringDatabase.GetLocalizedString("MainLocTable", "ui.missions.grain");
             if (leafCollectedIconCount == 0 | forEndLevelStatistic)
             {
-                result += "<color=#6bd364>" + ts2 + ": " + leafCollectedIconCount +"</color>";
+                result += "<color=#6bd364>" + grainLabel + ": " + leafCollectedIconCount +"</color>";
             }
-            else result += ts2 + ": " + leafCollectedIconCount;
+            else result += grainLabel + ": " + leafCollectedIconCount;
         }
 
         Vector2 bagsLevelActivePerAll = GameManager.lm.leafManager.countOfBagsOnLevelAndDone;
         if (bagsLevelActivePerAll.y > 0)
         {
             result += "\n";
-            string ts3 = LocalizationSettings.StringDatabase.GetLocalizedString("MainLocTable", "ui.missions.bags");
+            string bagsLabel = LocalizationSettings.StringDatabase.GetLocalizedString("MainLocTable", "ui.missions.bags");
             if (bagsLevelActivePerAll.x >= bagsLevelActivePerAll.y)
             {
-                result += "<color=#6bd364>" + ts3 + ": " + bagsLevelActivePerAll.x + "/" + bagsLevelActivePerAll.y + "</color>";
+                result += "<color=#6bd364>" + bagsLabel + ": " + bagsLevelActivePerAll.x + "/" + bagsLevelActivePerAll.y + "</color>";
             }
-            else result += ts3 + ": " + bagsLevelActivePerAll.x + "/" + bagsLevelActivePerAll.y;
+            else result += bagsLabel + ": " + bagsLevelActivePerAll.x + "/" + bagsLevelActivePerAll.y;
         }
 
         return result;
