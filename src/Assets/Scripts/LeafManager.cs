@@ -58,10 +58,10 @@ public class LeafManager : MonoBehaviour
             if (isBagFlyingTimer != -1)
             {
                 isBagFlyingTimer += Time.deltaTime * flyingBagSpeed;
-                Transform bt = flyingGarbageBag.gameObject.transform;
-                bt.eulerAngles = new Vector3(0, 0, isBagFlyingTimer * 180);
-                bt.position = Vector3.Lerp(startBagPosition, endBagPosition, isBagFlyingTimer);
-                bt.position += Vector3.up * 15f * Mathf.Pow(isBagFlyingTimer, 0.45f);
+                Transform bagTransform = flyingGarbageBag.gameObject.transform;
+                bagTransform.eulerAngles = new Vector3(0, 0, isBagFlyingTimer * 180);
+                bagTransform.position = Vector3.Lerp(startBagPosition, endBagPosition, isBagFlyingTimer);
+                bagTransform.position += Vector3.up * 15f * Mathf.Pow(isBagFlyingTimer, 0.45f);
                 
                 if (isBagFlyingTimer >= 1f)
                 {
@@ -72,10 +72,10 @@ public class LeafManager : MonoBehaviour
 
             if (countOfRiceInGarbageBag == 100)
             {
-                Vector2 c = GameManager.instance.cursor.transform.position;
+                Vector2 cursorPos = GameManager.instance.cursor.transform.position;
                 Vector2 bagPos = garbageBagSr.gameObject.transform.position;
                 Vector2 charPos = GameManager.character.transform.position;
-                if (c.x > bagPos.x - 9f && c.x < bagPos.x + 9f && c.y > bagPos.y - 9f && c.y < bagPos.y + 9f)
+                if (cursorPos.x > bagPos.x - 9f && cursorPos.x < bagPos.x + 9f && cursorPos.y > bagPos.y - 9f && cursorPos.y < bagPos.y + 9f)
                 {
                     GameManager.lm.cursorController.cursorView.SetPointSprite();
                     bool canTake = (charPos - bagPos).magnitude < 45f;
@@ -102,9 +102,9 @@ public class LeafManager : MonoBehaviour
             }
             else if (countOfRiceInGarbageBag == -1)
             {
-                Vector2 c = GameManager.instance.cursor.transform.position;
+                Vector2 cursorPos = GameManager.instance.cursor.transform.position;
                 Vector2 charPos = GameManager.character.transform.position;
-                if (c.y > 370f + c.x * 0.5f && c.x < -358)
+                if (cursorPos.y > 370f + cursorPos.x * 0.5f && cursorPos.x < -358)
                 {
                     GameManager.lm.cursorController.cursorView.SetPointSprite();
                     bool canTake = (charPos - new Vector2(-376f, 200)).magnitude < 45f;
@@ -138,8 +138,8 @@ public class LeafManager : MonoBehaviour
 
         if (leafControllers.Count > 0)
         {
-            float m = RG.gm.levelManager.highlightMoldValue;
-            Color highlightColor = new Color(1, highlightTestValues.y - (1 - m) * highlightTestValues.z, 1, Mathf.Pow(m, highlightTestValues.x));
+            float mold = RG.gm.levelManager.highlightMoldValue;
+            Color highlightColor = new Color(1, highlightTestValues.y - (1 - mold) * highlightTestValues.z, 1, Mathf.Pow(mold, highlightTestValues.x));
             
             leafControllers.ForEach(delegate(LeafController leaf)
             {
@@ -339,8 +339,8 @@ public class LeafManager : MonoBehaviour
         Vector2 randomPos = Random.insideUnitCircle;
         randomPos.y *= 0.65f;
         LeafController leaf = leafObjectPool.GetAvailableObject() as LeafController;
-        float r = Mathf.Lerp(leafBunchRadiusMinMaxPow.x, leafBunchRadiusMinMaxPow.y, Mathf.Pow(Random.value, leafBunchRadiusMinMaxPow.z));
-        leaf.Init(pos + randomPos * r);
+        float radius = Mathf.Lerp(leafBunchRadiusMinMaxPow.x, leafBunchRadiusMinMaxPow.y, Mathf.Pow(Random.value, leafBunchRadiusMinMaxPow.z));
+        leaf.Init(pos + randomPos * radius);
         leaf.sr.sprite = Helper.GetRandomElementFromList(leafRiceSprites);
         leaf.sr.color = levelLeafColor;
         leafControllers.Add(leaf);
