@@ -22,8 +22,7 @@ public class HighlightItem : MonoBehaviour {
         
         float mold = RG.gm.levelManager.highlightMoldValue;
 
-        float value2 = highlightTestValues.y - ((1 - mold) * highlightTestValues.z);
-        Color tmpColor = new Color(1, value2, 1, Mathf.Pow(mold, highlightTestValues.x));
-        sr.color = tmpColor;
+        float green = highlightTestValues.y - ((1 - mold) * highlightTestValues.z);
+        sr.color = new Color(1, green, 1, Mathf.Pow(mold, highlightTestValues.x));
     }
 }
