@@ -50,9 +50,9 @@ public class CameraController : MonoBehaviour
         if (isRoundChromaticEnabled)
         {
             roundChromaticTimer+= Time.deltaTime;
-            float pp = Mathf.Pow(roundChromaticTimer * speedForRoundChromaticFx + offsetForRoundChromaticFx, 1.34f);
-            cameraMaterial.SetFloat("_ChromaticRoundPower", pp);
-            if (pp > 16f)
+            float roundPower = Mathf.Pow(roundChromaticTimer * speedForRoundChromaticFx + offsetForRoundChromaticFx, 1.34f);
+            cameraMaterial.SetFloat("_ChromaticRoundPower", roundPower);
+            if (roundPower > 16f)
             {
                 isRoundChromaticEnabled = false;
                 cameraMaterial.EnableKeyword("UNITY_UI_CHROMARIC_LINEAR_ENABLED");

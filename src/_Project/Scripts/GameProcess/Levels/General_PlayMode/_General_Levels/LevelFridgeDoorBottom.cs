@@ -42,9 +42,9 @@ public class LevelFridgeDoorBottom : MonoBehaviour
             lmbTimerOverTheLine = 0;
             attempt++;
 
-            string b1 = "<sprite=11>";
-            string b2 = "<sprite=9>";
-            string button = RG.input.IsGamepadMode() ? RG.input.IsGamepadPS() ? b1 : b2 : RG.Trns("ui.mouse.rmb");
+            string psIcon = "<sprite=11>";
+            string xbIcon = "<sprite=9>";
+            string button = RG.input.IsGamepadMode() ? RG.input.IsGamepadPS() ? psIcon : xbIcon : RG.Trns("ui.mouse.rmb");
 
             GameManager.hud.ShowTips(RG.Trns("hint.rmb_special", button), 1, 2f);
         }
