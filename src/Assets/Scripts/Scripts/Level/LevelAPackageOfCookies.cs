@@ -19,13 +19,13 @@ public class LevelAPackageOfCookies : MonoBehaviour {
 
     private void Update() {
         Vector3 characterPos = GameManager.character.transform.position;
-        bool a = characterPos.y > wallThreshold1 + characterPos.x * 0.5f;
-        bool b = characterPos.y > wallThreshold2 - characterPos.x * 0.5f;
-        bool c = characterPos.y < wallThreshold3 - characterPos.x * 0.5f;
+        bool isAboveWall1 = characterPos.y > wallThreshold1 + characterPos.x * 0.5f;
+        bool isAboveWall2 = characterPos.y > wallThreshold2 - characterPos.x * 0.5f;
+        bool isBelowWall3 = characterPos.y < wallThreshold3 - characterPos.x * 0.5f;
 
-        if (a && b && c && wallObject.activeSelf) {
+        if (isAboveWall1 && isAboveWall2 && isBelowWall3 && wallObject.activeSelf) {
             wallObject.SetActive(false);
-        } else if (!(a && b && c)) {
+        } else if (!(isAboveWall1 && isAboveWall2 && isBelowWall3)) {
             if (!wallObject.activeSelf) {
                 wallObject.SetActive(true);
             }

@@ -13,10 +13,10 @@ public class LevelBreadBin : MonoBehaviour {
 
     private void Update() {
         Vector3 characterPos = GameManager.character.transform.position;
-        bool a = characterPos.x > wallThreshold1 + characterPos.y * wallThresholdAngle;
-        if (a && wallObject.activeSelf) {
+        bool isRightOfWall = characterPos.x > wallThreshold1 + characterPos.y * wallThresholdAngle;
+        if (isRightOfWall && wallObject.activeSelf) {
             wallObject.SetActive(false);
-        } else if (!a && !wallObject.activeSelf) {
+        } else if (!isRightOfWall && !wallObject.activeSelf) {
             wallObject.SetActive(true);
         }
     }
