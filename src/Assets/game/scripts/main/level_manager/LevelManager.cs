@@ -711,7 +711,7 @@ public class LevelManager : MonoBehaviour
 
 
 
-        Transform dirtyLineSr = GameManager.instance.hudManager.dirtyToCleanLineSr.transform;
+        Transform dirtyLine = GameManager.instance.hudManager.dirtyToCleanLineSr.transform;
 
         #region GUI TOP LEFT
         if (isBeaten)
@@ -721,14 +721,14 @@ public class LevelManager : MonoBehaviour
         else if (currentLevelStatusType == LevelStatusType.BonusMode)
         {
             text.text = "Item";
-            dirtyLineSr.localScale = new Vector3(0.13f * currentDirtyValue, dirtyLineSr.localScale.y, 1);
+            dirtyLine.localScale = new Vector3(0.13f * currentDirtyValue, dirtyLine.localScale.y, 1);
 
             GameManager.instance.hudManager.dirtyLineMaterial.SetFloat("_Fill", currentDirtyValue);
         }
         else if (hoveredItemToClean)
         {
             text.text = RG.Trns("itc." + hoveredItemToClean.itemToCleanData.displayName.ToLower().Replace(" ", "_"));
-            dirtyLineSr.localScale = new Vector3(0.13f * currentDirtyValue, dirtyLineSr.localScale.y, 1);
+            dirtyLine.localScale = new Vector3(0.13f * currentDirtyValue, dirtyLine.localScale.y, 1);
 
             GameManager.instance.hudManager.dirtyLineMaterial.SetFloat("_Fill", currentDirtyValue);
             hoveredItemDataExtraTimer = 0.2f;
@@ -742,7 +742,7 @@ public class LevelManager : MonoBehaviour
                 if (hoveredItemDataExtraTimer < 0)
                 {
                     text.text = "";
-                    dirtyLineSr.localScale = new Vector3(0, dirtyLineSr.localScale.y, 1);
+                    dirtyLine.localScale = new Vector3(0, dirtyLine.localScale.y, 1);
                     GameManager.instance.hudManager.dirtyLineMaterial.SetFloat("_Fill", 0);
 
                 }
@@ -1265,10 +1265,10 @@ public class LevelManager : MonoBehaviour
 
     }
 
-    public void AddItemToClean(string itemToCleanType, Vector3 position, float growSpeed, float lerpSpray, float shrink, float radiusMult, Sprite sprite = null)
+    public void AddItemToClean(string itemToCleanUniqueName, Vector3 position, float growSpeed, float lerpSpray, float shrink, float radiusMult, Sprite sprite = null)
     {
         List<ItemToClean> itcs = itemsToClean;
-        itcs.Add(itemToCleanManager.SetAnItemToClean(itemToCleanType, position, growSpeed, lerpSpray, shrink, radiusMult, sprite));
+        itcs.Add(itemToCleanManager.SetAnItemToClean(itemToCleanUniqueName, position, growSpeed, lerpSpray, shrink, radiusMult, sprite));
         itcs[itcs.Count - 1].transform.parent = transform;
     }
 
@@ -1563,14 +1563,14 @@ public class LevelManager : MonoBehaviour
 
     private void AddBonusToPicker(BonusType bonusType, bool alreadyExists = false)
     {
-        BonusAsPickerItem b = Instantiate(bonusForPickerPrefab, new Vector3(100f, -300f), Quaternion.identity).GetComponent<BonusAsPickerItem>();
+        BonusAsPickerItem pickerItem = Instantiate(bonusForPickerPrefab, new Vector3(100f, -300f), Quaternion.identity).GetComponent<BonusAsPickerItem>();
 
-        b.bonusType = bonusType;
-        b.typeOfPickerItem = TypeOfPickerItem.DirtyBonus;
+        pickerItem.bonusType = bonusType;
+        pickerItem.typeOfPickerItem = TypeOfPickerItem.DirtyBonus;
 
-        b.transform.parent = dirtyBonusesPicker.transform;
+        pickerItem.transform.parent = dirtyBonusesPicker.transform;
 
-        dirtyBonusesPicker.AddItem(b);
+        dirtyBonusesPicker.AddItem(pickerItem);
 
         if (!alreadyExists)
         {
