@@ -35,7 +35,7 @@ public class LevelSinkController : MonoBehaviour
 
     bool isCursorOnStick;
 
-    float testTimer;
+    float stateTimer;
 
     [SerializeField]
     float stickFullAlpha;
@@ -74,7 +74,7 @@ public class LevelSinkController : MonoBehaviour
 
             StartCoroutine(afterWhile());
 
-            testTimer = 0f;
+            stateTimer = 0f;
         }
     }
 
@@ -139,12 +139,12 @@ public class LevelSinkController : MonoBehaviour
 
                     walls.SetActive(false);
 
-                    testTimer = 3f;
+                    stateTimer = 3f;
                 }
                 break;
             case SinkLevelState.PlayerGoesToPoint:
-                testTimer -= Time.deltaTime;
-                if ((GameManager.lm.characterController.transform.position - (Vector3)pointNearStick).sqrMagnitude < 8f || testTimer < 0f)
+                stateTimer -= Time.deltaTime;
+                if ((GameManager.lm.characterController.transform.position - (Vector3)pointNearStick).sqrMagnitude < 8f || stateTimer < 0f)
                 {
                     GameManager.lm.characterController.isMovementsOverriddenTo = new Vector2(-1f, -1f);
                     GameManager.lm.characterController.isMovementBlocked = true;
@@ -156,12 +156,12 @@ public class LevelSinkController : MonoBehaviour
 
                     walls.SetActive(true);
 
-                    testTimer = 1.5f;
+                    stateTimer = 1.5f;
                 }
                 break;
             case SinkLevelState.PlayerMix:
-                testTimer -= Time.deltaTime;
-                if (testTimer < 0f)
+                stateTimer -= Time.deltaTime;
+                if (stateTimer < 0f)
                 {
                     stickAnimator.SetTrigger("out");
 
