@@ -42,14 +42,14 @@ public class IntroDoorScene : MonoBehaviour {
             ? RG.Trns("ui.gamepad.ls")
             : RG.Trns("ui.keyboard.wasd");
         
-        var soundLMB = RG.Trns("ui.mouse.lmb");
+        var mouseLMB = RG.Trns("ui.mouse.lmb");
         var PSIcon = "<sprite=10>";
         var XBIcon = "<sprite=8>";
         var LMB = RG.input.IsGamepadMode()
             ? RG.input.IsGamepadPS()
                 ? PSIcon
                 : XBIcon
-            : soundLMB;
+            : mouseLMB;
         
         if (stateIntroDoorLevel == 0 && timer > 2.1f) {
             RG.gm.hudManager.ShowTips(LocalizationSettings.StringDatabase.GetLocalizedString("MainLocTable", "hint.tutorial.clean_door"), 2);

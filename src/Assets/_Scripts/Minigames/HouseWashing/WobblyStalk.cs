@@ -34,7 +34,7 @@ public class WobblyStalk : MonoBehaviour
     public void WobblyAppearing()
     {
         StartCoroutine(WobblyAppearingProcess());
-        StartCoroutine(WobblyAppearingProcess2());
+        StartCoroutine(WobblyStretchingProcess());
     }
 
     private System.Collections.IEnumerator WobblyAppearingProcess()
@@ -47,7 +47,7 @@ public class WobblyStalk : MonoBehaviour
     }
 
 
-    private System.Collections.IEnumerator WobblyAppearingProcess2()
+    private System.Collections.IEnumerator WobblyStretchingProcess()
     {
         yield return new WaitForSeconds(0.1f);
 
