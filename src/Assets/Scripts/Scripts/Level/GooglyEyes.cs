@@ -67,7 +67,7 @@ public class GooglyEyes : MonoBehaviour {
         // Воздействие воды
         if (RG.gm.levelManager.currentLevelStatusType == LevelStatusType.RoomWashing &&
             Vector2.Distance((Vector2)transform.position, GameManager.aimPosition) <= waterAffectRadius) {
-            Vector2 pushDir = ((Vector2)GameManager.aimPosition - (Vector2) RG.gm.levelManager.characterController.gunPosition).normalized;
+            Vector2 pushDir = ((Vector2)GameManager.aimPosition - RG.gm.levelManager.characterController.gunPosition).normalized;
             
             pushDir.x += UnityEngine.Random.Range(-0.05f, 0.05f);
             pushDir = pushDir.normalized;
