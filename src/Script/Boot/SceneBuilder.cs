@@ -93,8 +93,8 @@ public static partial class SceneBuilder
         BuildLevels(gm);
         BuildLeaves(gm);
         BuildGarage(gm);
-        BuildLevelScripts1(gm);
-        BuildLevelScripts2(gm);
+        BuildLevelProps(gm);
+        BuildLevelScenery(gm);
         BuildMissionMap(gm);
         BuildHomeRoom(gm);
         BuildBonuses(gm);

@@ -5,9 +5,9 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The levels whose own script gates them (first half), each started from the map with every tool owned. In these
+// The levels whose own script gates them, each started from the map with every tool owned. In these
 // levels the camera stays at the origin: screen = world + (192, 108).
-public class LevelScriptTests1
+public class LevelPropTests
 {
     static LevelManager Lm => RG.gm.levelManager;
     static float Dirt(int item) => Lm.itemsToClean[item].shaderBuffer.GetFullAlpha();

@@ -2,9 +2,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Levels' own rules (second half), each level started from the mission map with its branch open and every tool
+// Levels' own rules, each level started from the mission map with its branch open and every tool
 // owned. Screen = world + (192, 108) while the camera is at rest.
-public class LevelScriptTests2
+public class LevelSceneryTests
 {
     static LevelManager Lm => RG.gm.levelManager;
 
@@ -13,7 +13,7 @@ public class LevelScriptTests2
     {
         // the player starts outside at (-40, -60); the can (item 0 of five inside) at (20, 40), the wall outside at (-120, -20)
         const string OnTheCan = "mouse 212 148", OnTheWall = "mouse 72 88";
-        var play = LevelScriptTests1.StartLevel(LevelType.CanCastle);
+        var play = LevelPropTests.StartLevel(LevelType.CanCastle);
         bool[] Shown() => Lm.itemsToClean.Select(i => i.gameObject.activeSelf).ToArray();
         bool[] outside = { false, false, false, false, false, true };
         Assert.Equal(outside, Shown());

@@ -1,12 +1,13 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The levels with a rule of their own (first half): each level's script in an object of its levelRoomsAndObjects with
-// the children and references it reads, and the level's items placed where its script's coordinates put them. In these
-// levels the camera stays at the origin: screen = world + (192, 108).
+// The levels with a rule of their own and the props it works on (the sink's stick, the vent's bolts and cover, the
+// lifts, the flowers, the ice, the mushrooms, the beef's stalks, the oven's door, the fly): each level's script in an
+// object of its levelRoomsAndObjects with the children and references it reads, and the level's items placed where its
+// script's coordinates put them. In these levels the camera stays at the origin: screen = world + (192, 108).
 public static partial class SceneBuilder
 {
-    static void BuildLevelScripts1(GameManager gm)
+    static void BuildLevelProps(GameManager gm)
     {
         Transform level = gm.levelManager.transform;
         GameObject firePrefab = gm.levelManager.sprayController.firePrefab;

@@ -7,7 +7,7 @@ using UnityEngine;
 // background, the wind inside the ventilation, the googly eyes. Screen = world + (192, 108) while the camera is at rest.
 public static partial class SceneBuilder
 {
-    static void BuildLevelScripts2(GameManager gm)
+    static void BuildLevelScenery(GameManager gm)
     {
         Transform parent = gm.levelManager.transform;
         // a level's own object, shown only while its level is played
