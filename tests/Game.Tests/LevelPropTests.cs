@@ -59,10 +59,10 @@ public class LevelPropTests
     // what washing leaves of the item (its lower fraction of dirt gone), marked the way the game marks it under the aim
     static void Washed(int item, float fraction = 1f)
     {
-        ItemToClean itc = Lm.itemsToClean[item];
-        Color[] dirt = itc.shaderBuffer.renderTextureA.pixels;
+        ItemToClean itemToClean = Lm.itemsToClean[item];
+        Color[] dirt = itemToClean.shaderBuffer.renderTextureA.pixels;
         Array.Clear(dirt, 0, (int)(dirt.Length * fraction));
-        itc.UpdateAndGetDirtyPercentage();
+        itemToClean.UpdateAndGetDirtyPercentage();
     }
 
     [Fact]

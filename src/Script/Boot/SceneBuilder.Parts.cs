@@ -58,10 +58,10 @@ public static partial class SceneBuilder
     {
         GameObject go = Go(name, parent, x, y, active);
         go.AddComponent<RectTransform>();
-        TextMeshProUGUI tmp = go.AddComponent<TextMeshProUGUI>();
-        tmp.font = font;
-        tmp.text = text;
-        return tmp;
+        TextMeshProUGUI label = go.AddComponent<TextMeshProUGUI>();
+        label.font = font;
+        label.text = text;
+        return label;
     }
 
     static SpriteRenderer Sr(string name, Transform parent, Sprite sprite, float x = 0f, float y = 0f, bool active = true)
