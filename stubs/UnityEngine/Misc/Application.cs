@@ -7,7 +7,7 @@ namespace UnityEngine
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
-        private static string dataPath;
+        private static string persistentDataPathValue;
         public static bool quitRequested { get; internal set; }
 
         public static event LogCallback logMessageReceived;
@@ -21,11 +21,11 @@ namespace UnityEngine
         {
             get
             {
-                string path = dataPath ??= Path.Combine(Path.GetTempPath(), "MoldwasherData");
+                string path = persistentDataPathValue ??= Path.Combine(Path.GetTempPath(), "MoldwasherData");
                 Directory.CreateDirectory(path);
                 return path;
             }
-            set => dataPath = value;
+            set => persistentDataPathValue = value;
         }
 
         public static void OpenURL(string url) { }

@@ -39,8 +39,7 @@ namespace UnityEngine
                     if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) continue;
                     if (field.IsNotSerialized || typeof(Delegate).IsAssignableFrom(field.FieldType) || typeof(Object).IsAssignableFrom(field.FieldType)) continue;
                     var property = info.CreateJsonPropertyInfo(field.FieldType, field.Name);
-                    var f = field;
-                    property.Get = f.GetValue;
+                    property.Get = field.GetValue;
                     info.Properties.Add(property);
                 }
             }
