@@ -94,8 +94,7 @@ public static partial class SceneBuilder
                 LevelObject(level, gm.levelManager.transform);
             }
 
-            BonusMiniController mini = MiniBonus(level.levelRoomsAndObjects[^1].transform, bonusType, -48f, -44f);
-            mini.gameObject.SetActive(levelType != LevelType.KitchenSink);
+            MiniBonus(level.levelRoomsAndObjects[^1].transform, bonusType, -48f, -44f).gameObject.SetActive(levelType != LevelType.KitchenSink);
         }
     }
 
