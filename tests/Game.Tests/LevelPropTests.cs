@@ -5,9 +5,9 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The levels whose own script gates them (first half), each started from the map with every tool owned. In these
+// The levels whose own script gates them, each started from the map with every tool owned. In these
 // levels the camera stays at the origin: screen = world + (192, 108).
-public class LevelScriptTests1
+public class LevelPropTests
 {
     static LevelManager Lm => RG.gm.levelManager;
     static float Dirt(int item) => Lm.itemsToClean[item].shaderBuffer.GetFullAlpha();
@@ -59,10 +59,10 @@ public class LevelScriptTests1
     // what washing leaves of the item (its lower fraction of dirt gone), marked the way the game marks it under the aim
     static void Washed(int item, float fraction = 1f)
     {
-        ItemToClean itc = Lm.itemsToClean[item];
-        Color[] dirt = itc.shaderBuffer.renderTextureA.pixels;
+        ItemToClean itemToClean = Lm.itemsToClean[item];
+        Color[] dirt = itemToClean.shaderBuffer.renderTextureA.pixels;
         Array.Clear(dirt, 0, (int)(dirt.Length * fraction));
-        itc.UpdateAndGetDirtyPercentage();
+        itemToClean.UpdateAndGetDirtyPercentage();
     }
 
     [Fact]
